@@ -397,9 +397,9 @@ public class CustomFurnitureCreator : MonoBehaviour
             }
             _fY += 25 + 1;
 
-            // Relies on the Category enum listing BASE first and MAX as the end marker, with ALL
+            // Relies on the Category enum listing BASE first and _MAX as the end marker, with ALL
             // outside that range.
-            for (CustomFurniture.Category _eCategory = CustomFurniture.Category.BASE; _eCategory < CustomFurniture.Category.MAX; _eCategory++)
+            for (CustomFurniture.Category _eCategory = CustomFurniture.Category.BASE; _eCategory < CustomFurniture.Category._MAX; _eCategory++)
             {
                 if (TextButton(new Rect(_fX, _fY, 155 - 15, 25), Texts.Get("CFC_Category_" + _eCategory)))
                 {

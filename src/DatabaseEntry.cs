@@ -250,7 +250,7 @@ public class DatabaseEntry
         m_WWW = new WWW(m_sObjectLink);
     }
     //----------------
-    public void StartDownloadingThumbnail(bool bNow)
+    public void StartDownloadingThumbnail(bool bNow = false)
     {
         if (bNow)
         {

@@ -81,9 +81,9 @@ public partial class GuiBehaviour : MonoBehaviour
 				scrMConB.DismissFlatHitObject();
 			}
 			if( FlatDB.AreFlatSketchesAvailable() ) {
-				// With an exterior-only sketch scheme, the single sketch window at 0, 0 opens
+				// With the one-sketch scheme (OneSingle), the single sketch window at 0, 0 opens
 				// directly, with no sketch menu in between.
-				if( FlatDB.GetSketchesScheme() == FlatDB.viewTemplate.onlyExteriorView ) {
+				if( FlatDB.GetSketchesScheme() == FlatDB.SketchesScheme.OneSingle ) {
 					ShowSketchWindow( 0, 0 );
 				} else {
 					ShowSketchesMenu();

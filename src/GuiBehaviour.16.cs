@@ -311,7 +311,7 @@ public partial class GuiBehaviour : MonoBehaviour {
 				}
 			} else if (scrMCamB.GetViewModeNr() == 4) {
 				AreaGizmo scrAG = scrMConB.GetAreaGizmoScript ();
-				if (scrAG.m_iMode == AreaGizmo.Mode.SIZE) {
+				if (scrAG.m_iMode == AreaGizmo.Mode.RECTANGLE) {
 					nText = Gui.SetGuiTextFontSize (Texts.Get ("areaGizmo_dimensions"), 0.2f, 0.026f, nText);
 					GUI.Label (Gui.RectPC (0.79f, 0.963f, 0.105f, 0.03f), Texts.Get ("areaGizmo_dimensions"), nText);
 
@@ -520,7 +520,7 @@ public partial class GuiBehaviour : MonoBehaviour {
 			// below it down.
 			nText.fontSize = 12;
 			nText.wordWrap = true;
-			if (scrAG.m_iOutlineMode == AreaGizmo.OutlineMode.NONE) {
+			if (scrAG.m_iOutlineMode == AreaGizmo.OutlineMode.DEFAULT) {
 				if (scrAG.GetPointsCount () < 5) {//Not enough points
 					labelHeight = Gui.CalcContentHeightPC(new GUIContent(Texts.Get ("areaGizmo_hint2")), 0.142f, nText);
 					panel = Gui.RectPC (0.003f, yPos, 0.142f, labelHeight);
@@ -697,7 +697,7 @@ public partial class GuiBehaviour : MonoBehaviour {
 		GUI.Label (cursorRect, customCursor);
 	}
 
-	private void DrawSimpleBorder (Rect rectPx, Texture borderTexture, float borderWidthPx){
+	private void DrawSimpleBorder (Rect rectPx, Texture borderTexture, float borderWidthPx = 1){
 		Vector2 origPos = Vector2.zero;
 		Vector2 topRight = Vector2.zero;
 		Vector2 bottomLeft = Vector2.zero;

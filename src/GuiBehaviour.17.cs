@@ -7,19 +7,15 @@ public partial class GuiBehaviour : MonoBehaviour {
     /// Declared for the menu configuration; nothing in this part of the class reads these enums.
     /// </summary>
     public enum MenuVersion { I, II, III, IV, V, VI, VII, VIII, IX, X };
-    public enum MenuType { GroupMenu, CountMenu, Sylevik, NoEditMenu, Pelsavik };
     public enum MenuContent {
         None, ViewModes, MegaGrab, Network, Help, EditList, EditOptions, HideList, HomeFurnishings, Design,
         Vegetation, GardenFurnishings, AreaGizmo, Daytimes, GardenSelection, GardenReplace, HomeSelection, FlatInfo,
         ElevationBackground, HomeFurnishings2, HomeSelection2, HomeReplace, GardenPaths, GardenEditors, ExitMenu,
         NotCustomizable
     };
-    public enum OptionViewType { OnlyIcon, IconWithName, FullView };
     public enum ExtraMenu { None, Page, ContactForm, ContactPage }
-    public enum LogoAddition { None, ContactNumber, ContactForm, Both }
-    public enum LoadingScreenType { SimpleBar, Detail }
-    public enum HideObjectsMode { None, OnlyOneVisible }
     public enum FlatEditorMode { None, Furnishing, Selected };
+    public enum QualityLevels { SD = 1, HD = 2 };
 
 
     // DRAW FUNCTIONS START

@@ -38,7 +38,7 @@ public partial class GuiBehaviour : MonoBehaviour
         heightInPC = 0.107f;
         // mcImage is a shared style. The logo background is set only for this label and is cleared
         // again after the label is drawn.
-        mcImage.normal.background = logoBackground;
+        mcImage.normal.background = (Texture2D)logoBackground;
         rect = Gui.RectPC(xInPC, yInPC, widthInPC, heightInPC);
         GUI.Label(rect, logo, mcImage);
         DrawSimpleBorder(rect, mainBorder);
@@ -128,7 +128,7 @@ public partial class GuiBehaviour : MonoBehaviour
         mmButton.normal.textColor = textNormalColor;
 
         //view modes
-        icButton.normal.background = mainBackground;
+        icButton.normal.background = (Texture2D)mainBackground;
         // The font is fitted to "HomeLocation" using the inner size of the garden button. Every
         // button drawn after this reuses that size.
         mmButton = Gui.SetGuiTextFontSize(Texts.Get("HomeLocation"), widthInPC, heightInPC, mmButton);
@@ -1016,7 +1016,7 @@ public partial class GuiBehaviour : MonoBehaviour
         yInPC = 0.007f;
         widthInPC = widthGardenEditorPC - 0.008f;
         heightInPC = 0.107f;
-        mcImage.normal.background = logoBackground;
+        mcImage.normal.background = (Texture2D)logoBackground;
         rect = Gui.RectPC(xInPC, yInPC, widthInPC, heightInPC);
         GUI.Label(rect, logo, mcImage);
         DrawSimpleBorder(rect, mainBorder);

@@ -7,14 +7,14 @@ public partial class GuiBehaviour : MonoBehaviour
     /// Leaves the current mode, records it in previousContent, then enters newContent. Leaving runs
     /// first so that the entry steps of the new mode decide the final input and camera state.
     /// </summary>
-    public void ChangeMuratorMenuContent(MenuContent newContent)
+    public void ChangePelsavikMenuContent(MenuContent newContent)
     {
         // Picking the mode that is already open does nothing, so its editors and camera are not
         // reset.
-        if (newContent == muratorMenuContent)
+        if (newContent == pelsavikMenuContent)
             return;
 
-        switch(muratorMenuContent)
+        switch(pelsavikMenuContent)
         {
             case MenuContent.Daytimes:
             {
@@ -177,11 +177,11 @@ public partial class GuiBehaviour : MonoBehaviour
 
         // previousContent has to be set before the entry switch, because the HomeFurnishings2
         // branch reads it.
-        previousContent = muratorMenuContent;
-        muratorMenuContent = newContent;
+        previousContent = pelsavikMenuContent;
+        pelsavikMenuContent = newContent;
 
 
-        switch (muratorMenuContent)
+        switch (pelsavikMenuContent)
         {
             case MenuContent.Daytimes:
             {
@@ -358,8 +358,8 @@ public partial class GuiBehaviour : MonoBehaviour
     /// Sets the mode without running any exit or entry steps. previousContent and the editors stay
     /// as they are.
     /// </summary>
-    void SetMuratorMenuContent(MenuContent newContent)
+    public void SetPelsavikMenuContent(MenuContent newContent)
     {
-        muratorMenuContent = newContent;
+        pelsavikMenuContent = newContent;
     }
 }

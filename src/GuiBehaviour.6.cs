@@ -4296,7 +4296,7 @@ public partial class GuiBehaviour : MonoBehaviour
 			y = 0.858f;
 			w = 0.212f;
 			h = 0.085f;
-			this.mcImage.normal.background = this.logoBackground;
+			this.mcImage.normal.background = (Texture2D)this.logoBackground;
 			rect = Gui.RectPC(x, y, w, h);
 			GUI.Label(rect, this.logo, this.mcImage);
 			DrawSimpleBorder(rect, this.mainBorder, 1f);

@@ -601,7 +601,7 @@ public partial class GuiBehaviour : MonoBehaviour {
 
         if (FlatDB.AreFlatSketchesDisabled()) {
           if (GUI.Button(scrollPos, new GUIContent(Texts.Get("editOption_sketches"), mainMenuIcons[1]), mmButtonDisabled)) {
-            if (FlatDB.GetSketchesScheme() == FlatDB.SketchesScheme.Left) {
+            if (FlatDB.GetSketchesScheme() == FlatDB.SketchesScheme.OneSingle) {
               ShowSketchWindow(0, 0);
             }
             else {
@@ -611,7 +611,7 @@ public partial class GuiBehaviour : MonoBehaviour {
         }
         else {
           if (GUI.Button(scrollPos, new GUIContent(Texts.Get("editOption_sketches"), mainMenuIcons[1]), mmButton)) {
-            if (FlatDB.GetSketchesScheme() == FlatDB.SketchesScheme.Left) {
+            if (FlatDB.GetSketchesScheme() == FlatDB.SketchesScheme.OneSingle) {
               ShowSketchWindow(0, 0);
             }
             else {

@@ -37,14 +37,22 @@ public partial class GuiBehaviour : MonoBehaviour
 	{
 		Pelsavik,
 		QUASATRO,
-		Sylevik
+		Sylevik,
+		GroupMenu,
+		CountMenu,
+		NoEditMenu,
+		Normal
 	}
 	public MenuType menuType;
 
 	public enum OptionViewType
 	{
 		Menu,
-		Panel
+		Panel,
+		OnlyIcon,
+		IconWithName,
+		FullView,
+		NoView
 	}
 	/// <summary>
 	/// Chooses how options are shown, either as a menu or as a panel.
@@ -54,7 +62,10 @@ public partial class GuiBehaviour : MonoBehaviour
 	public enum LoadingScreenType
 	{
 		Static,
-		Progress
+		Progress,
+		SimpleBar,
+		Detail,
+		Common
 	}
 	public LoadingScreenType loadingScreenType = LoadingScreenType.Static;
 
@@ -62,19 +73,13 @@ public partial class GuiBehaviour : MonoBehaviour
 	{
 		None,
 		HFDesignerMainMenu,
-		Custom
+		Custom,
+		ContactNumber,
+		ContactForm,
+		Both
 	}
 	public LogoAddition logoAddition;
 
-	[System.Serializable]
-	public class ExtraMenu
-	{
-		public string headerText = "no header";
-		public string button1Text = "no text";
-		public string button1UrlPath = "http://www.google.com";
-		public string button2Text = "no text";
-		public string button2UrlPath = "http://www.google.com";
-	}
 	public ExtraMenu[] extraMenu;
 
 	private string uploadPath = "http://www.planner-host.example/upload/";
@@ -391,7 +396,9 @@ public partial class GuiBehaviour : MonoBehaviour
 	public enum HideObjectsMode
 	{
 		UseCustomCameraCullingMask,
-		HideObjectsWithSelecteScripts
+		HideObjectsWithSelecteScripts,
+		None,
+		OnlyOneVisible
 	}
 	public GameObject[] sceneHideObjects;
 	public HideObjectsMode hideObjectsMode = HideObjectsMode.UseCustomCameraCullingMask;

@@ -868,7 +868,7 @@ public class MainCameraBehaviour : MonoBehaviour
         // The top view turns about world Z and offsets along the point's -up. The look-at uses
         // world forward as the up vector because world up is degenerate when looking straight
         // down.
-        if (scrCOP.type == CameraOrbitPoint.OrbitPointType.Oblique)
+        if (scrCOP.type == CameraOrbitPoint.OrbitPointType.Standard)
         {
             qTemp = Quaternion.AngleAxis(orbitAngle, Vector3.up);
             vTemp = scrCOP.transform.forward * currentOrbitRadius;
@@ -914,7 +914,7 @@ public class MainCameraBehaviour : MonoBehaviour
     public void CenterAreaGizmoOrbitPosition()
     {
         currentOrbitRadius = scrCOP.radius;
-        if (scrCOP.type == CameraOrbitPoint.OrbitPointType.Oblique)
+        if (scrCOP.type == CameraOrbitPoint.OrbitPointType.Standard)
         {
             qTemp = Quaternion.AngleAxis(orbitAngle, Vector3.up);
             vTemp = scrCOP.transform.forward * currentOrbitRadius;
@@ -1000,7 +1000,7 @@ public class MainCameraBehaviour : MonoBehaviour
             }
         }
 
-        if (scrCOP.type == CameraOrbitPoint.OrbitPointType.Oblique)
+        if (scrCOP.type == CameraOrbitPoint.OrbitPointType.Standard)
         {
             qTemp = Quaternion.AngleAxis(orbitAngle, Vector3.up);
             vTemp = scrCOP.transform.forward * currentOrbitRadius;

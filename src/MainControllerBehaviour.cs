@@ -1223,7 +1223,7 @@ public class MainControllerBehaviour : MonoBehaviour
                 AreaGizmoSetter ags = go.GetComponent<AreaGizmoSetter>();
                 if (ags != null)
                 {
-                    if (scr_AG.m_iMode == AreaGizmo.GizmoBuildMode.FreeForm)
+                    if (scr_AG.m_iMode == AreaGizmo.Mode.RECTANGLE)
                     {
                         scr_AG.SetGizmoSize(ags.width, ags.height);
                     } else

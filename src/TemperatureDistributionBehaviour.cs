@@ -35,14 +35,14 @@ public class TemperatureDistributionBehaviour : MonoBehaviour {
 		// Appearance.
 
 		background = new GUIStyle();
-		background.normal.background = scrGUIB.mainBackground;
+		background.normal.background = (Texture2D)scrGUIB.mainBackground;
 		background.stretchWidth = true;
 		background.stretchHeight = true;
 
 		button = new GUIStyle();
-		button.normal.background = scrGUIB.mainButton;
+		button.normal.background = (Texture2D)scrGUIB.mainButton;
 		button.normal.textColor = scrGUIB.textNormalColor;
-		button.hover.background = scrGUIB.mainButtonHover;
+		button.hover.background = (Texture2D)scrGUIB.mainButtonHover;
 		button.hover.textColor = scrGUIB.textHoverColor;
 		button.font = scrGUIB.textFont;
 		button.fontSize = 14;

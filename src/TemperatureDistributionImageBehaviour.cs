@@ -45,16 +45,16 @@ public class TemperatureDistributionImageBehaviour : MonoBehaviour {
 		// Appearance.
 
 		background = new GUIStyle();
-		background.normal.background = scrGUIB.mainBackground2;
+		background.normal.background = (Texture2D)scrGUIB.mainBackground2;
 		background.imagePosition = ImagePosition.ImageOnly;
 		background.alignment = TextAnchor.MiddleCenter;
 		background.stretchWidth = true;
 		background.stretchHeight = true;
 
 		button = new GUIStyle();
-		button.normal.background = scrGUIB.mainButton;
+		button.normal.background = (Texture2D)scrGUIB.mainButton;
 		button.normal.textColor = scrGUIB.textActiveColor;
-		button.hover.background = scrGUIB.mainButtonHover;
+		button.hover.background = (Texture2D)scrGUIB.mainButtonHover;
 		button.hover.textColor = scrGUIB.textHoverColor;
 		button.font = scrGUIB.textFont;
 		button.fontSize = 14;
@@ -62,8 +62,8 @@ public class TemperatureDistributionImageBehaviour : MonoBehaviour {
 		button.alignment = TextAnchor.MiddleLeft;
 
 		iconButton = new GUIStyle();
-		iconButton.normal.background = scrGUIB.mainButton;
-		iconButton.hover.background = scrGUIB.mainButtonHover;
+		iconButton.normal.background = (Texture2D)scrGUIB.mainButton;
+		iconButton.hover.background = (Texture2D)scrGUIB.mainButtonHover;
 		iconButton.imagePosition = ImagePosition.ImageOnly;
 		iconButton.alignment = TextAnchor.MiddleCenter;
 		iconButton.stretchWidth = true;

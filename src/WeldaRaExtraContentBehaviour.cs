@@ -62,7 +62,7 @@ public class WeldaRaExtraContentBehaviour : MonoBehaviour
 	void Update () 
 	{
 		//jesli mc ustawiona na animacja
-		if(scrMCamB.GetViewModeNr() == MainCameraBehaviour.ViewMode.ANIMATION) 	
+		if(scrMCamB.GetViewModeNr() == 2) 	
 		{
 			//jesli nie aktywne
 			if(!isActive) 										
@@ -163,7 +163,7 @@ public class WeldaRaExtraContentBehaviour : MonoBehaviour
 	void OnLogoButton() {
 
 		//jesli tryb kamery inny niz animacja
-		if(scrMCamB.GetViewModeNr() != MainCameraBehaviour.ViewMode.ANIMATION)
+		if(scrMCamB.GetViewModeNr() != 2)
 		{
 			//ustaw mode kamery na animacje
 			scrMConB.SetCameraAnimationViewMode(false);
