@@ -545,7 +545,15 @@ namespace UnityEngine
             loadedScenes.Add(scene);
             Scene before = activeScene;
             activeScene = scene;
-            sb.build();
+            s_Loading++;
+            try { sb.build(); }
+            finally { s_Loading--; }
+            if (s_Loading == 0)
+            {
+                Behaviour[] deferred = s_Deferred.ToArray();
+                s_Deferred.Clear();
+                foreach (Behaviour d in deferred) if (d && d.gameObject.activeInHierarchy) Awaken(d);
+            }
             if (mode == LoadSceneMode.Additive && before.IsValid()) activeScene = before;
         }
         internal static string SceneName(int index) { return sceneBuilders.FirstOrDefault(kv => kv.Value.index == index).Key; }
@@ -618,9 +626,13 @@ namespace UnityEngine
         }
 
         // ---- lifecycle ----
+        // While a scene is being built its objects get their values first, then Awake, as a loaded scene does.
+        static int s_Loading;
+        static readonly List<Behaviour> s_Deferred = new List<Behaviour>();
         internal static void Awaken(Component c)
         {
             if (!(c is Behaviour b) || b.m_Awoken) return;
+            if (s_Loading > 0) { if (!s_Deferred.Contains(b)) s_Deferred.Add(b); return; }
             b.m_Awoken = true;
             Call(b, "Awake");
             if (b && b.enabled && b.gameObject.activeInHierarchy) Call(b, "OnEnable");

@@ -38,6 +38,7 @@ namespace UnityEngine
         public float progress { get { return done ? 1f : 0f; } }
         public string error { get { return done ? err : null; } }
 
+        // UTF-8; a leading BOM is skipped so XML parsers accept the text.
         public string text
         {
             get
