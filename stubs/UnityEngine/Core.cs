@@ -916,7 +916,7 @@ namespace UnityEngine
             for (Type t = src.GetType(); t != null && t != typeof(Component) && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.DeclaringType == typeof(Behaviour) || f.DeclaringType == typeof(Object)) continue;
+                    if (f.DeclaringType == typeof(Behaviour) || f.DeclaringType == typeof(Object) || f.DeclaringType == typeof(Transform)) continue;
                     if (script && !IsSerialized(f)) continue;
                     f.SetValue(dst, CopyValue(f.GetValue(src), map, 0));
                 }

@@ -112,7 +112,7 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent
     {
-        List<UnityAction> m_Calls = new List<UnityAction>();
+        protected List<UnityAction> m_Calls = new List<UnityAction>(); // protected: Instantiate copies it into the clone's event
 
         public void AddListener(UnityAction call) { m_Calls.Add(call); }
         public void RemoveListener(UnityAction call) { m_Calls.RemoveAll(c => c == call); }
@@ -135,15 +135,6 @@ namespace UnityEngine.UI
         public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
         public RectTransform rectTransform { get { return transform as RectTransform; } }
 
-        public Canvas canvas
-        {
-            get
-            {
-                foreach (Canvas c in GetComponentsInParent<Canvas>()) if (c.enabled) return c;
-                return null;
-            }
-        }
-
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
         {
             if (m_Fade != null) StopCoroutine(m_Fade);
@@ -164,16 +155,16 @@ namespace UnityEngine.UI
             m_Fade = null;
         }
 
-        // A raycast at screenPoint stops here: a raycast target inside its rect, every canvas above it enabled,
-        // no CanvasGroup above it that lets raycasts through.
+        // A raycast at screenPoint stops here: an enabled raycast target whose rect holds the point, under a
+        // canvas, with every canvas above it enabled and no CanvasGroup above it that lets raycasts through.
         internal bool CatchesPointer(Vector2 screenPoint)
         {
-            return ReachableByPointer() && rectTransform.ScreenRect().Contains(screenPoint);
+            return ReachableByPointer() && rectTransform != null && rectTransform.ScreenRect().Contains(screenPoint);
         }
 
         internal bool ReachableByPointer()
         {
-            if (!m_RaycastTarget || !isActiveAndEnabled || rectTransform == null) return false;
+            if (!m_RaycastTarget || !isActiveAndEnabled) return false;
             bool underCanvas = false;
             for (Transform t = transform; t != null; t = t.parent)
                 foreach (Canvas c in t.GetComponents<Canvas>())
@@ -197,38 +188,6 @@ namespace UnityEngine.UI
         [SerializeField] Rect m_UVRect = new Rect(0f, 0f, 1f, 1f);
         public Texture texture { get { return m_Texture; } set { m_Texture = value; } }
         public Rect uvRect { get { return m_UVRect; } set { m_UVRect = value; } }
-    }
-
-    // Not Unity's: the project calls these RawImage helpers (coroutines) whose source is absent. Both wait a frame
-    // for the layout, then Fill(false) crops uvRect so the texture covers the rect at its own aspect (Fill(true)
-    // stretches the whole texture over it), and Fit() shows the whole texture and shrinks the rect to its aspect.
-    public static class RawImageExtensions
-    {
-        public static IEnumerator Fill(this RawImage image, bool stretch)
-        {
-            yield return null;
-            if (image == null || image.texture == null || image.rectTransform == null) yield break;
-            Rect r = image.rectTransform.rect;
-            float ta = Aspect(image.texture.width, image.texture.height), ra = Aspect(r.width, r.height);
-            if (stretch || ta <= 0f || ra <= 0f) image.uvRect = new Rect(0f, 0f, 1f, 1f);
-            else if (ta > ra) { float w = ra / ta; image.uvRect = new Rect((1f - w) * 0.5f, 0f, w, 1f); }
-            else { float h = ta / ra; image.uvRect = new Rect(0f, (1f - h) * 0.5f, 1f, h); }
-        }
-
-        public static IEnumerator Fit(this RawImage image)
-        {
-            yield return null;
-            if (image == null || image.texture == null || image.rectTransform == null) yield break;
-            image.uvRect = new Rect(0f, 0f, 1f, 1f);
-            RectTransform rt = image.rectTransform;
-            Rect r = rt.rect;
-            float ta = Aspect(image.texture.width, image.texture.height), ra = Aspect(r.width, r.height);
-            if (ta <= 0f || ra <= 0f) yield break;
-            float w = ta > ra ? r.width : r.height * ta, h = ta > ra ? r.width / ta : r.height;
-            rt.sizeDelta = new Vector2(rt.sizeDelta.x + w - r.width, rt.sizeDelta.y + h - r.height);
-        }
-
-        static float Aspect(float w, float h) { return w > 0f && h > 0f ? w / h : 0f; }
     }
 
     public class Text : Graphic
@@ -272,7 +231,9 @@ namespace UnityEngine.UI
             foreach (Graphic g in GetComponentsInChildren<Graphic>())
                 if (g.ReachableByPointer()) { reachable = true; break; }
             if (!reachable) return false;
-            m_OnClick.Invoke();
+            // As the event system's dispatch does, a throwing listener is logged, not passed on.
+            try { m_OnClick.Invoke(); }
+            catch (Exception e) { Debug.LogException(e); }
             return true;
         }
     }
