@@ -616,12 +616,6 @@ public class FlatDatabase : MonoBehaviour
                         // placed in it.
                         SceneManager.SetActiveScene( SceneManager.GetSceneByName( _tempNode.InnerText ) );
 
-                        if ( _loadFlatFromBundle )
-                        {
-                            // if we loaded whole scenes then bundles are not needed anymore
-                            downloadedBundle.Unload( false );
-                        }
-
                         _tempNode = _dataNode.ChildNodes[j].SelectSingleNode( "./PREFAB" );
                         if ( _tempNode != null )
                         {
@@ -652,10 +646,6 @@ public class FlatDatabase : MonoBehaviour
                             string _iconName = _dataNode.ChildNodes[j].SelectSingleNode( "./ICON" ).InnerText;
                             _icon = ( Texture )downloadedBundle.LoadAsset( _iconName );
                         }
-
-                        // The bundle is released after each flat. The GameObject instance and the
-                        // icon remain usable afterwards.
-                        downloadedBundle.Unload( false );
                     }
 
                     _tempNode = _dataNode.ChildNodes[j].SelectSingleNode( "./FULL_NAME" );
@@ -1051,6 +1041,13 @@ public class FlatDatabase : MonoBehaviour
                     // Every flat is loaded hidden and stays hidden until it is picked.
                     SetFlatActive( i, j, false );
                 }
+            }
+
+            // The bundle is released once every flat is loaded. The loaded scenes, GameObject
+            // instances and icons remain usable afterwards.
+            if ( _loadFlatFromBundle && downloadedBundle != null )
+            {
+                downloadedBundle.Unload( false );
             }
 
             // here's read all data about sketches

@@ -1351,8 +1351,8 @@ public class MainCameraBehaviour : MonoBehaviour
         if (currentDistance / maxDistance > 1.0f)
         {
             // Without looping, reaching the end of the last segment (next point 0) sends the
-            // camera back to point 0 and pauses. It then raises PlayLoopEndEvent. The event is
-            // invoked directly, so it expects a listener.
+            // camera back to point 0 and pauses. It then raises PlayLoopEndEvent, if anything
+            // listens.
             if (!loopAnimation && nextPointNr == 0)
             {
                 activePointNr = 0;
@@ -1366,7 +1366,7 @@ public class MainCameraBehaviour : MonoBehaviour
                 SetCameraInPosition(animPointsPositions[activePointNr]);
                 SetCameraInRotation(animPointsRotations[activePointNr]);
                 PauseAnimationCamera();
-                PlayLoopEndEvent();
+                PlayLoopEndEvent?.Invoke();
                 return;
             }
 
@@ -1408,7 +1408,7 @@ public class MainCameraBehaviour : MonoBehaviour
                 SetCameraInPosition(animPointsPositions[activePointNr]);
                 SetCameraInRotation(animPointsRotations[activePointNr]);
                 PauseAnimationCamera();
-                PauseInPointEvent(activePointNr);
+                PauseInPointEvent?.Invoke(activePointNr);
                 return;
             }
             else
@@ -1499,7 +1499,7 @@ public class MainCameraBehaviour : MonoBehaviour
                 SetCameraInPosition(animPointsPositions[activePointNr]);
                 SetCameraInRotation(animPointsRotations[activePointNr]);
                 PauseAnimationCamera();
-                RewindLoopEndEvent();
+                RewindLoopEndEvent?.Invoke();
                 return;
             }
 
@@ -1539,7 +1539,7 @@ public class MainCameraBehaviour : MonoBehaviour
                 SetCameraInPosition(animPointsPositions[activePointNr]);
                 SetCameraInRotation(animPointsRotations[activePointNr]);
                 PauseAnimationCamera();
-                PauseInPointEvent(activePointNr);
+                PauseInPointEvent?.Invoke(activePointNr);
                 return;
             }
             else

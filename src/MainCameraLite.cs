@@ -855,8 +855,7 @@ public class MainCameraLite : MonoBehaviour {
 		if ((currentDistance / maxDistance) > 1)
 		{
 			// Without looping the tour stops when it would leave the last point for point 0: it
-			// snaps back to point 0, pauses and raises the end event. Invoke throws if nobody has
-			// subscribed.
+			// snaps back to point 0, pauses and raises the end event.
 			if (!loopAnimation && nextPointNr == 0)
 			{
 				activePointNr = 0;
@@ -872,7 +871,7 @@ public class MainCameraLite : MonoBehaviour {
 				AnimationViewMode_SetInPosition (animPointsPositions [activePointNr]);
 				AnimationViewMode_SetRotation (animPointsRotations [activePointNr]);
 				AnimationViewMode_Pause ();
-				PlayLoopEndEvent.Invoke ();
+				PlayLoopEndEvent?.Invoke ();
 				return;
 			}
 			else
@@ -917,7 +916,7 @@ public class MainCameraLite : MonoBehaviour {
 					AnimationViewMode_SetInPosition (animPointsPositions [activePointNr]);
 					AnimationViewMode_SetRotation (animPointsRotations [activePointNr]);
 					AnimationViewMode_Pause ();
-					PauseInPointEvent.Invoke (activePointNr);
+					PauseInPointEvent?.Invoke (activePointNr);
 					return;
 				}
 				else
@@ -1015,7 +1014,7 @@ public class MainCameraLite : MonoBehaviour {
 				AnimationViewMode_SetInPosition (animPointsPositions [activePointNr]);
 				AnimationViewMode_SetRotation (animPointsRotations [activePointNr]);
 				AnimationViewMode_Pause ();
-				RewindLoopEndEvent.Invoke ();
+				RewindLoopEndEvent?.Invoke ();
 				return;
 			}
 			else
@@ -1061,7 +1060,7 @@ public class MainCameraLite : MonoBehaviour {
 					AnimationViewMode_SetInPosition (animPointsPositions [activePointNr]);
 					AnimationViewMode_SetRotation (animPointsRotations [activePointNr]);
 					AnimationViewMode_Pause ();
-					PauseInPointEvent.Invoke (activePointNr);
+					PauseInPointEvent?.Invoke (activePointNr);
 					return;
 				}
 				else

@@ -4781,7 +4781,7 @@ public class MainControllerBehaviour : MonoBehaviour
                     GameObject go = scr_FI.GetEditElement(groupNr, elemNr);
                     if (go != null)
                     {
-                        scr_FEI = go.GetComponent<FlatElementInfo>();
+                        scr_FEI = go.GetComponentInChildren<FlatElementInfo>();
 
                         ApplyColorOption(scr_FEI, setNr2, optionNr);
                     }
@@ -4809,7 +4809,7 @@ public class MainControllerBehaviour : MonoBehaviour
                     GameObject go = scr_FI.GetEditElement(groupNr, elemNr);
                     if (go != null)
                     {
-                        scr_FEI = go.GetComponent<FlatElementInfo>();
+                        scr_FEI = go.GetComponentInChildren<FlatElementInfo>();
 
                         ApplyDyeOption(scr_FEI, setNr2, optionNr);
 
@@ -5243,9 +5243,9 @@ public class MainControllerBehaviour : MonoBehaviour
                         if (scrGUIB.showTooltips == true)
                         {
                             s = Texts.Get(key + "_tooltip");
-                            // "!BAD_KEY!" is what Texts.Get returns for a missing key, so elements
-                            // without a tooltip get an empty cell.
-                            if (s != "!BAD_KEY!")
+                            // Texts.Has tells a missing key, so elements without a tooltip get an
+                            // empty cell.
+                            if (Texts.Has(key + "_tooltip"))
                             {
                                 s = s.Replace("\r\n", "<br/>");
                                 text += s;
@@ -5401,7 +5401,7 @@ public class MainControllerBehaviour : MonoBehaviour
                         if (scrGUIB.showTooltips == true)
                         {
                             s = Texts.Get(key + "_tooltip");
-                            if (s != "!BAD_KEY!")
+                            if (Texts.Has(key + "_tooltip"))
                             {
                                 s = s.Replace("\r\n", "<br/>");
                                 text += "<br/><br/>" + s;

@@ -321,13 +321,7 @@ public class Online : MonoBehaviour {
                             GardenEditor.GetInstance().LoadFromBuffer( opd.GetProject() );
 
                             // Load flat typeSet & typeNr from project file
-                            int index1 = opd.GetProject().IndexOf( ")MCB" );
-                            int index2 = opd.GetProject().IndexOf( "(MCB" );
-                            if ( index1 != -1 ) {
-                                index1 += 5;
-                                string config = opd.GetProject().Substring( index1, index2 - index1 - 1 );
-                                MainControllerBehaviour.Get.ApplyFlatConfiguration( config );
-                            }
+                            MainControllerBehaviour.Get.ApplyFlatConfiguration( opd.GetProject() );
 
                             RefreshViewModeFor( opd );
                         }
@@ -822,7 +816,7 @@ public class Online : MonoBehaviour {
 
         if ( m_bMyProjectsOnly ) {
             if ( m_bLoggedIn == false ) {
-                yield return false;
+                yield break;
             }
             form.AddField( "sid", m_sSessionID );
             form.AddField( "group_name", MainControllerBehaviour.Get.ProjectID );
@@ -948,7 +942,7 @@ public class Online : MonoBehaviour {
             strProject += " )GardenEditor " + GardenEditor.GetInstance().GetProjectString() + " (GardenEditor ";
         }
 
-        if ( MainCameraBehaviour.Get != null ) {
+        if ( MainControllerBehaviour.Get != null ) {
             strProject += " )MCB " + MainControllerBehaviour.Get.GetFlatConfiguration() + " (MCB ";
         }
 
@@ -1210,7 +1204,7 @@ public class Online : MonoBehaviour {
     #region Functional
 
     public void ShowLoadProjectList( bool s ) {
-        m_bProjectList = true;
+        m_bProjectList = s;
     }
 
     public void ShowSaveProjectDialog( bool s ) {

@@ -501,7 +501,7 @@ public class QuasatroDbConnectorBehaviour : MonoBehaviour
                 GameObject editElement = scrMCB.GetActiveFlatScript().GetEditElement(openLevel, elementId);
                 if (editElement != null)
                 {
-                    fe = editElement.GetComponent<FlatElementInfo>();
+                    fe = editElement.GetComponentInChildren<FlatElementInfo>();
                     scrMCB.ApplyColorOption(fe, itemId, colorId);
                 }
                 else

@@ -426,7 +426,7 @@ public class SylevikDbConnectorBehaviour: MonoBehaviour
 				// skipped with a warning and the rest are still applied.
 				if (editElement != null)
 				{
-					FlatElementInfo scr_EI = editElement.GetComponent<FlatElementInfo>();
+					FlatElementInfo scr_EI = editElement.GetComponentInChildren<FlatElementInfo>();
 					scrMCB.ApplyColorOption(scr_EI, elementPartIndex, chosenColorNr);
 				}
 				else Debug.LogWarning("Can't set color option!\nEdit element is out of range!");

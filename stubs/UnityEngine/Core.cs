@@ -502,12 +502,17 @@ namespace UnityEngine
         static readonly List<AsyncOperation> pendingOps = new List<AsyncOperation>();
         static readonly Dictionary<string, int> layers = new Dictionary<string, int> { { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 } };
 
-        /// <summary>Set when Application.Quit is called.</summary>
-        public static bool QuitRequested { get; internal set; }
+        /// <summary>Set when Application.Quit is called; the host clears it to start a new run.</summary>
+        public static bool QuitRequested { get; set; }
         /// <summary>The frame number, counted from 0.</summary>
         public static int Frame { get; private set; }
 
-        public static void RegisterScene(string name, int buildIndex, Action build) { sceneBuilders[name] = (buildIndex, build); }
+        // One scene a build index, as in the build settings: a scene registered under a taken index replaces the old one.
+        public static void RegisterScene(string name, int buildIndex, Action build)
+        {
+            foreach (string old in sceneBuilders.Where(kv => kv.Value.index == buildIndex && kv.Key != name).Select(kv => kv.Key).ToArray()) sceneBuilders.Remove(old);
+            sceneBuilders[name] = (buildIndex, build);
+        }
         public static void RegisterLayer(string name, int layer) { layers[name] = layer; }
         internal static int LayerOf(string name) { return layers.TryGetValue(name, out int l) ? l : -1; }
         internal static string LayerName(int layer) { return layers.FirstOrDefault(kv => kv.Value == layer).Key ?? ""; }
@@ -588,6 +593,8 @@ namespace UnityEngine
                 pendingOps.Remove(op);
                 op.m_OnComplete?.Invoke();
                 op.m_Progress = 1f; op.m_Done = true;
+                // As in Unity, a coroutine waiting on it resumes after the loaded scene's Awake, before its Start.
+                foreach (Coroutine c in coroutines.Where(c => c.waitingFor == op && !c.finished && c.owner).ToArray()) Advance(c);
             }
             RunStarts();
             foreach (MonoBehaviour b in Behaviours()) Call(b, "FixedUpdate");

@@ -18,6 +18,7 @@ namespace UnityEngine
         byte[] data;
         string err;
         volatile bool done;
+        Task fetch;
         AssetBundle bundle;
 
         public WWW(string url) : this(url, (HttpContent)null) { }
@@ -28,13 +29,14 @@ namespace UnityEngine
         {
             address = url;
             if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
-                Task.Run(() => Fetch(Redirect(url), post));
+                fetch = Task.Run(() => Fetch(Redirect(url), post));
             else
                 ReadFile(url);
         }
 
-        public override bool keepWaiting { get { return !done; } }
-        public bool isDone { get { return done; } }
+        // A request finishes by the first time the code asks (within 30 s), so runs repeat exactly.
+        public override bool keepWaiting { get { return !isDone; } }
+        public bool isDone { get { if (!done && fetch != null) fetch.Wait(TimeSpan.FromSeconds(30)); return done; } }
         public float progress { get { return done ? 1f : 0f; } }
         public string error { get { return done ? err : null; } }
 

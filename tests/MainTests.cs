@@ -1,0 +1,85 @@
+// The main program's jobs, run from the start through the GUI as the example joins the classes.
+using System.Linq;
+using Example;
+using UnityEngine;
+using Xunit;
+
+[Collection("engine")]
+public class MainTests
+{
+    // Start-up: the flat selection screen, the first entry, English at the language choice.
+    static void Start(string menu = "Pelsavik")
+    {
+        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+        Texts.Reset();  // a new player run starts with no texts
+        Program.Start("main", menu);
+        Host.Run(10);
+        Assert.Contains("Houses A and B, promotion prices", GUIScript.LastCaptions);
+        Click("Houses A and B", 5);
+        Click("Choose language", 40);
+    }
+
+    static void Click(string caption, int frames = 3) { GUIScript.Click(caption); Host.Run(frames); }
+
+    static GameObject Find(string path) { return Engine.AllObjects<Transform>().First(t => Host.Path(t) == path).gameObject; }
+
+    [Fact]
+    public void M1_StartUpShowsTheChosenEntryIn3D()
+    {
+        Start();
+        Assert.Equal("main_flats.xml", MainControllerBehaviour.Get.flatTypesIniName);
+        Assert.True(FlatDB.GetFlat(0, 0).activeSelf);
+        Assert.False(FlatDB.GetFlat(0, 1).activeSelf);
+        Assert.Equal(450000f + 0f + 0f + 0f + 0f, MainControllerBehaviour.Get.GetFlatTypePrice());
+        Assert.Contains("View Modes", GUIScript.LastCaptions);
+    }
+
+    [Fact]
+    public void M2_LanguageSwitchReloadsTheTexts()
+    {
+        Start();
+        Assert.Equal("View Modes", Texts.Get("viewModes"));
+        Host.Press(new[] { KeyCode.L, KeyCode.F1 }, 1);
+        Host.Run(3);
+        Assert.Equal("PL View Modes", Texts.Get("viewModes"));
+        Assert.Contains("PL View Modes", GUIScript.LastCaptions);
+    }
+
+    [Fact]
+    public void M3_TourPlaysAndWalkPlacesTheCamera()
+    {
+        Start();
+        Click("View Modes");
+        Click("View Mode on Foot");
+        Assert.Equal(1, MainCameraBehaviour.Get.GetViewModeNr());
+        Click("View Mode animation");
+        Assert.Equal(2, MainCameraBehaviour.Get.GetViewModeNr());
+        Vector3 before = MainCameraBehaviour.Get.transform.position;
+        Click("ocIcons[10]", 30);
+        Assert.NotEqual(before, MainCameraBehaviour.Get.transform.position);
+    }
+
+    [Fact]
+    public void M4_M5_SelectFromTheListAndChangeFinishes()
+    {
+        Start();
+        Click("Edit List"); Click("Edit List-Outdoor"); Click("Outside"); Click("Facade", 30);
+        Click("facade_brick_icon");
+        FlatElementInfo facade = Find("House_78_A/house/facade").GetComponent<FlatElementInfo>();
+        Assert.Equal(1, facade.activeColorOption);
+        Assert.StartsWith("facade_brick", Find("House_78_A/house/facade/facade mesh").GetComponent<Renderer>().sharedMaterial.name);
+        Assert.Equal(450000f + 12000f, MainControllerBehaviour.Get.GetFlatTypePrice());
+    }
+
+    [Fact]
+    public void M7_M9_HideRoofAndMirror()
+    {
+        Start();
+        Click("Hide List"); Click("Roof");
+        Assert.False(Find("House_78_A/house/roof").activeSelf);
+        Click("Mirror Off-Tooltip");
+        Assert.Equal(-1f, FlatDB.GetFlat(0, 0).transform.localScale.x);
+        Click("Mirror On-Tooltip");
+        Assert.Equal(1f, FlatDB.GetFlat(0, 0).transform.localScale.x);
+    }
+}
