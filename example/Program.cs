@@ -20,7 +20,7 @@ namespace Example
             Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
             if (args.Length == 0 || (args[0] != "main" && args[0] != "lite"))
             {
-                Console.WriteLine("usage: example main|lite [--menu MenuType] [--frames N] [--script FILE] [--trace-gui]");
+                Console.WriteLine("usage: example main|lite [--menu MenuType] [--frames N] [--script FILE] [--trace-gui] [--url URL]");
                 return 2;
             }
             int frames = 60;
@@ -33,6 +33,7 @@ namespace Example
                     case "--script": script = args[++i]; break;
                     case "--menu": menu = args[++i]; break;
                     case "--trace-gui": GUIScript.Trace = true; break;
+                    case "--url": Application.absoluteURL = args[++i]; break;   // the web page's address (?id=N&cid=N)
                 }
             }
             Start(args[0], menu);

@@ -30,7 +30,7 @@ namespace UnityEngine
         static int s_NextId = 1;
         readonly int m_Id = s_NextId++;
 
-        public string name { get { return m_Name; } set { m_Name = value ?? ""; } }
+        public virtual string name { get { return m_Name; } set { m_Name = value ?? ""; } }
         public HideFlags hideFlags { get; set; }
         public int GetInstanceID() { return m_Id; }
 
@@ -79,7 +79,7 @@ namespace UnityEngine
         public GameObject gameObject { get { return m_GameObject; } }
         public Transform transform { get { return m_GameObject.transform; } }
         public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
-        public new string name { get { return m_GameObject.name; } set { m_GameObject.name = value; } }
+        public override string name { get { return m_GameObject.name; } set { m_GameObject.name = value; } }
         public bool CompareTag(string tag) { return m_GameObject.CompareTag(tag); }
 
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }

@@ -333,7 +333,9 @@ namespace UnityEngine
             foreach (Pending p in PendingClicks)
             {
                 if (s_ClickedThisFrame.Contains(p.caption) || p.caption.Length == 0) continue;
-                if (Array.IndexOf(captions, p.caption) < 0) continue;
+                // A caption ending in '*' matches by its start (e.g. a save's timestamp).
+                bool prefix = p.caption.Length > 1 && p.caption.EndsWith("*");
+                if (Array.IndexOf(captions, p.caption) < 0 && !(prefix && Array.Exists(captions, c => c.Length > 0 && c.StartsWith(p.caption.Substring(0, p.caption.Length - 1), StringComparison.Ordinal)))) continue;
                 PendingClicks.Remove(p);
                 s_ClickedThisFrame.Add(p.caption);
                 return true;
