@@ -28,6 +28,7 @@ namespace Example
             mini.radius = 4f; mini.radiusMin = 2f; mini.radiusMax = 6f; mini.height = 0.5f;
             CameraOrbitPoint gizmoPoint = Child("gizmo point", root).AddComponent<CameraOrbitPoint>();
             gizmoPoint.type = CameraOrbitPoint.OrbitPointType.TopView;
+            gizmoPoint.transform.localRotation = Quaternion.AngleAxis(180f, Vector3.right);   // up points down: the top view looks from above
             gizmoPoint.radius = 40f; gizmoPoint.radiusMin = 20f; gizmoPoint.radiusMax = 60f;
             AreaGizmoSetter setter = Child("gizmo setter", root).AddComponent<AreaGizmoSetter>();
             setter.width = 24f; setter.height = 18f;
@@ -54,14 +55,15 @@ namespace Example
             capc.cameraAnimationPoints = points;
             capc.distanceFactor = new[] { 1f, 1f, 1f, 1f };
             capc.speed = 3f;
+            capc.rewindEnabled = true;
 
             // The house: edit elements (outdoor group 0, indoor group 1).
             GameObject house = Child("house", root);
-            Element("facade", house, new Vector3(0f, 1.5f, -5f), new Vector3(10f, 3f, 0.2f), FlatDB.FlatElementType.Wall, custom, 0, 0, mini.gameObject);
+            Element("facade", house, new Vector3(0f, 1.5f, -5f), new Vector3(10f, 3f, 0.2f), FlatDB.FlatElementType.Wall, custom, 0, 0, null);
             GameObject roof = Child("roof", house);
             Element("roof tiles", roof, new Vector3(0f, 6.5f, 0f), new Vector3(10f, 0.3f, 10f), FlatDB.FlatElementType.Roof, custom, 1, 0, null);
             Element("floor", house, new Vector3(0f, 0.05f, 0f), new Vector3(9.6f, 0.1f, 9.6f), FlatDB.FlatElementType.Floor, custom, 2, 1, null);
-            Element("walls", house, new Vector3(-4.8f, 1.5f, 0f), new Vector3(0.2f, 3f, 9.6f), FlatDB.FlatElementType.Wall, custom, 0, 2, null);
+            Element("walls", house, new Vector3(-4.8f, 1.5f, 0f), new Vector3(0.2f, 3f, 9.6f), FlatDB.FlatElementType.Wall, custom, 0, 2, mini.gameObject);
             GameObject first = Child("first floor", house);
             Cube("first floor slab", first, new Vector3(0f, 3.05f, 0f), new Vector3(9.6f, 0.1f, 9.6f), 0, true);
             GameObject furniture = Child("furniture", house);
@@ -69,6 +71,8 @@ namespace Example
             GameObject surroundings = Child("surroundings", root);
             Cube("neighbour house", surroundings, new Vector3(20f, 3f, 0f), new Vector3(8f, 6f, 8f), 0, true);
             Cube("ground", root, new Vector3(0f, -0.05f, 0f), new Vector3(40f, 0.1f, 40f), 0, true);
+            MainExtras.BuildFlat(root);
+            MainEditors.Flat(root);
         }
 
         static void Element(string name, GameObject parent, Vector3 pos, Vector3 size, FlatDB.FlatElementType type, int layer, int colorSet, int dye, GameObject miniOrbit)
@@ -90,6 +94,7 @@ namespace Example
             fei.orbitCameraRadius = 15f;
             fei.orbitCameraHeight = 3f;
             fei.miniOrbitPoint = miniOrbit;
+            fei.setCameraInPosition = fei.isIndoor = miniOrbit != null;   // an indoor element shown from its mini orbit
             go.AddComponent<ChangeableMaterials>().changeableMaterials = new[] { 0 };
         }
     }

@@ -121,6 +121,7 @@ namespace Example
             agz.m_iMode = AreaGizmo.Mode.RECTANGLE;
             agz.m_Camera = cam.GetComponent<Camera>();
             Art(agz);
+            MainEditors.Build(menu, agz);
             ag.SetActive(true);
             fed.m_AreaGizmo = agz;
 
@@ -152,6 +153,7 @@ namespace Example
             GameObject rooms = new GameObject("Rooms Sizes");
             Child("room label", rooms).AddComponent<TextMesh>().text = "12.5 m2";
             rooms.AddComponent<RoomsSizesController>();
+            MainExtras.Build(cam);
         }
 
         // ---- scene-building helpers (shared with the flat scenes) ----

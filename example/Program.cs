@@ -20,7 +20,7 @@ namespace Example
             Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
             if (args.Length == 0 || (args[0] != "main" && args[0] != "lite"))
             {
-                Console.WriteLine("usage: example main|lite [--menu MenuType] [--frames N] [--script FILE] [--trace-gui] [--url URL]");
+                Console.WriteLine("usage: example main|lite [--menu MenuType] [--frames N] [--script FILE] [--trace-gui] [--url URL] [--extras NAME]");
                 return 2;
             }
             int frames = 60;
@@ -34,6 +34,7 @@ namespace Example
                     case "--menu": menu = args[++i]; break;
                     case "--trace-gui": GUIScript.Trace = true; break;
                     case "--url": Application.absoluteURL = args[++i]; break;   // the web page's address (?id=N&cid=N)
+                    case "--extras": MainExtras.Options.Add(args[++i]); break;   // scene extras of one client's scene (example/MainExtras.cs)
                 }
             }
             Start(args[0], menu);
@@ -63,6 +64,19 @@ namespace Example
             foreach (KeyCode k in keys) Input.HostKey(k, true);
             Run(Math.Max(1, frames));
             foreach (KeyCode k in keys) Input.HostKey(k, false);
+            Run(1);
+        }
+
+        /// <summary>Presses a mouse button at one screen point, moves to another over the frames, releases.</summary>
+        public static void Drag(Vector3 from, Vector3 to, int frames, int button = 0)
+        {
+            Input.HostMouse(from);
+            Run(1);
+            Input.HostKey(KeyCode.Mouse0 + button, true);
+            Run(1);
+            for (int i = 1; i <= frames; i++) { Input.HostMouse(Vector3.Lerp(from, to, (float)i / frames)); Run(1); }
+            Run(1);   // held still a moment before the release
+            Input.HostKey(KeyCode.Mouse0 + button, false);
             Run(1);
         }
 
@@ -140,6 +154,11 @@ namespace Example
                 case "mouse":
                     Input.HostMouse(new Vector3(float.Parse(w[0], CultureInfo.InvariantCulture), float.Parse(w[1], CultureInfo.InvariantCulture), 0f));
                     if (w.Length > 2) Host.Press(new[] { KeyCode.Mouse0 + int.Parse(w[2]) }, 1); else Host.Run(1);
+                    break;
+                case "drag":   // drag X1 Y1 X2 Y2 [FRAMES] [BUTTON]: press at the first point, move to the second over FRAMES, release
+                    Vector3 d0 = new Vector3(float.Parse(w[0], CultureInfo.InvariantCulture), float.Parse(w[1], CultureInfo.InvariantCulture), 0f);
+                    Vector3 d1 = new Vector3(float.Parse(w[2], CultureInfo.InvariantCulture), float.Parse(w[3], CultureInfo.InvariantCulture), 0f);
+                    Host.Drag(d0, d1, w.Length > 4 ? int.Parse(w[4]) : 10, w.Length > 5 ? int.Parse(w[5]) : 0);
                     break;
                 case "point":
                     GameObject target = Find(w[0]);

@@ -259,7 +259,11 @@ public class AreaGizmo : MonoBehaviour
 		rnd_measureDimension.enabled = false;
 
 		if (m_iMode == Mode.RECTANGLE)
+		{
 			SetGizmoSize( 20f, 15f);
+			deffaultWidth = 20f;
+			deffaultHeight = 15f;
+		}
 		else
 			SetDimensions( 20f, 15f );
 
@@ -1296,12 +1300,11 @@ public class AreaGizmo : MonoBehaviour
 					else
 					{
 						// Mouse X is collected until it passes 5 degrees expressed in radians
-						// (about 0.087), then the rectangle turns in fixed steps of the same
-						// radian value passed as degrees, so each step is about 0.087 degrees.
+						// (about 0.087), then the rectangle turns in fixed steps of 5 degrees.
 						cumulativeAngle += Input.GetAxis("Mouse X") * UnityEngine.Time.deltaTime * m_fRotating;
 						if (Mathf.Abs(cumulativeAngle) > 5f * Mathf.Deg2Rad)
 						{
-							transform.Rotate(Vector3.up, Mathf.Sign(cumulativeAngle) * Mathf.Deg2Rad * 5f);
+							transform.Rotate(Vector3.up, Mathf.Sign(cumulativeAngle) * 5f);
 							cumulativeAngle = 0f;
 						}
 					}

@@ -99,9 +99,8 @@ public class AvatarAudio : MonoBehaviour
 		// frame.
 		m_vLookAtPointActual += (m_vLookAtPoint - m_vLookAtPointActual) * Time.deltaTime * 5.5f;
 		m_Head.transform.LookAt(m_vLookAtPointActual);
-		// The turns are given in radians here, so each is about 1.57 degrees, not 90.
-		m_Head.transform.Rotate(Vector3.forward, -90 * Mathf.Deg2Rad,Space.Self);
-		m_Head.transform.Rotate(Vector3.right, 90 * Mathf.Deg2Rad,Space.Self);
+		m_Head.transform.Rotate(Vector3.forward, -90,Space.Self);
+		m_Head.transform.Rotate(Vector3.right, 90,Space.Self);
 	}
 	
 	void OnClicked()

@@ -120,6 +120,7 @@ public class DynamicCarSpawnPointBehaviour : MonoBehaviour
             }
 
             carCounter++;
+            ms_iTotalCount++;
 
             // --- Car will drive constantly if we don't set timeDelayBase and extraRandomTimeDelay
             timeCounter = timeDelayBase;

@@ -1031,7 +1031,7 @@ public class FlatInfo : MonoBehaviour
     public Material GetPostMaterial()
     {
         GameObject g = GetEditElement(postData.set, postData.nr);
-        Renderer r = g.GetComponentInChildren<Renderer>();
+        Renderer r = g.GetComponentInChildren<Renderer>(true);   // the flat is hidden in garden mode
         return r.materials[postData.materialNr];
     }
 
@@ -1050,7 +1050,7 @@ public class FlatInfo : MonoBehaviour
     public Material GetBaseMaterial()
     {
         GameObject g = GetEditElement(baseData.set, baseData.nr);
-        Renderer r = g.GetComponentInChildren<Renderer>();
+        Renderer r = g.GetComponentInChildren<Renderer>(true);   // the flat is hidden in garden mode
         return r.materials[baseData.materialNr];
     }
 

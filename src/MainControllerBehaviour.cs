@@ -1280,6 +1280,7 @@ public class MainControllerBehaviour : MonoBehaviour
     private void ResetActiveFlatType()
     {
         activeFlat.SetActive(false);
+        fpsContainer.SetActive(true);   // found again (active) when this flat is shown again
 
         scr_FI.ResetHideObjectsVisibility();
 

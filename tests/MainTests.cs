@@ -59,6 +59,68 @@ public class MainTests
         Assert.NotEqual(before, MainCameraBehaviour.Get.transform.position);
     }
 
+    static void Near(Vector3 expected, Vector3 actual) { Assert.True(Vector3.Distance(expected, actual) < 0.01f, expected + " != " + actual); }
+
+    static void Mouse(float x, float y, bool press = false, int frames = 2)
+    {
+        Input.HostMouse(new Vector3(x, y, 0f));
+        if (press) Host.Press(new[] { KeyCode.Mouse0 }, 1);
+        Host.Run(frames);
+    }
+
+    [Fact]
+    public void M3_TourSpeedMiniOrbitElevationAndPanorama()
+    {
+        Start("Normal");
+        MainCameraBehaviour cam = MainCameraBehaviour.Get;
+        Mouse(600f, 20f); Click("View Mode animation");
+        Click("ocIcons[12]");
+        Assert.Equal(6f, cam.animationCameraSpeed);      // fast forward: twice the tour's speed of 3
+        Mouse(600f, 20f); Click("View Mode deffault");
+        Click("Inside"); Click("Walls", 30);              // the indoor walls: their mini orbit point
+        Assert.Equal(5, cam.GetViewModeNr());
+        Near(new Vector3(2f, 1.5f, 6f), cam.transform.parent.position);
+        Mouse(600f, 20f); Click("View Mode elevation", 10);
+        Assert.Equal(6, cam.GetViewModeNr());
+        Near(new Vector3(0f, 3f, 20f), cam.transform.parent.position);
+        Click("ocIcons[1]", 10);                          // the next elevation, a quarter turn on
+        Near(new Vector3(-20f, 3f, 0f), cam.transform.parent.position);
+        Mouse(600f, 20f); Click("View Mode panorama", 20);
+        Assert.Equal(3, cam.GetViewModeNr());
+        Near(new Vector3(0f, 1f, -3f), cam.transform.parent.position);
+    }
+
+    [Fact]
+    public void M4_PickInTheViewAndWalkToTheNextElement()
+    {
+        Start();
+        Point(Find("House_78_A/house/facade"));
+        Assert.Contains("facade_brick_icon", GUIScript.LastCaptions);   // the facade's options
+        Start("Sylevik");
+        FlatInfo flat = MainControllerBehaviour.Get.GetActiveFlatScript();
+        Click("Facade", 30);
+        Assert.False(flat.IsEditElementDisabled(0, 1));
+        Mouse(990f, 475f, true, 40);                      // Next
+        Assert.True(flat.IsEditElementDisabled(0, 1));    // the roof tiles, marked as walked through
+    }
+
+    static void Point(GameObject go)
+    {
+        Input.HostMouse(Host.ScreenPointOf(go)); Host.Run(1);
+        Host.Press(new[] { KeyCode.Mouse0 }, 1); Host.Run(3);
+    }
+
+    [Fact]
+    public void M8_DaytimeSetChangesLightAndSky()
+    {
+        Start("Normal");
+        Light sun = Find("Directional Light").GetComponent<Light>();
+        Mouse(700f, 20f); Click("Evening", 10);
+        Near(new Vector3(10f, 120f, 0f), sun.transform.eulerAngles);
+        Assert.Equal("Sky_Evening", MainCameraBehaviour.Get.GetComponent<Skybox>().material.name);
+        Assert.Equal(new Color(60f / 255f, 50f / 255f, 70f / 255f, 0f), RenderSettings.ambientLight);
+    }
+
     [Fact]
     public void M4_M5_SelectFromTheListAndChangeFinishes()
     {

@@ -66,6 +66,8 @@ namespace UnityEngine
         public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect)
         {
             IMGUIHost.Control("ScrollView", position, new GUIContent(""), false);
+            // Unity clamps the scroll to the content that overflows the view.
+            scrollPosition = new Vector2(Mathf.Clamp(scrollPosition.x, 0f, Mathf.Max(0f, viewRect.width - position.width)), Mathf.Clamp(scrollPosition.y, 0f, Mathf.Max(0f, viewRect.height - position.height)));
             // Content at viewRect's corner shows at position's corner, shifted by the scroll.
             IMGUIHost.PushOffset(position.x - viewRect.x - scrollPosition.x, position.y - viewRect.y - scrollPosition.y);
             return scrollPosition;
@@ -353,6 +355,8 @@ namespace UnityEngine
             NextControlName = "";
             if (!clickable) return false;
             s_Captions.Add(caption);
+            // A mouse release inside the control clicks it too; the first control drawn takes the event.
+            if (Event.current.type == EventType.MouseUp && sr.Contains(Event.current.screenMouse)) { Event.current.Use(); GUI.changed = true; return true; }
             if (!TakeClick(content.text ?? "", content.image != null ? content.image.name : "", content.tooltip ?? "")) return false;
             GUI.changed = true;
             return true;

@@ -359,15 +359,18 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         bool m_Playing;
+        float m_End;
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public bool isPlaying { get { return m_Playing && clip != null; } }
-        public void Play() { m_Playing = clip != null; }
+        public bool loop { get; set; }
+        // A clip that does not loop stops at its end.
+        public bool isPlaying { get { return m_Playing && clip != null && (loop || Time.time < m_End); } }
+        public void Play() { m_Playing = clip != null; m_End = Time.time + (clip != null ? clip.length : 0f); }
         public void Stop() { m_Playing = false; }
         public void Pause() { m_Playing = false; }
     }
 
-    public class AudioClip : Object { }
+    public class AudioClip : Object { public float length { get; internal set; } = 1f; }
 
     public class AudioListener : Behaviour
     {

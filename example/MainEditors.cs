@@ -1,0 +1,72 @@
+// The editors' part of the main program's scenes (issue 6): the area gizmo's fence prefab (posts,
+// bases, a gate and a car gate) and mode, and in each flat the fence edit elements, the garden and
+// the Wall/Floor objects the flat editor paints and tiles, blank art.
+using System;
+using UnityEngine;
+using static Example.MainScene;
+
+namespace Example
+{
+    public static class MainEditors
+    {
+        /// <summary>Scene 0, before the area gizmo wakes: its fence prefab, and the mode of the
+        /// client's gizmo prefab (Pelsavik's menu edits the outline, the others' the rectangle).</summary>
+        public static void Build(string menu, AreaGizmo agz)
+        {
+            if (string.Equals(menu, "Pelsavik", StringComparison.OrdinalIgnoreCase)) agz.m_iMode = AreaGizmo.Mode.OUTLINE;
+            GameObject prefabs = new GameObject("Editor Prefabs");
+            prefabs.SetActive(false);   // templates stay inactive, as prefabs are
+            GameObject fence = Child("Fence", prefabs);
+            Fence f = fence.AddComponent<Fence>();
+            // A segment runs along the fence's local up axis (AreaGizmo.RebuildFence).
+            f.m_Post = Cube("post", fence, Vector3.zero, new Vector3(0.1f, 0.1f, 1.2f), 0, false);
+            f.m_Base = Child("base", fence);
+            GameObject panel = Cube("base panel", f.m_Base, new Vector3(0f, 1f, 0.5f), new Vector3(0.05f, 2f, 1f), 0, true);
+            panel.GetComponent<Collider>().enabled = false;   // Fence.Raycast enables it for its test
+            f.postRenderer = f.m_Post.GetComponent<Renderer>();
+            f.baseRenderer = panel.GetComponent<Renderer>();
+            f.baseRenderer.sharedMaterials = new[] { Mat("fence_base"), Mat("fence_post") };
+            f.m_GatePrefab = Gate("Gate", prefabs, 1.2f);
+            f.m_CarGatePrefab = Gate("CarGate", prefabs, 3.5f);
+            fence.transform.SetParent(null, false);
+            fence.SetActive(false);
+            agz.fence = fence;
+        }
+
+        static GameObject Gate(string name, GameObject parent, float length)
+        {
+            GameObject g = Child(name, parent);
+            Cube("skrzydlo", g, new Vector3(0f, 0f, 0.6f), new Vector3(0.05f, length, 1.2f), 0, false);
+            g.AddComponent<FenceGate>().m_fLength = length;
+            return g;
+        }
+
+        /// <summary>A flat scene: the default fence (edit elements "fence posts", "fence base"),
+        /// the garden with a bench (removed in garden mode, main_flats.xml GARDEN_MODE).</summary>
+        public static void Flat(GameObject root)
+        {
+            int custom = LayerMask.NameToLayer("Customizable");
+            GameObject house = root.transform.Find("house").gameObject;
+            FenceElement("fence posts", house, custom, Cube("post 0", null, new Vector3(-12f, 0.6f, -9f), new Vector3(0.1f, 1.2f, 0.1f), custom, true, "fence_post_mat"));
+            FenceElement("fence base", house, custom, Cube("base 0", null, new Vector3(-11f, 0.3f, -9f), new Vector3(2f, 0.6f, 0.05f), custom, true, "fence_base_mat"));
+            GameObject garden = Child("garden", root);
+            Cube("bench", garden, new Vector3(6f, 0.25f, -7f), new Vector3(1.5f, 0.5f, 0.5f), 0, true);
+            Cube("lawn", garden, new Vector3(0f, 0.01f, -8f), new Vector3(20f, 0.02f, 4f), 0, false);
+        }
+
+        static void FenceElement(string name, GameObject house, int layer, GameObject part)
+        {
+            GameObject go = Child(name, house);
+            go.layer = layer;
+            part.transform.SetParent(go.transform, true);
+            FlatElementInfo fei = go.AddComponent<FlatElementInfo>();
+            fei.type = FlatDB.FlatElementType.Wall;
+            fei.changeableMaterials = new[] { 0 };
+            fei.useColorOptions = true;
+            fei.activeColorOptionSet = 0;
+            fei.orbitCameraRadius = 15f;
+            fei.orbitCameraHeight = 3f;
+            go.AddComponent<ChangeableMaterials>().changeableMaterials = new[] { 0 };
+        }
+    }
+}
