@@ -31,6 +31,27 @@ namespace Example
             fence.transform.SetParent(null, false);
             fence.SetActive(false);
             agz.fence = fence;
+            FlatEditorGizmo();
+        }
+
+        /// <summary>M14: the flat editor's gizmo handles as its prefab holds them: each handle's up is
+        /// its world axis (the gizmo turns to 270, 0, 0 when attached), the move handles 1 unit out
+        /// along it, the rotate handles 1.6, each with a collider; the gizmo keeps 1/20 of the camera
+        /// distance as its size.</summary>
+        static void FlatEditorGizmo()
+        {
+            GameObject gizmo = GameObject.Find("Flat Editor/Gizmo");
+            gizmo.GetComponent<Gizmo>().m_fScaleMul = 0.05f;
+            Quaternion inv = Quaternion.Inverse(Quaternion.Euler(new Vector3(270f, 0f, 0f)));
+            Vector3[] axes = { Vector3.right, Vector3.up, Vector3.forward, Vector3.right, Vector3.up, Vector3.forward, Vector3.up };
+            float[] reach = { 1f, 1f, 1f, 1.6f, 1.6f, 1.6f, 0f };
+            for (int i = 0; i < axes.Length; i++)
+            {
+                Transform h = gizmo.transform.Find(((Gizmo.Transformation)i).ToString());
+                h.localRotation = inv * Quaternion.FromToRotation(Vector3.up, axes[i]);
+                h.localPosition = inv * axes[i] * reach[i];
+                h.gameObject.AddComponent<BoxCollider>();
+            }
         }
 
         static GameObject Gate(string name, GameObject parent, float length)
@@ -52,6 +73,34 @@ namespace Example
             GameObject garden = Child("garden", root);
             Cube("bench", garden, new Vector3(6f, 0.25f, -7f), new Vector3(1.5f, 0.5f, 0.5f), 0, true);
             Cube("lawn", garden, new Vector3(0f, 0.01f, -8f), new Vector3(20f, 0.02f, 4f), 0, false);
+            FlatEditorObjects(house);
+        }
+
+        /// <summary>M14: the flat editor's walls and floors (FlatEditor.InitFromModel collects them):
+        /// a kitchen wall (Wall: sides Left/Right, Front, Back, Top, Bottom) and the kitchen floor
+        /// (Floor: its surface the first child), blank art.</summary>
+        static void FlatEditorObjects(GameObject house)
+        {
+            // The wall runs along z at x = 0.1 (its right side faces +x, the kitchen).
+            GameObject wall = Cube("Wall_Kitchen", house, new Vector3(0.1f, 1.4f, -2.3f), new Vector3(0.1f, 2.6f, 4.2f), LayerMask.NameToLayer("Wall"), true);
+            wall.SetActive(false);
+            Cube("Left", wall, new Vector3(-0.05f, 0f, 0f), new Vector3(0.001f, 2.6f, 4.2f), wall.layer, false);
+            Cube("Right", wall, new Vector3(0.05f, 0f, 0f), new Vector3(0.001f, 2.6f, 4.2f), wall.layer, false);
+            Cube("Front", wall, new Vector3(0f, 0f, 2.1f), new Vector3(0.1f, 2.6f, 0.001f), wall.layer, false);
+            Cube("Back", wall, new Vector3(0f, 0f, -2.1f), new Vector3(0.1f, 2.6f, 0.001f), wall.layer, false);
+            Cube("Top", wall, new Vector3(0f, 1.3f, 0f), new Vector3(0.1f, 0.001f, 4.2f), wall.layer, false);
+            Cube("Bottom", wall, new Vector3(0f, -1.3f, 0f), new Vector3(0.1f, 0.001f, 4.2f), wall.layer, false);
+            Wall w = wall.AddComponent<Wall>();
+            w.m_Materials = new[] { Mat("wall_left"), Mat("wall_right"), Mat("wall_inner") };
+            w.m_fLength = 4.2f;
+            wall.SetActive(true);
+
+            GameObject floor = Child("Floor_Kitchen", house);
+            floor.layer = LayerMask.NameToLayer("Floor");
+            floor.transform.localPosition = new Vector3(2.45f, 0.11f, -2.45f);
+            Cube("surface", floor, Vector3.zero, new Vector3(4.5f, 0.02f, 4.5f), floor.layer, false, "floor_kitchen");
+            floor.AddComponent<BoxCollider>().size = new Vector3(4.5f, 0.02f, 4.5f);
+            floor.AddComponent<Floor>();
         }
 
         static void FenceElement(string name, GameObject house, int layer, GameObject part)

@@ -2,6 +2,9 @@
 // plug-in and tools, the chat, the custom furniture creator and the scene extras. Components that
 // only one client's scene has are added behind the host option `--extras NAME`:
 //   traffic  cars on the flats' waypoints      avatar  the talking avatar by house A
+//   barn     the custom furniture creator makes barns (its inspector's object mode)
+//   lightmapper  the flat lightmapper tool (keys I, L)   thumbnails  the thumbnail tool scene instead of scene 0
+//   tester   the performance tester's hot-keys (F1-F6) in each flat and the FPS counter (RightShift+RightAlt+F)
 using System.Collections.Generic;
 using UnityEngine;
 using static Example.MainScene;
@@ -21,12 +24,123 @@ namespace Example
 
             if (Options.Contains("traffic")) GameObject.Find("Cars Controller").GetComponent<CarsController>().cars = new[] { Car("car_sedan"), Car("car_van") };
             if (Options.Contains("avatar")) Avatar(cam);
+            FurnitureCreator(cam);
+            if (Options.Contains("lightmapper")) new GameObject("Flat Lightmapper").AddComponent<FlatLightmapper>();
+            if (Options.Contains("tester")) new GameObject("FPS").AddComponent<MyFPS>().textStyle.fontSize = 12;
+            // The client scenes with these overlays have no flat editor (their menus draw only without one).
+            if (Options.Contains("weldara")) cam.GetComponent<MainCameraBehaviour>().loopAnimation = false;   // its tour ends in the walk view
+            if (Options.Overlaps(WithoutFlatEditor)) Object.DestroyImmediate(GameObject.Find("Flat Editor"));
+        }
+
+        static readonly string[] WithoutFlatEditor = { "alledor", "weldara", "fennotix", "zennetra", "torronix", "michalowice", "embedded" };
+
+        /// <summary>The thumbnail tool's scene (`--extras thumbnails`, built instead of scene 0): the
+        /// maker with its camera and the objects to photograph, one per root; the pictures go to
+        /// Data/Thumbnails.</summary>
+        public static void Thumbnails()
+        {
+            GameObject maker = new GameObject("Thumbnail Maker");
+            Child("Camera", maker).AddComponent<Camera>();
+            maker.AddComponent<ThumbnailMaker>();
+            Cube("Floor_Oak", null, Vector3.zero, new Vector3(1f, 0.02f, 1f), 0, false);
+            Cube("Armchair", null, new Vector3(3f, 0.45f, 0f), new Vector3(0.8f, 0.9f, 0.8f), 0, false);
+            GameObject lamp = new GameObject("Lamp");
+            lamp.transform.position = new Vector3(-3f, 0f, 0f);
+            Cube("stand", lamp, new Vector3(0f, 0.8f, 0f), new Vector3(0.05f, 1.6f, 0.05f), 0, false);
+            Cube("shade", lamp, new Vector3(0f, 1.6f, 0f), new Vector3(0.4f, 0.3f, 0.4f), 0, false);
         }
 
         /// <summary>A flat scene's extras (called from MainFlats.Build).</summary>
         public static void BuildFlat(GameObject root)
         {
             if (Options.Contains("traffic")) Waypoints(root.transform.Find("car_paths").gameObject);
+            if (root.name == "House_78_A") Overlays(root);
+            // The wall the custom cabinets hang on: the anchor runs along its forward, its length the z scale.
+            GameObject anchor = Child("cabinet_anchor", root);
+            anchor.transform.localPosition = new Vector3(-4.68f, 0f, -4.8f);
+            anchor.transform.localScale = new Vector3(1f, 1f, 9.6f);
+            Cube("cabinet_wall", anchor, new Vector3(0f, 1.5f, 0.5f), new Vector3(0.02f, 3f, 1f), LayerMask.NameToLayer("Ignore Raycast"), true);   // only the picker's ray sees it
+            if (Options.Contains("tester"))
+            {
+                PerformenceTesterBehaviour pt = Child("performance tester", root).AddComponent<PerformenceTesterBehaviour>();
+                pt.objectsWithNormals = new[] { "sofa" };
+                pt.scrGUIB = GameObject.Find("GUI").GetComponent<GuiBehaviour>();
+                pt.surroundings = root.transform.Find("surroundings").gameObject;
+                pt.furnishingsName = "furniture";
+                pt.vegetationName = "garden";
+                pt.mirrorsName = "mirror";
+                root.transform.Find("house/furniture/sofa").GetComponent<Renderer>().sharedMaterial.shader = Shader.Find("Bumped Diffuse");
+                for (int i = 0; i < 2; i++) Cube("mirror", root, new Vector3(-4.6f, 1.5f, i * 2f), new Vector3(0.02f, 1f, 0.6f), 0, false);
+            }
+        }
+
+        // ---- the client overlays (`--extras alledor|weldara|fennotix|zennetra|torronix|michalowice|embedded`), in flat A ----
+        static void Overlays(GameObject root)
+        {
+            if (Options.Contains("alledor"))
+            {
+                AlledorExtraContentBehaviour a = Child("alledor", root).AddComponent<AlledorExtraContentBehaviour>();
+                a.startPoint = Child("fireplace view", root).transform;
+                a.startPoint.localPosition = new Vector3(0f, 1f, 1f);
+                a.startPoint.localRotation = Quaternion.Euler(new Vector3(0f, 270f, 0f));
+                a.fireplaces = new[] { InfoCube("fireplace classic", root, new Vector3(-4.5f, 0.6f, 1f)), InfoCube("fireplace modern", root, new Vector3(-4.5f, 0.6f, 1f)) };
+                foreach (GameObject f in a.fireplaces) Cube("zabudowa", f, new Vector3(0f, 0.7f, 0f), new Vector3(1.2f, 0.4f, 0.5f), 0, false);
+                a.logoSmall = new Texture2D(2, 2) { name = "alledor_logo" };
+            }
+            if (Options.Contains("weldara"))
+            {
+                // WeldaRa's scene: Sysatra's schemes menu (its logo starts the tour) and the overlay.
+                SysatraSchemesBehaviour ss = Child("oczyszczalnia_scheme", root).AddComponent<SysatraSchemesBehaviour>();
+                ss.schemes = new[] { Cube("heating scheme", root, new Vector3(0f, 0.3f, 0f), new Vector3(9f, 0.05f, 9f), 0, false), Cube("sewage scheme", root, new Vector3(6f, 0.5f, 0f), new Vector3(2f, 1f, 1f), 0, false) };
+                ss.logo = new Texture2D(2, 2) { name = "sysatra_logo" };
+                ss.isLogoButton = true;
+                WeldaRaExtraContentBehaviour w = Child("weldara", root).AddComponent<WeldaRaExtraContentBehaviour>();
+                w.fpsStartView = Child("weldara view", root).transform;
+                w.fpsStartView.localPosition = new Vector3(5f, 1f, -8f);
+                w.grass = new[] { Cube("grass", root, new Vector3(0f, 0.05f, -10f), new Vector3(20f, 0.1f, 6f), 0, false) };
+            }
+            if (Options.Contains("fennotix"))
+            {
+                FennotixExtraContentBehaviour f = Child("fennotix", root).AddComponent<FennotixExtraContentBehaviour>();
+                GameObject wall = root.transform.Find("house/walls").gameObject;
+                f.isolations = new[] { new FennotixExtraContentBehaviour.IsolationGroup { isolationData = new[] {
+                    new FennotixExtraContentBehaviour.IsolationData { isolationObject = InfoCube("wall isolation", root, new Vector3(-4.95f, 1.5f, 0f)), houseObjects = new[] { wall } },
+                    new FennotixExtraContentBehaviour.IsolationData { isolationObject = InfoCube("roof isolation", root, new Vector3(0f, 6.8f, 0f)) } } } };
+            }
+            if (Options.Contains("zennetra"))
+            {
+                ZennetraExtraContentBehaviour z = Child("zennetra", root).AddComponent<ZennetraExtraContentBehaviour>();
+                z.audioSource = z.gameObject.AddComponent<AudioSource>();
+                z.audioSource.clip = new AudioClip { name = "zennetra_music" };
+                z.arrows = new[] { Cube("size arrow x", root, new Vector3(0f, 0.1f, -6f), new Vector3(10f, 0.05f, 0.05f), 0, false), Cube("size arrow z", root, new Vector3(6f, 0.1f, 0f), new Vector3(0.05f, 0.05f, 10f), 0, false) };
+                z.iconOn = new Texture2D(2, 2) { name = "icon_on" };
+                z.iconOff = new Texture2D(2, 2) { name = "icon_off" };
+            }
+            if (Options.Contains("torronix"))
+                Child("torronix", root).AddComponent<TorronixSystemExtraContentBehaviour>().nextIcon = new Texture2D(2, 2) { name = "icon_next" };
+            if (Options.Contains("michalowice"))
+            {
+                MichalowiceExtraContentBehaviour m = Child("360 camera", root).AddComponent<MichalowiceExtraContentBehaviour>();
+                m.gameObject.AddComponent<Camera>();
+                m.arrowsMaterials = new[] { Cube("arrow", root, new Vector3(0f, 0.1f, -7f), new Vector3(1f, 0.01f, 0.5f), 0, false).GetComponent<Renderer>().sharedMaterial };
+                m.animationSpeed = new Vector2(0.5f, 0f);
+            }
+            if (Options.Contains("embedded"))
+            {
+                EmbeddedSchemes e = Child("embedded schemes", root).AddComponent<EmbeddedSchemes>();
+                GameObject floor = root.transform.Find("house/floor").gameObject;
+                e.schemesData = new[] {
+                    new SchemeData { schemeObjects = new[] { InfoCube("floor heating", root, new Vector3(0f, 0.05f, 0f)) }, houseObjects = new[] { floor } },
+                    new SchemeData { schemeObjects = new[] { InfoCube("sewage pipes", root, new Vector3(3f, -0.5f, 0f)) } } };
+            }
+        }
+
+        /// <summary>A scheme or fireplace: a cube that shows its info (FlatElementInfo of the Info type) when chosen.</summary>
+        static GameObject InfoCube(string name, GameObject root, Vector3 at)
+        {
+            GameObject go = Cube(name, root, at, new Vector3(1f, 1.2f, 1f), 0, false);
+            go.AddComponent<FlatElementInfo>().type = FlatDB.FlatElementType.Info;
+            return go;
         }
 
         // ---- traffic: a road in front of the house, a spawn point and waypoints to a Finish ----
@@ -93,6 +207,206 @@ namespace Example
             aa.particleObject = particles;
             aa.positionInFlat = new Vector3(1f, 0.9f, 2f);
             aa.rotationInFlat = new Vector3(0f, 180f, 0f);
+        }
+    
+        // ---- M20 the custom furniture creator (started by the scene: SetActive) and the uploader ----
+        static void FurnitureCreator(GameObject cam)
+        {
+            GameObject go = new GameObject("CustomFurnitureCreator");
+            go.SetActive(false);
+            GameObject gizmo = Cube("Gizmo_CFC", go, Vector3.zero, new Vector3(0.1f, 0.1f, 0.6f), 0, true);
+            CustomFurnitureCreator cfc = go.AddComponent<CustomFurnitureCreator>();
+            cfc.m_iObjectMode = Options.Contains("barn") ? CustomFurnitureCreator.ObjectMode.BARN : CustomFurnitureCreator.ObjectMode.FURNITURE;
+            cfc.m_Camera = cam.GetComponent<Camera>();
+            cfc.m_FlatEditor = GameObject.Find("Flat Editor").GetComponent<FlatEditor>();
+            cfc.m_FrontMaterials = new[] { Textured("front_white"), Textured("front_oak"), Textured("front_black") };
+            cfc.m_MainMaterials = new[] { Textured("body_white"), Textured("body_oak"), Textured("body_grey") };
+            cfc.m_Cabinets = new[] { Cabinet("Cabinet_Base_60", "B60", CustomFurniture.Category.BASE, 0.8f), Cabinet("Cabinet_Tall_60", "T60", CustomFurniture.Category.TALL, 2f) };
+            cfc.m_CabinetPics = new[] { new Texture2D(2, 2) { name = "pic_base_60" }, new Texture2D(2, 2) { name = "pic_tall_60" } };
+            cfc.m_Handles = new[] { Prefab(Cube("Handle_Bar", null, Vector3.zero, new Vector3(0.02f, 0.15f, 0.02f), 0, false)), Prefab(Cube("Handle_Knob", null, Vector3.zero, Vector3.one * 0.03f, 0, false)) };
+            cfc.m_HandlePics = new[] { new Texture2D(2, 2) { name = "pic_handle_bar" }, new Texture2D(2, 2) { name = "pic_handle_knob" } };
+            cfc.m_Barns = new[] { Barn() };
+            cfc.m_BarnPics = new[] { new Texture2D(2, 2) { name = "pic_barn" } };
+            cfc.m_DimensionPrefab = DimensionPrefab();
+            cfc.m_DimensioningColors = new[] { Color.red, Color.green, Color.blue };
+            cfc.m_ColorDefault = Color.white;
+            cfc.m_ColorHighlight = Color.yellow;
+            cfc.m_MatGizmo = Mat("Gizmo_CFC");
+            cfc.m_MatGizmoActive = Mat("Gizmo_CFC_Active");
+            go.SetActive(true);
+            go.AddComponent<FurnitureCreatorScene>();
+
+            new GameObject("FileUploader").AddComponent<FileUploader>();
+        }
+
+        static Material Textured(string name)
+        {
+            Material m = Mat(name);
+            m.SetTexture("_MainTex", new Texture2D(2, 2) { name = name });
+            return m;
+        }
+
+        static GameObject Prefab(GameObject go)
+        {
+            go.SetActive(false);
+            Engine.MakeAsset(go);
+            go.SetActive(true);   // an asset: active, out of the world
+            return go;
+        }
+
+        /// <summary>The measuring line the creator puts on each dimension: two tips and a line.</summary>
+        static GameObject DimensionPrefab()
+        {
+            GameObject go = new GameObject("DimensionLine");
+            go.SetActive(false);
+            Dimension d = go.AddComponent<Dimension>();
+            d.m_StartTip = Cube("StartTip", go, Vector3.zero, new Vector3(0.02f, 0.02f, 0.15f), 0, false).transform;
+            d.m_EndTip = Cube("EndTip", go, Vector3.forward * 0.85f, new Vector3(0.02f, 0.02f, 0.15f), 0, false).transform;
+            d.m_Line = Cube("Line", go, Vector3.forward * 0.5f, new Vector3(0.01f, 0.01f, 0.7f), 0, false).transform;
+            return Prefab(go);
+        }
+
+        // A cabinet, as the modelling tool exports it: the root's z is up, x the depth into the room
+        // (the pivot at its middle), y the width (back along the wall from the pivot); the meshes sit in the tool's space
+        // (turned half round the y+z axis), which is the space the VertexLinks move vertices in.
+        static readonly Quaternion ToolSpace = Quaternion.AngleAxis(180f, new Vector3(0f, 1f, 1f));
+
+        static GameObject Cabinet(string name, string code, CustomFurniture.Category cat, float h)
+        {
+            const float W = 0.6f, D = 0.56f;
+            GameObject root = new GameObject(name);
+            root.SetActive(false);
+            Part("Body_Left", root, new Vector3(-D / 2, W - 0.02f, 0f), new Vector3(D / 2, W, h));
+            Part("Body_Right", root, new Vector3(-D / 2, 0f, 0f), new Vector3(D / 2, 0.02f, h));
+            Part("Body_Bottom", root, new Vector3(-D / 2, 0f, 0f), new Vector3(D / 2, W, 0.02f));
+            Part("Body_Top", root, new Vector3(-D / 2, 0f, h - 0.02f), new Vector3(D / 2, W, h));
+            Part("Body_Back", root, new Vector3(-D / 2, 0f, 0f), new Vector3(-D / 2 + 0.01f, W, h));
+            // The door hangs on its left edge; FurnitureDoor turns it about its z (Euler 270, 0, angle).
+            GameObject door = Child("Door_Left", root);
+            door.transform.localPosition = new Vector3(D / 2 + 0.01f, 0f, 0f);
+            door.transform.localEulerAngles = new Vector3(270f, 0f, 0f);
+            GameObject panel = Child("Door_Left_Panel", door);
+            Part("Door_Left_Mesh", panel, new Vector3(D / 2, 0f, 0f), new Vector3(D / 2 + 0.02f, W, h));
+            GameObject dummy = Child("Handle_Dummy", panel);
+            dummy.transform.localPosition = new Vector3(0f, W - 0.05f, h * 0.7f);
+            door.AddComponent<FurnitureDoor>();
+            Transform right = Child("Right", root).transform;
+            GameObject flip = Child("linked", root);   // linked transforms move in a half-turned space
+            flip.transform.localRotation = Quaternion.AngleAxis(180f, Vector3.up);
+            Transform left = Child("Left", flip).transform;
+            left.position = new Vector3(0f, W, 0f);
+            Transform top = Child("Top", flip).transform;
+            top.position = new Vector3(0f, 0f, h);
+            Transform bottom = Child("Bottom", root).transform;
+            // The measurements: Width (the far side's vertices), Height (the top's), Depth (both faces').
+            VertexLink wl = Measure("Width", root, VertexDimension.Dir.Y, VertexDimension.Mode.ONE_SIDED, new Vector3(0f, W, h / 2), new Vector3(1f, 0.05f, h + 0.2f));
+            wl.m_LinkedTransforms = new[] { left };
+            VertexLink hl = Measure("Height", root, VertexDimension.Dir.Z, VertexDimension.Mode.ONE_SIDED, new Vector3(0f, W / 2, h), new Vector3(1f, W + 0.2f, 0.05f));
+            hl.m_LinkedTransforms = new[] { top };
+            Measure("Depth", root, VertexDimension.Dir.X, VertexDimension.Mode.TWO_SIDED, new Vector3(D / 2, W / 2, h / 2), new Vector3(0.03f, W + 0.2f, h + 0.2f));
+            if (cat == CustomFurniture.Category.TALL)
+            {
+                GameObject shelves = Child("Shelves", root);
+                Part("Shelf", shelves, new Vector3(-D / 2, 0f, 0f), new Vector3(D / 2, W, 0.02f));
+                ShelfColumn sc = shelves.AddComponent<ShelfColumn>();
+                sc.m_fHeightOffset = 0.1f;
+                sc.m_fInterShelfDistance = 0.4f;
+                sc.m_HeightDim = root.transform.Find("Height").GetComponent<VertexDimension>();
+                sc.m_WidthDim = root.transform.Find("Width").GetComponent<VertexDimension>();
+                sc.m_DepthDim = root.transform.Find("Depth").GetComponent<VertexDimension>();
+            }
+            CustomFurniture cf = root.AddComponent<CustomFurniture>();
+            cf.m_sCode = code;
+            cf.m_iCategory = cat;
+            cf.m_sFormulas = new[] { "2 Height Depth Body", "2 Width Depth Body", "1 Width Height Back", "1 Width Height Front" };
+            cf.m_sFormulasRods = cat == CustomFurniture.Category.TALL ? new[] { "1 Width" } : new string[0];
+            cf.m_Left = left; cf.m_Right = right; cf.m_Top = top; cf.m_Bottom = bottom;
+            return Prefab(root);
+        }
+
+        /// <summary>A dimension with its Start (and End) link: a box that takes the vertices inside it.</summary>
+        static VertexLink Measure(string name, GameObject root, VertexDimension.Dir dir, VertexDimension.Mode mode, Vector3 at, Vector3 box)
+        {
+            GameObject dim = Child(name, root);
+            VertexDimension vd = dim.AddComponent<VertexDimension>();
+            vd.m_sNameID = name;
+            vd.m_iDirection = dir;
+            vd.m_iMode = mode;
+            GameObject start = Child("Start", dim);
+            start.transform.localPosition = at;
+            start.transform.localScale = box;
+            VertexLink link = start.AddComponent<VertexLink>();
+            if (mode == VertexDimension.Mode.TWO_SIDED)
+            {
+                Vector3 end = at;
+                end[(int)dir] = -end[(int)dir];
+                GameObject e = Child("End", dim);
+                e.transform.localPosition = end;
+                e.transform.localScale = box;
+                e.AddComponent<VertexLink>();
+            }
+            return link;
+        }
+
+        /// <summary>A box mesh part between two corners of the root's space, its vertices in the tool's space.</summary>
+        static GameObject Part(string name, GameObject parent, Vector3 min, Vector3 max)
+        {
+            GameObject go = Child(name, parent);
+            go.transform.rotation = parent.transform.root.rotation * ToolSpace;
+            go.transform.position = parent.transform.root.position;
+            var v = new Vector3[8];
+            for (int i = 0; i < 8; i++)
+                v[i] = ToolSpace * new Vector3((i & 1) == 0 ? min.x : max.x, (i & 2) == 0 ? min.y : max.y, (i & 4) == 0 ? min.z : max.z);
+            var mesh = new Mesh { name = name };
+            mesh.vertices = v;
+            mesh.triangles = new[] { 0, 2, 1, 1, 2, 3, 4, 5, 6, 5, 7, 6, 0, 1, 4, 1, 5, 4, 2, 6, 3, 3, 6, 7, 0, 4, 2, 2, 4, 6, 1, 3, 5, 3, 7, 5 };
+            mesh.RecalculateNormals();
+            go.AddComponent<MeshFilter>().sharedMesh = mesh;
+            go.AddComponent<MeshRenderer>().sharedMaterial = Mat(name.StartsWith("Door") ? "front_white" : "body_white");
+            return go;
+        }
+
+        /// <summary>A barn: walls and a roof, free standing; its measurements as a cabinet's.</summary>
+        static GameObject Barn()
+        {
+            GameObject root = new GameObject("Barn_3x4");
+            root.SetActive(false);
+            root.transform.rotation = Quaternion.LookRotation(Vector3.up, Vector3.back);   // stands up as a hung cabinet does
+            Part("Walls", root, new Vector3(-1.5f, 0f, 0f), new Vector3(1.5f, 4f, 2.2f));
+            Part("Roof", root, new Vector3(-1.7f, -0.2f, 2.2f), new Vector3(1.7f, 4.2f, 2.4f));
+            Measure("Width", root, VertexDimension.Dir.Y, VertexDimension.Mode.ONE_SIDED, new Vector3(0f, 4.1f, 1.2f), new Vector3(4f, 0.5f, 3f));
+            Measure("Height", root, VertexDimension.Dir.Z, VertexDimension.Mode.ONE_SIDED, new Vector3(0f, 2f, 2.3f), new Vector3(4f, 5f, 0.5f));
+            CustomFurniture cf = root.AddComponent<CustomFurniture>();
+            cf.m_sCode = "BARN34";
+            cf.m_iCategory = CustomFurniture.Category.BARN;
+            cf.m_Left = cf.m_Right = cf.m_Top = cf.m_Bottom = root.transform;
+            return Prefab(root);
+        }
+    }
+
+    /// <summary>The scene's part around the custom furniture creator: while it waits for a wall, a
+    /// click on a cabinet wall hangs the cabinet there (along the wall at the click, on the camera's
+    /// side); once its object is saved or cancelled, the creator is switched off.</summary>
+    public class FurnitureCreatorScene : MonoBehaviour
+    {
+        bool m_bHad;
+
+        void Update()
+        {
+            CustomFurnitureCreator cfc = CustomFurnitureCreator.GetInstance();
+            if (!cfc.enabled) return;
+            if (cfc.IsSelection()) m_bHad = true;
+            else if (m_bHad) { m_bHad = false; cfc.SetActive(false); return; }
+            if (cfc.m_iMode != CustomFurnitureCreator.Mode.SELECTING_ANCHOR || !Input.GetMouseButtonDown(0)) return;
+            Ray ray = cfc.m_Camera.ScreenPointToRay(Input.mousePosition);
+            foreach (RaycastHit hit in Physics.RaycastAll(ray, 1000f, 1 << LayerMask.NameToLayer("Ignore Raycast")))
+            {
+                if (hit.transform.name != "cabinet_wall") continue;
+                Transform anchor = hit.transform.parent;
+                cfc.SetAnchorForCurrent(anchor, Vector3.Dot(hit.point - anchor.position, anchor.forward), Mathf.Sign(Vector3.Dot(ray.origin - anchor.position, anchor.right)));
+                cfc.ConfirmCurrentAnchor();
+                return;
+            }
         }
     }
 }

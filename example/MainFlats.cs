@@ -64,6 +64,14 @@ namespace Example
             Element("roof tiles", roof, new Vector3(0f, 6.5f, 0f), new Vector3(10f, 0.3f, 10f), FlatDB.FlatElementType.Roof, custom, 1, 0, null);
             Element("floor", house, new Vector3(0f, 0.05f, 0f), new Vector3(9.6f, 0.1f, 9.6f), FlatDB.FlatElementType.Floor, custom, 2, 1, null);
             Element("walls", house, new Vector3(-4.8f, 1.5f, 0f), new Vector3(0.2f, 3f, 9.6f), FlatDB.FlatElementType.Wall, custom, 0, 2, mini.gameObject);
+            // The floor shows its visuals (set 0) and is looked at on foot from a start point with the walk map 0.
+            FlatElementInfo floor = house.transform.Find("floor").GetComponent<FlatElementInfo>();
+            floor.showVisuals = floor.isIndoor = floor.setCameraInPosition = true;
+            floor.firstVisualsSetNr = 0;
+            GameObject floorView = Child("floor view", fps);
+            floorView.transform.localPosition = new Vector3(3f, 1f, 3f);
+            floorView.AddComponent<StartPoint>().mapID = 0;
+            floor.fpsStartPoint = floorView.transform;
             GameObject first = Child("first floor", house);
             Cube("first floor slab", first, new Vector3(0f, 3.05f, 0f), new Vector3(9.6f, 0.1f, 9.6f), 0, true);
             GameObject furniture = Child("furniture", house);

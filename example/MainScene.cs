@@ -8,6 +8,8 @@ namespace Example
     public static class MainScene
     {
         public const string Name = "Main";
+        /// <summary>The Pelsavik top menu's layout, the GUI's inspector value (host option --menu-version).</summary>
+        public static GuiBehaviour.MenuVersion MenuVersion;
 
         public static void Register(string menu)
         {
@@ -15,12 +17,15 @@ namespace Example
             Engine.RegisterLayer("Extra Content", 9);
             Engine.RegisterLayer("Wall", 10);
             Engine.RegisterLayer("Floor", 11);
+            Engine.RegisterLayer("Garden Customizable", 12);
+            Engine.RegisterLayer("Furnishing Customizable", 13);
             Engine.RegisterScene(Name, 0, () => Build(menu));
             MainFlats.Register();
         }
 
         static void Build(string menu)
         {
+            if (MainExtras.Options.Contains("thumbnails")) { MainExtras.Thumbnails(); return; }   // the tool's own scene
             // Main Controller
             GameObject mc = new GameObject("Main Controller");
             MainControllerBehaviour mcb = mc.AddComponent<MainControllerBehaviour>();
@@ -61,7 +66,9 @@ namespace Example
             GameObject gui = new GameObject("GUI");
             GuiBehaviour g = gui.AddComponent<GuiBehaviour>();
             g.menuType = (GuiBehaviour.MenuType)Enum.Parse(typeof(GuiBehaviour.MenuType), menu, true);
+            g.pelsavikMenuVersion = MenuVersion;
             g.showTooltips = true;
+            g.logoAddition = GuiBehaviour.LogoAddition.ContactForm;   // under the logo: Send Project (Sylevik), Hotline (the others)
             g.loadingScreenType = GuiBehaviour.LoadingScreenType.Detail;
             g.chooseLangTexts = new[] { "Wybierz język", "Choose language" };
             g.langIcons = Textures("flag_pl", "flag_en");
@@ -95,7 +102,9 @@ namespace Example
             Art(gz);
             FlatEditor fed = Art(fe.AddComponent<FlatEditor>());
             fed.m_Camera = cam.GetComponent<Camera>();
-            fed.m_ColorPicker = cp;
+            // The flat editor's wall-colour picker is its own (the editor disables it when idle).
+            fed.m_ColorPicker = Art(Child("Wall Color Picker", fe).AddComponent<ColorPicker>());
+            fed.m_ColorPicker.mode = ColorPicker.Mode.FlatEditor;
             fed.m_GlobalParent = fe.transform;
             fe.SetActive(true);
 

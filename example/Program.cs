@@ -20,11 +20,12 @@ namespace Example
             Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
             if (args.Length == 0 || (args[0] != "main" && args[0] != "lite"))
             {
-                Console.WriteLine("usage: example main|lite [--menu MenuType] [--frames N] [--script FILE] [--trace-gui] [--url URL] [--extras NAME]");
+                Console.WriteLine("usage: example main|lite [--menu MenuType] [--frames N] [--script FILE] [--trace-gui] [--url URL] [--extras NAME] [--menu-version I|II|III]");
                 return 2;
             }
             int frames = 60;
             string script = null, menu = "Pelsavik";
+            var menuVersion = GuiBehaviour.MenuVersion.I;
             for (int i = 1; i < args.Length; i++)
             {
                 switch (args[i])
@@ -32,20 +33,23 @@ namespace Example
                     case "--frames": frames = int.Parse(args[++i]); break;
                     case "--script": script = args[++i]; break;
                     case "--menu": menu = args[++i]; break;
+                    case "--menu-version": menuVersion = (GuiBehaviour.MenuVersion)Enum.Parse(typeof(GuiBehaviour.MenuVersion), args[++i], true); break;   // the Pelsavik top menu's layout (I, II, III)
                     case "--trace-gui": GUIScript.Trace = true; break;
                     case "--url": Application.absoluteURL = args[++i]; break;   // the web page's address (?id=N&cid=N)
                     case "--extras": MainExtras.Options.Add(args[++i]); break;   // scene extras of one client's scene (example/MainExtras.cs)
                 }
             }
-            Start(args[0], menu);
+            Start(args[0], menu, menuVersion);
             if (script != null) new ScriptRunner().Run(File.ReadAllLines(script));
             else Host.Run(frames);
             return 0;
         }
 
         /// <summary>Registers the program's scenes and loads scene 0, as the player does at start.</summary>
-        public static void Start(string program, string menu = "Pelsavik")
+        public static void Start(string program, string menu = "Pelsavik", GuiBehaviour.MenuVersion menuVersion = GuiBehaviour.MenuVersion.I)
         {
+            MainScene.MenuVersion = menuVersion;
+            Engine.NewRun();
             Scenes.Register(program, menu);
             Engine.LoadScene(program == "lite" ? LiteScene.Name : MainScene.Name, UnityEngine.SceneManagement.LoadSceneMode.Single);
         }
@@ -176,6 +180,10 @@ namespace Example
                     GameObject b = Find(rest);
                     if (b != null) b.GetComponent<UnityEngine.UI.Button>().Press();
                     Host.Run(1);
+                    break;
+                case "gui":   // the GUI controls (caption and rect) of the next frame's passes
+                    bool traced = GUIScript.Trace;
+                    GUIScript.Trace = true; Host.Run(1); GUIScript.Trace = traced;
                     break;
                 case "print":
                     GameObject o = Find(rest);

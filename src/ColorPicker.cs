@@ -283,9 +283,8 @@ void Refresh()
 	}
 	m_ColumnTex.Apply();
 	
-	// The palette is tinted by the hue sampled at the column marker; a position of 1 rounds to row
-	// 256, one past the last row.
-	tempColor = m_ColumnTex.GetPixel(2, Mathf.RoundToInt(m_fColorColumnPos*256f));
+	// The palette is tinted by the hue sampled at the column marker; a position of 1 is the last row.
+	tempColor = m_ColumnTex.GetPixel(2, Mathf.RoundToInt(m_fColorColumnPos*255f));
 	
 	float u = 0;
 	float v = 0;
@@ -306,7 +305,7 @@ void Refresh()
 	
 	// The chosen colour is read back from the regenerated texture, so it always reflects the
 	// current marker positions.
-	m_cResultColor = m_PaletteTex.GetPixel(Mathf.RoundToInt(m_vPalletePos.x*256f), Mathf.RoundToInt(m_vPalletePos.y*256f));
+	m_cResultColor = m_PaletteTex.GetPixel(Mathf.RoundToInt(m_vPalletePos.x*255f), Mathf.RoundToInt(m_vPalletePos.y*255f));
 }
 
 public Color GetResultColor() { return m_cResultColor; }

@@ -200,7 +200,7 @@ public class CustomFurnitureCreator : MonoBehaviour
         switch (m_iMode)
         {
             case Mode.SELECT_MAIN: OnGUI_SelectMain(); break;
-            case Mode.DIMENSIONS: OnGUI_Dimensions(); break;
+            case Mode.DIMENSIONS: if (m_Current != null) OnGUI_Dimensions(); break;   // Save and Cancel above leave no object
         }
     }
 

@@ -478,7 +478,7 @@ public class DatabaseManager : MonoBehaviour
     {
         for (int i = 0; i < m_EnabledManufacturers.Count; i++)
         {
-            if (sManufacturer == m_EnabledManufacturersShort[i])
+            if (sManufacturer == m_EnabledManufacturersShort[i] || sManufacturer == m_EnabledManufacturers[i])
             {
                 return i;
             }

@@ -2158,7 +2158,7 @@ public class FlatEditor : MonoBehaviour
             DatabaseObject dbo = go.GetComponent<DatabaseObject>();
             if (dbo != null && (dbo.m_iCategory == DatabaseObject.Category.KONDYGNACJE ||
                 dbo.m_iCategory == DatabaseObject.Category.DOMY) &&
-                (m_iMode != Mode.WALLSIDE || m_iMode != Mode.TILES || m_iMode != Mode.WALLPAPERS))
+                (m_iMode != Mode.WALLSIDE && m_iMode != Mode.TILES && m_iMode != Mode.WALLPAPERS))
                 continue;
 
             Collider[] colliders = go.GetComponentsInChildren<Collider>();
@@ -3377,12 +3377,19 @@ public class FlatEditor : MonoBehaviour
     {
         Clear(false);
         m_Objects.Clear();
+        // The model's walls and floors are the objects to paint, tile and save.
+        if (m_Model != null)
+        {
+            foreach (Wall w in m_Model.GetComponentsInChildren<Wall>()) m_Objects.Add(w.gameObject);
+            foreach (Floor f in m_Model.GetComponentsInChildren<Floor>()) m_Objects.Add(f.gameObject);
+        }
         // A mode or selection forced earlier is applied again after reinitialising.
         if (m_iForcedMode != Mode.MAIN)
             ForceMode(m_iForcedMode);
         if (m_ForcedSelected != null)
             OnObjectSelected(m_ForcedSelected);
     }
+    private Transform m_Model;
     public void InitFromModel(Transform model)
     {
         gameObject.SetActive(true);
@@ -3390,6 +3397,8 @@ public class FlatEditor : MonoBehaviour
         m_bEnabled = true;
 
         Clear(true);
+        m_Model = model;
+        InitNow();
 
         ShowGizmos(false);
 
@@ -3586,9 +3595,10 @@ public class FlatEditor : MonoBehaviour
 
     public void SaveToFile(ref TextWriter tw)
     {
-        // ")FlatEditor" opens the block and "(FlatEditor" closes it. The loaders search for these
-        // exact tokens, so both strings must stay in step with LoadFromBuffer and PostLoad.
-        tw.WriteLine("\")FlatEditor\"");
+        // ")Furnishings" opens the block and "(Furnishings" closes it, as Online writes them. The
+        // loaders search for these exact tokens, so both strings must stay in step with
+        // LoadFromBuffer and PostLoad.
+        tw.WriteLine("\")Furnishings\"");
 
         for (int i = 0; i < m_Furnishings.Count; i++)
         {
@@ -3603,7 +3613,7 @@ public class FlatEditor : MonoBehaviour
                 r.x + " " + r.y + " " + r.z + " " + s.x + " " + s.y + " " + s.z);
         }
 
-        tw.WriteLine("\"(FlatEditor\"");
+        tw.WriteLine("\"(Furnishings\"");
     }
 
     public string GetCurrentInteriorProjectID()
@@ -3637,9 +3647,9 @@ public class FlatEditor : MonoBehaviour
         int nr = 0;
         while (tp.Next())
         {
-            // "(FlatEditor" closes the block written by SaveToFile. Roof state is applied at this
+            // "(Furnishings" closes the block written by Online.Save. Roof state is applied at this
             // point and the method returns, so tokens after it are never read here.
-            if (tp.IsToken("(FlatEditor"))
+            if (tp.IsToken("(Furnishings"))
             {
                 ApplyRoofColor();
 
@@ -3780,12 +3790,12 @@ public class FlatEditor : MonoBehaviour
         // skipping to the opening marker makes the reading start at the block itself.
         tp.Rewind();
 
-        // This token matches the opening marker that SaveToFile writes first.
-        tp.ForwardTo(")FlatEditor");
+        // This token matches the opening marker that Online.Save writes first.
+        tp.ForwardTo(")Furnishings");
 
         while (tp.Next())
         {
-            if (tp.IsToken("(FlatEditor"))
+            if (tp.IsToken("(Furnishings"))
             {
                 ApplyRoofColor();
 
@@ -3956,6 +3966,9 @@ public class FlatEditor : MonoBehaviour
                 s.x + " " + s.y + " " + s.z + " ";
             MaterialVariants[] mvs = go.GetComponentsInChildren<MaterialVariants>();
             txt += mvs.Length + " ";
+            // Each variant's index follows the count, as LoadFromBuffer reads them back.
+            for (int v = 0; v < mvs.Length; v++)
+                txt += Mathf.Max(0, Array.FindIndex(mvs[v].m_Materials, m => m.name == mvs[v].m_sReplacedMaterialName)) + " ";
         }
 
         for (int i = 0; i < m_Objects.Count; i++)

@@ -32,7 +32,7 @@ public class FlatLightmapper : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		GameObject goLight = GameObject.Find("Directional light");
+		GameObject goLight = GameObject.Find("Directional Light");
 		if (goLight != null)
 		{
 			m_Sunlight = goLight.GetComponent<Light>();

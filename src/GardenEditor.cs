@@ -710,11 +710,14 @@ public class GardenEditor : MonoBehaviour {
             return null;
 
         // Only objects under this editor count as picks; the stored hit is a field that is
-        // overwritten on every call.
+        // overwritten on every call. The collider sits on the item's mesh (AddSelectionCollider),
+        // so the pick climbs to the placed item, the editor's child that carries DatabaseObject.
         if (Physics.Raycast(m_Cam.ScreenPointToRay(Input.mousePosition), out hit, 200.0f)
             && CheckIfIsInChildren(hit.transform, transform))
         {
-            return hit.transform.gameObject;
+            Transform item = hit.transform;
+            while (item.parent != transform) item = item.parent;
+            return item.gameObject;
         }
 
         return null;

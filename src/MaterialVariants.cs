@@ -7,9 +7,10 @@ public class MaterialVariants : MonoBehaviour {
     public string m_sReplacedMaterialName = string.Empty;
 
 	// Use this for initialization
-	void Start ()
+	void Awake ()
     {
-        // The first variant's name is recorded as the material that gets replaced.
+        // The first variant's name is recorded as the material that gets replaced, before a loaded
+        // object's saved variant is applied (DatabaseObject).
         if (m_Materials.Length > 0)
         {
             m_sReplacedMaterialName = m_Materials[0].name;

@@ -70,7 +70,7 @@ public class TileMaker : MonoBehaviour {
 	private void Start()
 	{
 		m_FED	= FlatEditor.GetInstance();
-		m_Camera = GameObject.Find("Main Camera").GetComponent<Camera>();
+		m_Camera = GameObject.Find("Main Camera/Camera").GetComponent<Camera>();
 
 		// Keeps the editor hidden at start. It goes in Start rather than Awake so that m_FED is
 		// already set when SetMode runs.

@@ -89,3 +89,341 @@ public class EditorTests
         Assert.Equal(15f, g.GetGizmoHeigth());
     }
 }
+
+// The garden editor (M16) and the furnishings (M15) place catalogue items: the back ends run
+// in-process over the sample catalogue with the garden collection of example/editor-garden.
+[Collection("engine")]
+public class GardenAndFurnishingsTests : System.IDisposable
+{
+    readonly BackEnd.BackEndServer server = new BackEnd.BackEndServer { Log = false };
+    readonly string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "editor-tests-" + System.Guid.NewGuid().ToString("N"));
+
+    public GardenAndFurnishingsTests()
+    {
+        Copy(System.IO.Path.Combine(System.AppContext.BaseDirectory, "data"), dir);
+        Copy(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Application.dataPath), "example", "editor-garden"), dir);
+        server.Start(0, dir);
+        System.Environment.SetEnvironmentVariable("WWW_SERVER", server.BaseUrl);
+    }
+
+    public void Dispose()
+    {
+        System.Environment.SetEnvironmentVariable("WWW_SERVER", null);
+        server.Stop();
+        System.IO.Directory.Delete(dir, true);
+    }
+
+    static void Copy(string from, string to)
+    {
+        foreach (string f in System.IO.Directory.GetFiles(from, "*", System.IO.SearchOption.AllDirectories))
+        {
+            string dst = System.IO.Path.Combine(to, System.IO.Path.GetRelativePath(from, f));
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(dst));
+            System.IO.File.Copy(f, dst, true);
+        }
+    }
+
+    static void Start()
+    {
+        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+        Texts.Reset();
+        Program.Start("main", "Pelsavik");
+        Host.Run(10);
+        Click("Houses A and B", 5);
+        Click("Choose language", 40);
+        for (int i = 0; i < 300 && !DatabaseManager.GetInstance().IsFullyLoaded(); i++) Engine.Step();
+    }
+
+    static void Click(string caption, int frames = 3) { GUIScript.Click(caption); Host.Run(frames); }
+
+    static void MouseAt(Vector3 world) { Input.HostMouse(Camera.main.WorldToScreenPoint(world)); Host.Run(2); }
+
+    static void ClickAt(Vector3 world) { MouseAt(world); Host.Press(new[] { KeyCode.Mouse0 }, 1); Host.Run(1); }
+
+    static GameObject[] Items(Component editor, string name)
+    {
+        return editor.GetComponentsInChildren<DatabaseObject>().Where(d => d.transform.parent == editor.transform && d.name == name).Select(d => d.gameObject).ToArray();
+    }
+
+    static void Near(Vector3 expected, Vector3 actual, float eps = 0.05f) { Assert.True(Vector3.Distance(expected, actual) < eps, expected + " != " + actual); }
+
+    [Fact]
+    public void M16_GardenEditorPlacesSelectsMovesRotatesReplacesDeletesAndClears()
+    {
+        Start();
+        GardenEditor ge = GardenEditor.GetInstance();
+        Click("Edit Mode-Garden");
+        Assert.False(MainControllerBehaviour.Get.FlatEditMode);
+        Click("GardenEditor");
+        Click("Vegetation", 5);
+        Click("401", 5);   // a thumbnail places one item
+        ClickAt(new Vector3(6f, 0f, 6f));
+        Click("401", 5);
+        ClickAt(new Vector3(8f, 0f, 6f));
+        Host.Run(3);
+        GameObject[] thujas = Items(ge, "thuja");
+        Assert.Equal(2, thujas.Length);
+        Near(new Vector3(6f, 0f, 6f), thujas[0].transform.position);
+        Assert.Equal(DatabaseObject.Category.OGROD_ROSLINY, thujas[0].GetComponent<DatabaseObject>().m_iCategory);
+
+        // A plant line: the start, then the end 3 m on; plants step by half their diagonal (0.71 m).
+        Click("GE Plant Line");
+        Click("404", 5);
+        ClickAt(new Vector3(6f, 0f, 2f));
+        ClickAt(new Vector3(9f, 0f, 2f));
+        Host.Run(2);
+        Assert.Equal(4, Items(ge, "boxwood").Length);
+
+        // A garden bench, then a path line of 4 slabs facing its end, and a single slab.
+        Click("Back");
+        Click("Garden Furnishings");
+        Click("402", 5);
+        ClickAt(new Vector3(10f, 0f, 4f));
+        Click("Back");
+        Click("Garden Floor");
+        Click("403", 5);
+        ClickAt(new Vector3(0f, 0f, 8f));
+        ClickAt(new Vector3(4f, 0f, 8f));
+        Click("GE Path Single");
+        Click("403", 5);
+        ClickAt(new Vector3(0f, 0f, 10f));
+        Host.Run(2);
+        GameObject[] slabs = Items(ge, "path_slab");
+        Assert.Equal(5, slabs.Length);
+        Assert.Equal(90f, slabs[1].transform.eulerAngles.y, 1);
+        Click("Back");
+        Assert.Equal(GardenEditor.Mode.Idle, ge.GetMode());
+
+        // Select the bench, turn it 15 degrees, drag it 2 m, replace it by a table, delete that.
+        GameObject bench = Items(ge, "garden_bench").Single();
+        ClickAt(new Vector3(10f, 0f, 4f));
+        Assert.Equal(1, ge.GetSelectionCount());
+        Click("m_Tex_RotateCW");
+        Assert.Equal(15f, bench.transform.eulerAngles.y, 1);
+        Host.Drag(Camera.main.WorldToScreenPoint(new Vector3(10f, 0f, 4f)), Camera.main.WorldToScreenPoint(new Vector3(10f, 0f, 6f)), 10);
+        Near(new Vector3(10f, 0f, 6f), bench.transform.position, 0.2f);
+        Click("GE Replace Selected");
+        Click("405", 5);
+        Assert.False(bench);
+        GameObject table = Items(ge, "garden_table").Single();
+        Near(new Vector3(10f, 0f, 6f), table.transform.position, 0.2f);
+        Assert.Equal(1, ge.GetSelectionCount());
+        Click("GE Delete Selected (1)", 2);
+        Assert.False(table);
+
+        // Clear the plants: the path stays; back in flat mode the garden is the custom one.
+        Click("GardenEditor");
+        Click("Vegetation");
+        Click("GE Clear Plants");
+        Click("GE Clear Plants Confirmed");
+        Assert.Empty(Items(ge, "thuja"));
+        Assert.Empty(Items(ge, "boxwood"));
+        Assert.Equal(5, Items(ge, "path_slab").Length);
+        Click("Edit Mode-Flat");
+        Assert.True(MainControllerBehaviour.Get.FlatEditMode);
+        Assert.False(MainControllerBehaviour.Get.GetActiveFlatScript().IsDefaultGardenEnabled);
+    }
+
+    // Imported models carry their mesh on a child: the pick, the drag and the delete act on the
+    // placed item (the editor's child with DatabaseObject), not on the mesh the ray hits.
+    [Fact]
+    public void GardenPickTakesThePlacedItemOfAModelWithItsMeshOnAChild()
+    {
+        Start();
+        DatabaseEntry entry = DatabaseManager.GetInstance().GetEntryByID("402");
+        entry.StartDownloading();
+        for (int i = 0; i < 100 && !entry.IsDownloaded(); i++) Engine.Step();
+        GameObject model = entry.GetPrefab();
+        foreach (Component c in model.GetComponents<Component>().Where(c => !(c is Transform)).ToArray()) Object.DestroyImmediate(c, true);
+        GameObject mesh = new GameObject("bench mesh");
+        mesh.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = "bench mesh", vertices = new[] { -Vector3.one * 0.5f, Vector3.one * 0.5f } };
+        mesh.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+        mesh.transform.SetParent(model.transform, false);
+
+        GardenEditor ge = GardenEditor.GetInstance();
+        Click("Edit Mode-Garden");
+        Click("GardenEditor");
+        Click("Garden Furnishings");
+        Click("402", 5);
+        ClickAt(new Vector3(10f, 0f, 4f));
+        Click("Back");
+        GameObject bench = Items(ge, "garden_bench").Single();
+        ClickAt(new Vector3(10f, 0f, 4f));
+        Assert.Equal(1, ge.GetSelectionCount());
+        Host.Drag(Camera.main.WorldToScreenPoint(new Vector3(10f, 0f, 4f)), Camera.main.WorldToScreenPoint(new Vector3(10f, 0f, 6f)), 10);
+        Near(new Vector3(10f, 0f, 6f), bench.transform.position, 0.2f);
+        Click("GE Delete Selected (1)", 2);
+        Assert.False(bench);
+        Assert.Empty(Items(ge, "garden_bench"));
+    }
+
+    // M15: the furnishings of menu version II (HomeFurnishings2); the camera stands at the main start
+    // point, (0, 1.6, 0) looking north, over the flat's floor (its top 0.1 high).
+    [Fact]
+    public void M15_FurnishingsPlaceSelectMoveRotateVariantReplaceDeleteAndClear()
+    {
+        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+        Texts.Reset();
+        Program.Start("main", "Pelsavik", GuiBehaviour.MenuVersion.II);
+        Host.Run(10);
+        Click("Houses A and B", 5);
+        Click("Choose language", 40);
+        for (int i = 0; i < 300 && !DatabaseManager.GetInstance().IsFullyLoaded(); i++) Engine.Step();
+        FurnishingsController fc = FurnishingsController.Get;
+        Click("Furnishing", 5);
+        Assert.Equal(5, fc.GetCategoriesCount());   // sofas, tables, chairs, beds, lighting
+        Click("Furnishing-Custom Category 2 (2)");
+        Click("102", 10);
+        ClickAt(new Vector3(0f, 0.1f, 3f));   // on the floor's top
+        Click("Furnishing-Custom Category 0 (1)");
+        Click("101", 10);
+        ClickAt(new Vector3(1f, 0.1f, 3f));
+        GameObject chair = Items(fc, "chair_oslo").Single();
+        Near(new Vector3(0f, 0.11f, 3f), chair.transform.position);
+        Near(new Vector3(1f, 0.11f, 3f), Items(fc, "sofa_oslo").Single().transform.position);
+
+        // Select, turn, drag 1 m north, take the second material variant (the bundle's MaterialVariants).
+        ClickAt(new Vector3(0f, 0.11f, 3f));
+        Assert.Equal(1, fc.GetSelectionCount());
+        Assert.Equal(3, fc.MaterialVariantsCount());
+        Click("m_Tex_RotateCW");
+        Assert.Equal(15f, chair.transform.eulerAngles.y, 1);
+        Host.Drag(Camera.main.WorldToScreenPoint(new Vector3(0f, 0.11f, 3f)), Camera.main.WorldToScreenPoint(new Vector3(0f, 0.11f, 4f)), 10);
+        Near(new Vector3(0f, 0.11f, 4f), chair.transform.position);
+        Input.HostMouse(new Vector3(1087.4f, 521.5f, 0f)); Host.Run(1);   // the second swatch
+        Host.Press(new[] { KeyCode.Mouse0 }, 1);
+        Assert.Equal("chair_oslo_walnut", chair.GetComponent<Renderer>().sharedMaterial.name);
+
+        // Replace by the Bergen chair (selected in its place), delete it; clear all takes the sofa.
+        Click("FC Replace Selected");
+        Click("106", 10);
+        Assert.False(chair);
+        GameObject bergen = Items(fc, "chair_bergen").Single();
+        Near(new Vector3(0f, 0.11f, 4f), bergen.transform.position);
+        Assert.Equal(1, fc.GetSelectionCount());
+        Click("FC Delete Selected (1)");
+        Assert.False(bergen);
+        Click("Furnishing-Clear");
+        Click("Furnishing-Clear Confirmed");
+        Assert.Empty(fc.GetComponentsInChildren<DatabaseObject>());
+    }
+}
+
+// M14 the flat editor (the Normal menu draws it), against the catalogue of the back ends in-process.
+[Collection("engine")]
+public class FlatEditorTests : System.IDisposable
+{
+    readonly BackEnd.BackEndServer server = new BackEnd.BackEndServer { Log = false };
+    readonly string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "flat-editor-tests-" + System.Guid.NewGuid().ToString("N"));
+
+    public FlatEditorTests()
+    {
+        server.Start(0, dir);
+        System.Environment.SetEnvironmentVariable("WWW_SERVER", server.BaseUrl);
+    }
+
+    public void Dispose()
+    {
+        System.Environment.SetEnvironmentVariable("WWW_SERVER", null);
+        server.Stop();
+        System.IO.Directory.Delete(dir, true);
+    }
+
+    static void Click(string caption, int frames = 3) { GUIScript.Click(caption); Host.Run(frames); }
+
+    // A release of the left button at a screen point (GUI buttons without a caption, the 3D view).
+    static void ClickAt(float x, float y, int frames = 3)
+    {
+        Input.HostMouse(new Vector3(x, y, 0f)); Host.Run(1);
+        Host.Press(new[] { KeyCode.Mouse0 }, 1); Host.Run(frames);
+    }
+
+    static void ClickOn(string path, int frames = 3)
+    {
+        Vector3 p = Host.ScreenPointOf(GameObject.Find(path));
+        ClickAt(p.x, p.y, frames);
+    }
+
+    // Holds the left button on a gizmo handle while the mouse moves right.
+    static void DragHandle(string handle, int frames)
+    {
+        Vector3 p = Host.ScreenPointOf(GameObject.Find("Flat Editor/Gizmo/" + handle));
+        Input.HostMouse(p); Host.Run(2);
+        Input.HostKey(KeyCode.Mouse0, true);
+        Input.HostAxis("Mouse X", 1f);
+        Host.Run(frames);
+        Input.HostAxis("Mouse X", 0f);
+        Input.HostKey(KeyCode.Mouse0, false);
+        Host.Run(2);
+    }
+
+    static FlatEditor Start()
+    {
+        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+        Texts.Reset();
+        Program.Start("main", "Normal");
+        Host.Run(10);
+        Click("Houses A and B", 5);
+        Click("Choose language", 40);
+        ClickAt(21f, 534f);                              // the editor's Furnishing icon
+        return FlatEditor.GetInstance();
+    }
+
+    [Fact]
+    public void M14_PlaceMoveRotateDeleteAProductPaintAWallAndLoadTheBlockBack()
+    {
+        FlatEditor fe = Start();
+        Assert.Equal(FlatEditor.Mode.FURNISHING, fe.m_iMode);
+        Click(Texts.Get("Cat_SOFY"));
+        Assert.Equal(1, fe.GetObjectListCount());
+        Assert.Equal("Oslo sofa", fe.GetObjectList(0).GetName());
+        ClickAt(300f, 386f, 5);                           // the product: downloaded, follows the mouse
+        Assert.NotNull(fe.m_ActiveObject);
+        ClickOn("House_78_A/house/Floor_Kitchen", 5);       // dropped on the kitchen floor; the next copy follows
+        GameObject sofa = GameObject.Find("Flat Editor").transform.Cast<Transform>().First(t => t.name == "sofa_oslo" && t.gameObject != fe.m_ActiveObject).gameObject;
+        Assert.True(Mathf.Abs(sofa.transform.position.y - 0.13f) < 0.02f, "on the floor: " + sofa.transform.position.y);
+        Click("FED Stop Placing Object");
+        Assert.Null(fe.m_ActiveObject);
+        ClickOn("House_78_A/house/Floor_Kitchen");          // select the placed sofa
+        Assert.Same(sofa, fe.m_Selected);
+
+        Vector3 at = sofa.transform.position;
+        DragHandle("Move_X", 10);
+        Assert.True(Mathf.Abs(sofa.transform.position.x - at.x) > 0.1f, "moved along x: " + sofa.transform.position);
+        Assert.Equal(at.z, sofa.transform.position.z, 3);
+        DragHandle("Rotate_Y", 40);
+        float y = sofa.transform.eulerAngles.y;
+        Assert.True(y > 1f && Mathf.Abs(y / 5f - Mathf.Round(y / 5f)) < 0.01f, "turned in 5 degree steps: " + y);
+
+        Wall wall = GameObject.Find("House_78_A/house/Wall_Kitchen").GetComponent<Wall>();
+        wall.SetSideColor(Wall.Side.RIGHT, Color.red);
+        string project = fe.GetProjectString();
+        Vector3 placed = sofa.transform.position;
+        Host.Press(new[] { KeyCode.Delete }, 1);
+        Host.Run(2);
+        Assert.Null(GameObject.Find("Flat Editor/sofa_oslo"));
+
+        // Paint: the catalogue's paint (found by the search) on the wall's side facing the camera.
+        ClickAt(26f, 720f - 623f);                        // tree sorting: producers first (the search spans every category)
+        Click("Szukaj...");
+        GUIScript.Type(0, "paint"); Host.Run(3);
+        ClickAt(300f, 386f, 5);
+        Assert.Equal(FlatEditor.Mode.WALLSIDE, fe.m_iMode);
+        ClickOn("House_78_A/house/Wall_Kitchen/Right");
+        Color painted = wall.GetSideColor(Wall.Side.RIGHT);
+        Assert.NotEqual(Color.red, painted);
+        Assert.Equal(wall.GetSideColor(Wall.Side.RIGHT), wall.transform.Find("Right").GetComponent<Renderer>().sharedMaterial.color);
+
+        // The project block as Online writes it (the garden's block after it): the sofa and the
+        // wall's colours come back; the garden's item stays out of the furniture.
+        Assert.Matches(@"DBO2 ""101"" [-\d. ]+ 0 ", project);
+        fe.LoadFromBuffer("Villa", " )Furnishings " + project + " (Furnishings  )GardenEditor DBO2 \"202\" 1 0 1 0 0 0 1 1 1 (GardenEditor ", true, GameObject.Find("House_78_A"));
+        Host.Run(5);
+        GameObject back = GameObject.Find("Flat Editor/sofa_oslo");
+        Assert.NotNull(back);
+        Assert.True((back.transform.position - placed).magnitude < 0.01f, "loaded at " + back.transform.position);
+        Assert.Equal(y, back.transform.eulerAngles.y, 1);
+        Assert.Null(GameObject.Find("Flat Editor/lamp_bergen"));
+        Assert.Equal(Color.red, wall.GetSideColor(Wall.Side.RIGHT));
+    }
+}

@@ -1,6 +1,6 @@
 // The main program's extra jobs (M18-M21), each run from the start as the example joins them:
 // the chat, the MegaGrab screenshot (uploaded to the back ends started in-process), the traffic
-// and the talking avatar (host option --extras).
+// and the talking avatar (host option --extras), the custom furniture creator (cabinet, barn).
 using System;
 using System.IO;
 using System.Linq;
@@ -149,5 +149,148 @@ public class ExtrasTests : IDisposable
         Input.HostMouse(Host.ScreenPointOf(GameObject.Find("Avatar")));
         Host.Press(new[] { KeyCode.Mouse0 }, 1);
         Host.Run(3);
+    }
+
+    /// <summary>A mouse click at a point measured from the screen's top left (IMGUI's space).</summary>
+    static void MouseClick(float x, float y, int frames = 2)
+    {
+        Input.HostMouse(new Vector3(x, Screen.height - y, 0f));
+        Host.Press(new[] { KeyCode.Mouse0 }, 1);
+        Host.Run(frames);
+    }
+
+    [Fact]
+    public void M20_CabinetIsHungSizedFinishedOpenedPricedAndSaved()
+    {
+        Start();
+        GameObject.Find("CustomFurnitureCreator").SendMessage("SetActive", true);
+        Host.Run(2);
+        MouseClick(300, 145);   // the first thumbnail: the base cabinet
+        Input.HostMouse(Host.ScreenPointOf(GameObject.Find("House_78_A/cabinet_anchor/cabinet_wall")));
+        Host.Press(new[] { KeyCode.Mouse0 }, 1);
+        Host.Run(2);
+        CustomFurniture cf = CustomFurnitureCreator.GetInstance().GetCurrent();
+        Assert.Equal(CustomFurnitureCreator.Mode.DIMENSIONS, CustomFurnitureCreator.GetInstance().m_iMode);
+        Assert.Equal(-4.68f + 0.28f + 0.085f, cf.transform.position.x, 3);   // off the wall by half its depth, in the room
+
+        Type(0, "120");
+        Host.Run(2);
+        Assert.Equal(1.2f, cf.GetDimensionByName("Width").GetValue(), 3);
+        Bounds side = cf.transform.Find("Body_Left").GetComponent<MeshFilter>().mesh.bounds;
+        Assert.Equal(1.2f, side.max.z, 3);   // the Width link dragged the far side's vertices (tool space: z)
+
+        Click("Front material"); MouseClick(505, 145);
+        Click("Body material"); MouseClick(505, 145);
+        Click("Handles"); MouseClick(300, 145);
+        Click("Open doors", 20);
+        Assert.Equal("front_oak", cf.transform.Find("Door_Left/Door_Left_Panel/Door_Left_Mesh").GetComponent<Renderer>().sharedMaterial.name);
+        Assert.Equal("body_oak", cf.transform.Find("Body_Top").GetComponent<Renderer>().sharedMaterial.name);
+        Assert.NotNull(cf.transform.Find("Door_Left/Door_Left_Panel/Handle_Dummy/Handle_Bar(Clone)"));
+        Assert.Equal(FurnitureDoor.OpenPhase.OPEN, cf.GetComponentInChildren<FurnitureDoor>().m_iOpenPhase);
+        Vector3 edge = cf.transform.Find("Door_Left").localRotation * Vector3.right;
+        Assert.Equal(90f, Vector3.Angle(edge, Quaternion.Euler(new Vector3(270f, 0f, 0f)) * Vector3.right), 1);   // swung a quarter turn
+
+        Click("Show parts");
+        string drawn = Drawn();
+        Assert.Contains("Front 1 pcs.  120cm x 80cm  material: front_oak", drawn);
+        Assert.Contains("Body 2 pcs.  120cm x 56cm  material: body_oak", drawn);
+        Assert.Contains("Label \"4$\"", drawn);   // 2*.8*.56 + 2*1.2*.56 + 2*1.2*.8 m2 at 1$
+
+        Click("Save");
+        Assert.Same(GameObject.Find("Flat Editor").transform, cf.transform.parent);
+        Assert.False(CustomFurnitureCreator.GetInstance().enabled);   // the scene closes the creator
+        Assert.Equal("Code,Width,Height,Depth,Qty\n\"B60\",120,80,56,\"1\"\n", CustomFurnitureCreator.GetInstance().GetCSVString());
+    }
+
+    [Fact]
+    public void M20_BarnIsExportedToObjAndUploaded()
+    {
+        var server = new BackEndServer { Log = false };
+        string dir = Path.Combine(Path.GetTempPath(), "extras-tests-" + Guid.NewGuid().ToString("N"));
+        server.Start(0, dir);
+        Environment.SetEnvironmentVariable("WWW_SERVER", server.BaseUrl);
+        try
+        {
+            Start("Pelsavik", "barn");
+            GameObject.Find("CustomFurnitureCreator").SendMessage("SetActive", true);
+            Host.Run(2);
+            MouseClick(300, 145);
+            Type(1, "250");
+            Host.Run(2);
+            Click("Export to OBJ", 5);
+            string[] files = Directory.GetFiles(Path.Combine(dir, "files", "meble", "upload"), "*.obj");
+            Assert.Single(files);
+            string[] walls = File.ReadAllText(files[0]).Split("g Roof")[0].Split('\n');
+            Assert.Contains(walls, l => l.StartsWith("v ") && Math.Abs(float.Parse(l.Split(' ')[2], System.Globalization.CultureInfo.InvariantCulture) - 2.4f) < 1e-3f);   // 2.2 m walls raised with the height
+            string page = Printed(() => Click("Download now"));
+            Assert.Contains("[page] DownloadScreenshot(http://www.homeplanner.example/meble/upload/" + Path.GetFileName(files[0]) + ")", page);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("WWW_SERVER", null);
+            server.Stop();
+            Directory.Delete(dir, true);
+        }
+    }
+
+    [Fact]
+    public void M18_ThumbnailMakerPhotographsEachRootObjectAlone()
+    {
+        Texts.Reset();
+        MainExtras.Options.Clear();
+        MainExtras.Options.Add("thumbnails");
+        string dir = Path.Combine(Application.dataPath, "Thumbnails");
+        string[] names = { "Floor_Oak", "Armchair", "Lamp" };
+        foreach (string n in names) File.Delete(Path.Combine(dir, n + ".png"));
+        try
+        {
+            Example.Program.Start("main");
+            Host.Run(2);
+            Assert.False(GameObject.Find("Thumbnail Maker") == null);
+            Assert.True(GameObject.Find("Armchair") == null);   // hidden while the floor is taken
+            Host.Run(50);
+            foreach (string n in names) Assert.True(File.Exists(Path.Combine(dir, n + ".png")), n);
+            Assert.False(GameObject.Find("Armchair") == null);   // all shown again
+        }
+        finally
+        {
+            foreach (string n in names) File.Delete(Path.Combine(dir, n + ".png"));
+        }
+    }
+
+    [Fact]
+    public void M18_FlatLightmapperBakesTheWallsAndFloors()
+    {
+        Start("Pelsavik", "lightmapper");
+        Host.Press(new[] { KeyCode.L }, 1);
+        Host.Run(12);
+        Assert.False(GameObject.Find("Directional Light").GetComponent<Light>().enabled);   // the sun is in the bake now
+        Transform wall = GameObject.Find("House_78_A/house/Wall_Kitchen").transform;
+        foreach (string side in new[] { "Left", "Right", "Top" })
+            Assert.NotNull(wall.Find(side).GetComponent<Renderer>().material.GetTexture("_Illum"));
+        Texture2D top = (Texture2D)wall.Find("Top").GetComponent<Renderer>().material.GetTexture("_Illum");
+        Assert.Equal(32, top.width);   // 64 px per 2.7 m of the wall's scale, a power of two
+        Assert.NotNull(GameObject.Find("House_78_A/house/Floor_Kitchen/surface").GetComponent<Renderer>().material.GetTexture("_Illum"));
+    }
+
+    [Fact]
+    public void M21_PerformanceTesterHotKeysAndFpsCounter()
+    {
+        Start("Pelsavik", "tester");
+        GameObject root = GameObject.Find("House_78_A");
+        Renderer sofa = root.transform.Find("house/furniture/sofa").GetComponent<Renderer>();
+        foreach (KeyCode k in new[] { KeyCode.F1, KeyCode.F2, KeyCode.F3, KeyCode.F4, KeyCode.F5, KeyCode.F6 })
+            Host.Press(new[] { k }, 1);
+        Assert.Equal("Diffuse", sofa.material.shader.name);
+        Assert.True(GameObject.Find("GUI").GetComponent<GuiBehaviour>().hideGUI);
+        foreach (string part in new[] { "surroundings", "house/furniture", "garden" })
+            Assert.False(root.transform.Find(part).gameObject.activeSelf, part);
+        Assert.All(root.GetComponentsInChildren<Transform>(true).Where(t => t.name == "mirror"), t => Assert.False(t.gameObject.activeSelf));
+        Host.Press(new[] { KeyCode.F4 }, 1);   // the furnishings come back (the cached reference)
+        Assert.True(root.transform.Find("house/furniture").gameObject.activeSelf);
+
+        Host.Press(new[] { KeyCode.RightShift, KeyCode.RightAlt, KeyCode.F }, 1);
+        Host.Run(20);
+        Assert.Contains("Label \"FPS - 30.00\"", Drawn());
     }
 }

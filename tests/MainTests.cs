@@ -1,4 +1,6 @@
 // The main program's jobs, run from the start through the GUI as the example joins the classes.
+using System;
+using System.IO;
 using System.Linq;
 using Example;
 using UnityEngine;
@@ -143,5 +145,90 @@ public class MainTests
         Assert.Equal(-1f, FlatDB.GetFlat(0, 0).transform.localScale.x);
         Click("Mirror On-Tooltip");
         Assert.Equal(1f, FlatDB.GetFlat(0, 0).transform.localScale.x);
+    }
+
+    [Fact]
+    public void M5_ColorPickerDyesWithThePickedHue()
+    {
+        Start();
+        Click("Edit List"); Click("Edit List-Outdoor"); Click("Outside"); Click("Facade", 30);
+        Mouse(1172.4f, 413.8f);                           // the palette's top right corner: the pure hue
+        Mouse(1172.4f, 413.8f, true, 3);
+        FlatElementInfo facade = Find("House_78_A/house/facade").GetComponent<FlatElementInfo>();
+        Assert.Equal(-1, facade.activeDyeOption);          // a custom colour
+        Color c = facade.GetActiveDyeCustomColor();
+        Assert.True(c.r > 0.99f && c.g == 0f && c.b == 0f, c.ToString());
+    }
+
+    /// <summary>What the code printed while running the action.</summary>
+    static string Printed(Action run)
+    {
+        TextWriter was = Console.Out;
+        var w = new StringWriter();
+        Console.SetOut(w);
+        try { run(); } finally { Console.SetOut(was); }
+        return w.ToString();
+    }
+
+    /// <summary>The controls drawn in a frame (the host's GUI trace).</summary>
+    static string Drawn()
+    {
+        GUIScript.Trace = true;
+        try { return Printed(() => Host.Run(1)); } finally { GUIScript.Trace = false; }
+    }
+
+    [Fact]
+    public void M6_SummaryListsTheChoicesAndGoesToThePage()
+    {
+        Start("Sylevik");
+        Click("Facade", 30);
+        Mouse(990f, 533f, true, 3);                       // Brick
+        Click("Summary");
+        string summary = Drawn();
+        Assert.Contains("Label \"Facade\"", summary);
+        Assert.Contains("Label \"Brick\"", summary);
+        Assert.Contains("Label \"462.000 PLN\"", summary);
+        Click("Summary back", 40);
+        string page = Printed(() => Click("Send Project"));
+        Assert.Contains("[page] SendConfStart(<table", page);
+        Assert.Contains(">Brick<", page);
+    }
+
+    [Fact]
+    public void M8_CustomDaytimeAndNorthTurnTheSun()
+    {
+        Start();
+        Click("Edit Mode-Garden"); Click("Daytimes");
+        Mouse(1206.3f, 594f); Mouse(1206.3f, 594f, true); // 15:00 on the daytime bar
+        Click("HS Orientation E");
+        Assert.InRange(DaytimeController.Get.Daytime, 14.99f, 15.01f);
+        Assert.Equal(-90f, DaytimeController.Get.NorthAngle);
+        Near(new Vector3(0f, 270f, 0f), Find("Daytime Controller/Wind Rose").transform.eulerAngles);
+        Vector3 sun = Find("Directional Light").transform.eulerAngles;
+        Assert.InRange(sun.x, 37.45f, 37.55f);            // 37.5 degrees high at 15:00
+        Assert.InRange(sun.y, 312.45f, 312.55f);          // 42.5 degrees round from north (270)
+    }
+
+    [Fact]
+    public void M10_SketchesVisualsAndWalkMap()
+    {
+        Start("Sylevik");
+        Click("Facade", 30);
+        Click("Edit Option sketches", 5);
+        Mouse(57f, 646f); Mouse(57f, 646f, true, 5);      // the ground floor's icon opens its window
+        Assert.Contains("Texture \"\" (212.5, 59.3, 800, 600)", Drawn());
+        Click("ocIcons[4]", 2); Click("ocIcons[4]", 2);   // zoom in twice
+        Host.Drag(new Vector3(640f, 360f, 0f), new Vector3(540f, 300f, 0f), 5);
+        Assert.Contains("Texture \"\" (32.5, 59.3, 960, 720)", Drawn());
+        Click("mainMenuIcons[8]"); Click("Next", 5);      // the two combined
+        string combined = Drawn();
+        Assert.Contains("Label \"Ground floor plan\"", combined);
+        Assert.Contains("Label \"First floor plan\"", combined);
+        Click("Sketches exit", 40);
+        Click("Floor", 30);
+        Assert.Equal(1, MainCameraBehaviour.Get.GetViewModeNr());   // on foot
+        string walk = Drawn();
+        Assert.Contains("Label \"\" (226.4, 160, 644, 364)", walk);    // the floor's visual
+        Assert.Contains("Label \"\" (5.1, 469.9, 199.7, 199.7)", walk); // the walk map
     }
 }

@@ -504,6 +504,8 @@ namespace UnityEngine
 
         /// <summary>Set when Application.Quit is called; the host clears it to start a new run.</summary>
         public static bool QuitRequested { get; set; }
+        /// <summary>A new player run in the same process (tests): input released, the screen at its start size, no quit pending.</summary>
+        public static void NewRun() { Input.Reset(); Screen.Reset(); QuitRequested = false; }
         /// <summary>The frame number, counted from 0.</summary>
         public static int Frame { get; private set; }
 
@@ -1020,6 +1022,7 @@ namespace UnityEngine
         public static bool fullScreen { get; set; }
         public static Resolution currentResolution { get { return new Resolution { width = 1920, height = 1080, refreshRate = 60 }; } }
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+        internal static void Reset() { SetResolution(1280, 720, false); }
     }
 
     public static class Cursor { public static bool visible { get; set; } = true; }
@@ -1096,6 +1099,7 @@ namespace UnityEngine
         public static void HostMouse(Vector3 position) { mousePosition = position; }
         public static void HostAxis(string axis, float value) { s_Axes[axis] = value; }
         internal static void EndFrame() { s_Down.Clear(); s_Up.Clear(); }
+        internal static void Reset() { s_Held.Clear(); EndFrame(); s_Axes.Clear(); mousePosition = Vector3.zero; }
 
         public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }

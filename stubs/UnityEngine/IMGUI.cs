@@ -57,7 +57,12 @@ namespace UnityEngine
         public static float HorizontalScrollbar(Rect position, float value, float size, float leftValue, float rightValue)
         {
             IMGUIHost.Control("HorizontalScrollbar", position, new GUIContent(value.ToString(System.Globalization.CultureInfo.InvariantCulture)), false);
-            return value;
+            // A press on the bar centres the thumb under the mouse (Unity without page scrolling).
+            if (Event.current.type != EventType.MouseDown || !position.Contains(Event.current.mousePosition)) return value;
+            Event.current.Use();
+            changed = true;
+            float v = leftValue + (Event.current.mousePosition.x - position.x) / position.width * (rightValue - leftValue) - size / 2f;
+            return Mathf.Clamp(v, Math.Min(leftValue, rightValue - size), Math.Max(leftValue, rightValue - size));
         }
 
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode = ScaleMode.StretchToFill, bool alphaBlend = true)

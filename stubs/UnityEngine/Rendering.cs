@@ -195,8 +195,9 @@ namespace UnityEngine
         public Color GetPixel(int x, int y)
         {
             if (m_Pixels == null) return Color.white;
-            x = Math.Min(Math.Max(x, 0), m_Width - 1);
-            y = Math.Min(Math.Max(y, 0), m_Height - 1);
+            // Out-of-range coordinates repeat, as Unity's default wrap mode (Repeat) has them.
+            x = (x % m_Width + m_Width) % m_Width;
+            y = (y % m_Height + m_Height) % m_Height;
             return m_Pixels[y * m_Width + x];
         }
         public void SetPixel(int x, int y, Color color)
@@ -546,10 +547,12 @@ namespace UnityEngine
 
     // A stand-in bundle: LoadAsset gives a blank placeholder of the asked type named after the asset
     // (made once per name and type). When the bundle's data is a text manifest ("name" or "name|Type"
-    // a line), Contains answers from it and untyped loads take the type given there.
+    // a line), Contains answers from it and untyped loads take the type given there. A prefab's own
+    // scripts follow as "|Script field=asset,asset …" (the named assets are this bundle's).
     public class AssetBundle : Object
     {
         readonly Dictionary<string, string> m_Names;
+        readonly Dictionary<string, string[]> m_Scripts = new Dictionary<string, string[]>();
         readonly Dictionary<(string, Type), Object> m_Loaded = new Dictionary<(string, Type), Object>();
         bool m_Unloaded;
 
@@ -562,9 +565,9 @@ namespace UnityEngine
             {
                 string l = line.Trim().TrimStart('\uFEFF');
                 if (l.Length == 0 || l.StartsWith("#")) continue;
-                int bar = l.LastIndexOf('|');
-                if (bar < 0) m_Names[l] = "";
-                else m_Names[l.Substring(0, bar).Trim()] = l.Substring(bar + 1).Trim();
+                string[] parts = l.Split('|');
+                m_Names[parts[0].Trim()] = parts.Length > 1 ? parts[1].Trim() : "";
+                if (parts.Length > 2) m_Scripts[parts[0].Trim()] = parts.Skip(2).ToArray();
             }
         }
 
@@ -577,8 +580,30 @@ namespace UnityEngine
             if (name == null) return null;
             if (type == null || type == typeof(Object)) type = GuessType(name);
             if (!m_Loaded.TryGetValue((name, type), out Object asset) || asset == null)
+            {
                 m_Loaded[(name, type)] = asset = Placeholder(name, type);
+                if (asset is GameObject go && m_Scripts.TryGetValue(name, out string[] scripts)) AddScripts(go, scripts);
+            }
             return asset;
+        }
+
+        void AddScripts(GameObject go, string[] scripts)
+        {
+            foreach (string script in scripts)
+            {
+                string[] w = script.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                Type t = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(w[0])).First(k => k != null);
+                Component c = go.AddComponent(t);
+                foreach (string fv in w.Skip(1))
+                {
+                    System.Reflection.FieldInfo f = t.GetField(fv.Substring(0, fv.IndexOf('=')));
+                    Type et = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+                    object[] v = fv.Substring(fv.IndexOf('=') + 1).Split(',').Select(n => typeof(Object).IsAssignableFrom(et) ? LoadAsset(n, et) : Convert.ChangeType(n, et, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                    Array a = Array.CreateInstance(et, v.Length);
+                    Array.Copy(v, a, v.Length);
+                    f.SetValue(c, f.FieldType.IsArray ? a : v[0]);
+                }
+            }
         }
         public AssetBundleRequest LoadAssetAsync(string name, Type type)
         {
