@@ -5,6 +5,11 @@
 //   barn     the custom furniture creator makes barns (its inspector's object mode)
 //   lightmapper  the flat lightmapper tool (keys I, L)   thumbnails  the thumbnail tool scene instead of scene 0
 //   tester   the performance tester's hot-keys (F1-F6) in each flat and the FPS counter (RightShift+RightAlt+F)
+//   alledor, weldara (with Sysatra's schemes), fennotix, zennetra, torronix, michalowice, embedded  the client
+//            overlays in flat A (these scenes have no flat editor)
+//   triggers the hall's room trigger, the FOV values and the front door   sounds  ambient sounds and the audio panel
+//   temperature  the temperature zone by the entrance (with Zennetra's overlay)
+//   items    the items test room in flat A (shown in the walk view): place, select, turn, move and delete items
 using System.Collections.Generic;
 using UnityEngine;
 using static Example.MainScene;
@@ -28,11 +33,15 @@ namespace Example
             if (Options.Contains("lightmapper")) new GameObject("Flat Lightmapper").AddComponent<FlatLightmapper>();
             if (Options.Contains("tester")) new GameObject("FPS").AddComponent<MyFPS>().textStyle.fontSize = 12;
             // The client scenes with these overlays have no flat editor (their menus draw only without one).
+            if (Options.Contains("temperature")) Options.Add("zennetra");   // the temperature image hides Zennetra's overlay
+            if (Options.Contains("sounds")) AmbientSounds();
+            if (Options.Contains("triggers")) { MainCameraBehaviour mcam = cam.GetComponent<MainCameraBehaviour>(); mcam.indoorFOV = 90; mcam.outdoorFOV = 60; }
+            if (Options.Contains("torronix")) GameObject.Find("Main Controller").GetComponent<MainControllerBehaviour>().startingViewMode = MainControllerBehaviour.StartingViewMode.Anim;   // its panel guides the tour
             if (Options.Contains("weldara")) cam.GetComponent<MainCameraBehaviour>().loopAnimation = false;   // its tour ends in the walk view
             if (Options.Overlaps(WithoutFlatEditor)) Object.DestroyImmediate(GameObject.Find("Flat Editor"));
         }
 
-        static readonly string[] WithoutFlatEditor = { "alledor", "weldara", "fennotix", "zennetra", "torronix", "michalowice", "embedded" };
+        static readonly string[] WithoutFlatEditor = { "alledor", "weldara", "fennotix", "zennetra", "torronix", "michalowice", "embedded", "temperature" };
 
         /// <summary>The thumbnail tool's scene (`--extras thumbnails`, built instead of scene 0): the
         /// maker with its camera and the objects to photograph, one per root; the pictures go to
@@ -55,6 +64,35 @@ namespace Example
         {
             if (Options.Contains("traffic")) Waypoints(root.transform.Find("car_paths").gameObject);
             if (root.name == "House_78_A") Overlays(root);
+            if (Options.Contains("items") && root.name == "House_78_A") ItemsTestRoom(root);
+            if (Options.Contains("triggers")) TriggersAndDoor(root);
+            if (Options.Contains("temperature") && root.name == "House_78_A")
+            {
+                // The zone by the entrance: in the walk view its box offers the wall's temperatures
+                // (the house walls swapped for the temperature wall) and the full-screen images.
+                GameObject zone = Child("temperature zone", root);
+                zone.transform.localPosition = new Vector3(0f, 1f, -3f);
+                zone.transform.localScale = new Vector3(3f, 2f, 3f);
+                zone.AddComponent<BoxCollider>().isTrigger = true;
+                TemperatureDistributionBehaviour td = zone.AddComponent<TemperatureDistributionBehaviour>();
+                td.houseWalls = new[] { root.transform.Find("house/walls").gameObject };
+                td.tempWall = Cube("temperature wall", root, new Vector3(-4.8f, 1.5f, 0f), new Vector3(0.2f, 3f, 9.6f), 0, false);
+                TemperatureDistributionImageBehaviour ti = zone.AddComponent<TemperatureDistributionImageBehaviour>();
+                ti.tempImage = new Texture2D(4, 2) { name = "temperature_image" };
+                ti.valuationImage = new Texture2D(4, 2) { name = "valuation_image" };
+                ti.exitIcon = new Texture2D(2, 2) { name = "icon_exit" };
+                ti.transparentLabel = new Texture2D(2, 2) { name = "transparent_logo" };
+                ti.scrPECB = root.transform.Find("zennetra").GetComponent<ZennetraExtraContentBehaviour>();
+            }
+            if (Options.Contains("sounds"))
+            {
+                // The audio panel (bottom right): its own music, paused and played again.
+                GameObject panel = Child("audio panel", root);
+                AudioSource music = panel.AddComponent<AudioSource>();
+                music.clip = new AudioClip { name = "panel_music" };
+                music.loop = true;
+                panel.AddComponent<AudioPanelBehaviour>();
+            }
             // The wall the custom cabinets hang on: the anchor runs along its forward, its length the z scale.
             GameObject anchor = Child("cabinet_anchor", root);
             anchor.transform.localPosition = new Vector3(-4.68f, 0f, -4.8f);
@@ -72,6 +110,78 @@ namespace Example
                 root.transform.Find("house/furniture/sofa").GetComponent<Renderer>().sharedMaterial.shader = Shader.Find("Bumped Diffuse");
                 for (int i = 0; i < 2; i++) Cube("mirror", root, new Vector3(-4.6f, 1.5f, i * 2f), new Vector3(0.02f, 1f, 0.6f), 0, false);
             }
+        }
+
+        // ---- ambient sounds (`--extras sounds`): the ground's loop fades out with the camera's height, the
+        // sky's in; the controller plays them once the flat is shown, the bottom bar's sound button stops
+        // and plays them (the listener's volume) ----
+        static void AmbientSounds()
+        {
+            GameObject go = new GameObject("Ambient Sounds");
+            go.SetActive(false);   // Awake wants the sources set
+            AmbientSounds a = go.AddComponent<AmbientSounds>();
+            a.ground.ambient = Child("ground", go).AddComponent<AudioSource>();
+            a.ground.ambient.clip = new AudioClip { name = "birds" };
+            a.ground.range = 10f;
+            a.sky.ambient = Child("sky", go).AddComponent<AudioSource>();
+            a.sky.ambient.clip = new AudioClip { name = "wind" };
+            a.sky.centrum = 20f;
+            a.ground.ambient.loop = a.sky.ambient.loop = true;
+            go.SetActive(true);
+        }
+
+        // ---- the items test room (`--extras items`, flat A): shown in the walk view, ahead and left of the
+        // start position (the kitchen is on the right); the icons place a table on the floor (or on an item) and a picture on the wall ----
+        static void ItemsTestRoom(GameObject root)
+        {
+            GameObject room = Child("items test room", root);
+            Cube("room floor", room, new Vector3(-1.6f, 0.12f, -0.5f), new Vector3(3f, 0.02f, 3.6f), 0, true).tag = "Floor";
+            Cube("room wall", room, new Vector3(-1.6f, 1.25f, 1.35f), new Vector3(3f, 2.3f, 0.1f), 0, true).tag = "Wall";
+            Cube("room wall left", room, new Vector3(-3.15f, 1.25f, -0.5f), new Vector3(0.1f, 2.3f, 3.6f), 0, true).tag = "Wall";
+            ItemsControllerBehaviour ic = Child("Items Controller", root).AddComponent<ItemsControllerBehaviour>();
+            ic.items = new[] { Item("Table", ItemBehaviour.Orientation.Vertical, new Vector3(0f, 0.385f, 0f), new Vector3(0.8f, 0.75f, 0.8f)),
+                               Item("Picture", ItemBehaviour.Orientation.Horizontal, new Vector3(0f, 0f, 0.02f), new Vector3(0.6f, 0.4f, 0.02f)) };
+            ic.itemsIcons = new Texture[] { new Texture2D(2, 2) { name = "item_table" }, new Texture2D(2, 2) { name = "item_picture" } };
+            ic.testRoom = room;
+            ic.gameObject.AddComponent<ItemsTestRoomReadout>();
+        }
+
+        /// <summary>An item prefab: the root with ItemBehaviour, its body a trigger (kinematic body, tag "Item")
+        /// just off the root's base (the floor or wall it is put on).</summary>
+        static GameObject Item(string name, ItemBehaviour.Orientation orientation, Vector3 bodyAt, Vector3 size)
+        {
+            GameObject item = new GameObject(name);
+            item.SetActive(false);
+            item.AddComponent<ItemBehaviour>().orientation = orientation;
+            GameObject body = Cube("body", item, bodyAt, size, 0, true);
+            body.tag = "Item";
+            body.GetComponent<BoxCollider>().isTrigger = true;
+            body.AddComponent<Rigidbody>().isKinematic = true;
+            body.AddComponent<ItemBodyBehaviour>();
+            return Prefab(item);
+        }
+
+        // ---- triggers and the front door (`--extras triggers`): the entrance's FOV trigger (MainFlats) swaps
+        // the walk view's indoor and outdoor FOV; the hall's room trigger picks the walk map of the side left
+        // on (1 the front, 2 the back); the front door opens as the camera comes near ----
+        static void TriggersAndDoor(GameObject root)
+        {
+            GameObject hall = Child("trigger hall", root.transform.Find("triggers").gameObject);
+            hall.transform.localPosition = new Vector3(0f, 1f, -1.5f);
+            hall.transform.localScale = new Vector3(9.6f, 2f, 0.5f);
+            hall.AddComponent<BoxCollider>().isTrigger = true;
+            TriggerBehaviour tb = hall.AddComponent<TriggerBehaviour>();
+            tb.triggerType = TriggerBehaviour.TriggerType.RoomChanger;
+            tb.pZroomID = 2;
+            tb.mZroomID = 1;
+            GameObject door = Child("front door", root);
+            door.transform.localPosition = new Vector3(-0.5f, 0f, -5f);
+            Cube("door leaf", door, new Vector3(0.5f, 1f, 0f), new Vector3(1f, 2f, 0.05f), 0, false);
+            ExternalDoorBehaviour edb = door.AddComponent<ExternalDoorBehaviour>();
+            edb.doorStatus = ExternalDoorBehaviour.DoorStatus.Closed;
+            edb.openDoorAngle = 90f;
+            edb.openCloseTime = 1f;
+            edb.openCloseDistance = 2.5f;
         }
 
         // ---- the client overlays (`--extras alledor|weldara|fennotix|zennetra|torronix|michalowice|embedded`), in flat A ----
@@ -112,6 +222,7 @@ namespace Example
                 ZennetraExtraContentBehaviour z = Child("zennetra", root).AddComponent<ZennetraExtraContentBehaviour>();
                 z.audioSource = z.gameObject.AddComponent<AudioSource>();
                 z.audioSource.clip = new AudioClip { name = "zennetra_music" };
+                z.audioSource.loop = true;
                 z.arrows = new[] { Cube("size arrow x", root, new Vector3(0f, 0.1f, -6f), new Vector3(10f, 0.05f, 0.05f), 0, false), Cube("size arrow z", root, new Vector3(6f, 0.1f, 0f), new Vector3(0.05f, 0.05f, 10f), 0, false) };
                 z.iconOn = new Texture2D(2, 2) { name = "icon_on" };
                 z.iconOff = new Texture2D(2, 2) { name = "icon_off" };
@@ -381,6 +492,21 @@ namespace Example
             cf.m_iCategory = CustomFurniture.Category.BARN;
             cf.m_Left = cf.m_Right = cf.m_Top = cf.m_Bottom = root.transform;
             return Prefab(root);
+        }
+    }
+
+    /// <summary>The items test room's readout for the script's `print`: each placed item's position,
+    /// turn and colour (white, green selected, red overlapping).</summary>
+    public class ItemsTestRoomReadout : MonoBehaviour
+    {
+        public string[] items = new string[0];
+
+        void LateUpdate()
+        {
+            var list = new List<string>();
+            foreach (ItemBehaviour ib in GetComponentsInChildren<ItemBehaviour>())
+                list.Add(ib.name + " at " + ib.transform.position + " turned " + ib.transform.eulerAngles + " " + ib.GetComponentInChildren<Renderer>().sharedMaterial.color);
+            items = list.ToArray();
         }
     }
 

@@ -141,8 +141,11 @@ namespace Example
             dc.skyboxes = new[] { Mat("Sky_Day"), Mat("Sky_Evening") };
 
             new GameObject("Cars Controller").AddComponent<CarsController>().cars = new GameObject[0];
-            GameObject furn = new GameObject("Furnishings Controller");
-            Art(furn.AddComponent<FurnishingsController>());
+            // One furnishing system a scene: the Pelsavik top menu's versions II and III place with the
+            // furnishings controller (HomeFurnishings2); the others furnish with the flat editor (the
+            // code prefers the controller to load, clear and mirror, and the two write unlike records).
+            if (g.menuType == GuiBehaviour.MenuType.Pelsavik && MenuVersion != GuiBehaviour.MenuVersion.I)
+                Art(new GameObject("Furnishings Controller").AddComponent<FurnishingsController>());
             GameObject garden = new GameObject("Garden Editor");
             Art(garden.AddComponent<GardenEditor>());
 
@@ -158,7 +161,7 @@ namespace Example
             starts.AddComponent<StartPointsController>();
 
             Art(Cube("Blueprint", null, new Vector3(0f, 0.01f, 0f), new Vector3(10f, 0.01f, 10f), 2, false).AddComponent<Blueprint>());
-            Art(Cube("Graphic Background", null, new Vector3(0f, 0f, -30f), new Vector3(40f, 20f, 0.01f), 2, false).AddComponent<GraphicBackground>());
+            Art(Cube("GraphicBackground", null, new Vector3(0f, 0f, -30f), new Vector3(40f, 20f, 0.01f), 2, false).AddComponent<GraphicBackground>());
             GameObject rooms = new GameObject("Rooms Sizes");
             Child("room label", rooms).AddComponent<TextMesh>().text = "12.5 m2";
             rooms.AddComponent<RoomsSizesController>();

@@ -4866,7 +4866,10 @@ public class MainControllerBehaviour : MonoBehaviour
                         int pointsCount = tp.GetInt();
 
                         // Gates and the outline are cleared before the saved points are added, so
-                        // the loaded fence replaces the current one instead of extending it.
+                        // the loaded fence replaces the current one instead of extending it. The
+                        // fence parent is active while the fence is built and handed to the flat,
+                        // as when leaving garden mode (flat edit mode keeps it inactive).
+                        scr_AG.SetFenceParentActive(true);
                         scr_AG.RemoveAllGates();
                         scr_AG.ClearOutline();
 
@@ -4882,6 +4885,7 @@ public class MainControllerBehaviour : MonoBehaviour
                         scr_AG.Refresh();
                         scr_AG.FenceLoadedFromDB();
                         scr_FI.SetCustomFence(scr_AG.GetFencePosts(), scr_AG.GetFenceBasis(), scr_AG.GetGates());
+                        scr_AG.SetFenceParentActive(false);
                     } else if(tp.IsToken("default"))
                     {
                         if(scr_FI.IsDefaultFenceEnabled == false)

@@ -88,6 +88,54 @@ public class EditorTests
         Assert.Equal(20f, g.GetGizmoWidth());
         Assert.Equal(15f, g.GetGizmoHeigth());
     }
+
+    // M17: the blueprint underlay under the area gizmo and the elevation view's background, each
+    // uploaded through the page (its answer comes to OnImageUploaded), scaled, moved, turned, cleared.
+    [Fact]
+    public void M17_BlueprintUnderlayAndElevationBackground()
+    {
+        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+        Texts.Reset();
+        Program.Start("main", "Pelsavik", GuiBehaviour.MenuVersion.II);
+        Host.Run(10);
+        Click("Houses A and B", 5);
+        Click("Choose language", 40);
+        Click("Edit Mode-Garden");
+        Click("Home Location", 60);
+        Blueprint bp = Blueprint.Get;
+        Click("Blueprint Load");
+        bp.SendMessage("OnImageUploaded", "Images/main_visual_garden.png");
+        Host.Run(2);
+        Assert.True(bp.IsBlueprontVisible());
+        Assert.Equal(15f * 640f / 360f, bp.GetBlueprintScale().x, 3);   // the 640 x 360 image, 15 m high
+        GUIScript.Type(0, "20"); Host.Run(2);
+        Assert.Equal(20f, bp.GetBlueprintScale().x, 3);
+        Assert.Equal(11.25f, bp.GetBlueprintScale().y, 3);
+        Click("moveUp");
+        Click("rotateLeft");
+        Assert.Equal(0.2f, bp.transform.localPosition.z, 3);
+        Assert.Equal(359.5f, bp.transform.localEulerAngles.y, 2);
+        Click("Blueprint Clear");
+        Click("Area Gizmo reset yes");
+        Assert.False(bp.IsBlueprintReady());
+        Assert.False(bp.GetComponent<Renderer>().enabled);
+        Assert.Equal(Vector3.one, bp.transform.localScale);
+
+        GraphicBackground bg = GraphicBackground.Get;
+        Click("Elevation Camera", 30);
+        Click("Elevation Background Load");
+        bg.SendMessage("OnImageUploaded", "Images/main_visual_front.png");
+        Host.Run(2);
+        Assert.True(bg.IsBackgroundVisible());
+        Assert.Equal(40f, bg.transform.localScale.x, 3);
+        Vector3 at = bg.transform.position;
+        Click("moveUp");
+        Assert.True(bg.transform.position.y > at.y, "moved up: " + bg.transform.position);
+        Click("Elevation Background Clear");
+        Click("Area Gizmo reset yes");
+        Assert.False(bg.IsBackgroundVisible());
+        Assert.False(bg.GetComponent<Renderer>().enabled);
+    }
 }
 
 // The garden editor (M16) and the furnishings (M15) place catalogue items: the back ends run
@@ -307,6 +355,72 @@ public class GardenAndFurnishingsTests : System.IDisposable
         Click("Furnishing-Clear Confirmed");
         Assert.Empty(fc.GetComponentsInChildren<DatabaseObject>());
     }
+
+    static void LogIn(bool register)
+    {
+        Click("Network");
+        if (register)
+        {
+            Click("Register Now");
+            GUIScript.Type(0, "eva@example.com"); GUIScript.Type(1, "secret5"); Host.Run(1);
+            Click("Submit", 5);
+        }
+        Click("Log In Now");
+        GUIScript.Type(0, "eva@example.com"); GUIScript.Type(1, "secret5"); Host.Run(1);
+        Click("Login Now", 5);
+        Assert.True(Online.Get().IsLoggedIn());
+    }
+
+    // Issue 6's round trip (Pelsavik, top menu I: the flat editor holds the furniture): a chair in its
+    // second finish (placed as a loaded project places it: this menu draws no flat editor), a plant,
+    // the outline with a dragged corner, a gate and a car gate, saved online; a fresh start loads them.
+    [Fact]
+    public void ProjectSavedOnlineLoadsBackFurnitureVariantsGardenOutlineFenceAndGates()
+    {
+        Start();
+        LogIn(true);
+        FlatEditor fe = FlatEditor.GetInstance();
+        GameObject flat = FlatDB.GetFlat(0, 0);
+        fe.LoadFromBuffer("", " )Furnishings DBO2 \"102\" 1 0.11 3 0 90 0 1 1 1 1 1 (Furnishings ", true, flat);
+        Host.Run(5);
+        Click("Edit Mode-Garden");
+        Click("Vegetation", 5);
+        Click("401", 5);
+        ClickAt(new Vector3(6f, 0f, 6f));
+        Click("Back");
+        Click("Home Location", 60);
+        AreaGizmo g = AreaGizmo.Get;
+        Host.Drag(Camera.main.WorldToScreenPoint(new Vector3(12f, 0f, 9f)), Camera.main.WorldToScreenPoint(new Vector3(14f, 0f, 11f)), 10);
+        Click("Area Gizmo add Gate");
+        ClickAt(new Vector3(-6f, 0f, -9f));
+        Click("Area Gizmo add Car Gate");
+        ClickAt(new Vector3(-12f, 0f, 0f));
+        Vector3[] outline = Enumerable.Range(0, g.GetPointsCount()).Select(g.GetPointPosition).ToArray();
+        string gates = g.GetProjectString();
+        Assert.Equal(2, g.GetGates().Length);
+        Click("Network");
+        Click("Save Project");
+        GUIScript.Type(0, "Garden villa"); Host.Run(1);
+        Click("Save Now", 5);
+
+        Start();
+        flat = FlatDB.GetFlat(0, 0);
+        LogIn(false);
+        Click("Load Project");
+        Click("Garden villa", 5);
+        for (int i = 0; i < 300 && GameObject.Find("Flat Editor/chair_oslo") == null; i++) Engine.Step();
+        GameObject chair = GameObject.Find("Flat Editor/chair_oslo");
+        Assert.NotNull(chair);
+        Near(new Vector3(1f, 0.11f, 3f), chair.transform.position);
+        Assert.Equal(90f, chair.transform.eulerAngles.y, 1);
+        Assert.Equal("chair_oslo_walnut", chair.GetComponent<Renderer>().sharedMaterial.name);
+        Near(new Vector3(6f, 0f, 6f), Items(GardenEditor.GetInstance(), "thuja").Single().transform.position);
+        g = AreaGizmo.Get;
+        Assert.Equal(outline, Enumerable.Range(0, g.GetPointsCount()).Select(g.GetPointPosition).ToArray());
+        Assert.Equal(gates, g.GetProjectString());
+        Assert.False(MainControllerBehaviour.Get.GetActiveFlatScript().IsDefaultFenceEnabled);   // the flat shows the custom fence
+        Assert.Equal(2, flat.transform.Find("house/fence base").GetComponentsInChildren<Renderer>().Count(r => r.name.StartsWith("skrzydlo")));   // the gates' copies
+    }
 }
 
 // M14 the flat editor (the Normal menu draws it), against the catalogue of the back ends in-process.
@@ -374,7 +488,7 @@ public class FlatEditorTests : System.IDisposable
     {
         FlatEditor fe = Start();
         Assert.Equal(FlatEditor.Mode.FURNISHING, fe.m_iMode);
-        Click(Texts.Get("Cat_SOFY"));
+        Click("Sofas");
         Assert.Equal(1, fe.GetObjectListCount());
         Assert.Equal("Oslo sofa", fe.GetObjectList(0).GetName());
         ClickAt(300f, 386f, 5);                           // the product: downloaded, follows the mouse

@@ -293,4 +293,212 @@ public class ExtrasTests : IDisposable
         Host.Run(20);
         Assert.Contains("Label \"FPS - 30.00\"", Drawn());
     }
+
+    static GameObject Flat(string path) { return GameObject.Find("House_78_A").transform.Find(path).gameObject; }
+
+    /// <summary>The client overlays (M21): each scene's overlay draws its menu and acts once.</summary>
+    [Theory]
+    [InlineData("alledor")]
+    [InlineData("weldara")]
+    [InlineData("fennotix")]
+    [InlineData("embedded")]
+    [InlineData("zennetra")]
+    public void M21_ClientOverlayDrawsAndActs(string client)
+    {
+        if (client == "zennetra") Start("Pelsavik", "zennetra", "torronix", "michalowice");
+        else Start("Pelsavik", client);
+        Input.HostMouse(new Vector3(1144f, 16f, 0f));   // on the bottom right bar: the hover menus open
+        Host.Run(2);
+        switch (client)
+        {
+            case "alledor":
+                Click("Fireplace Modern");
+                Assert.False(Flat("fireplace classic").activeSelf);
+                Assert.True(Flat("fireplace modern").activeSelf);
+                Assert.Equal(1, MainCameraBehaviour.Get.GetViewModeNr());   // walked to the fireplace view
+                Assert.Equal(Flat("fireplace view").transform.position.z, MainCameraBehaviour.Get.transform.parent.position.z, 3);
+                Click("Hide cover");
+                Assert.False(Flat("fireplace modern/zabudowa").activeSelf);
+                break;
+            case "weldara":
+                Click("Scheme sewage");
+                Assert.True(Flat("sewage scheme").activeSelf);
+                Click("sysatra_logo", 5);   // Sysatra's logo starts WeldaRa's tour
+                Assert.Equal(2, MainCameraBehaviour.Get.GetViewModeNr());
+                Assert.False(Flat("grass").activeSelf);
+                Assert.True(Flat("heating scheme").activeSelf);
+                Host.Run(100);   // paused at point 2
+                Click("ocIcons[9]", 100);
+                Assert.Equal(1, MainCameraBehaviour.Get.GetViewModeNr());   // the tour's end walks from the WeldaRa view
+                Assert.Equal(new Vector3(5f, 0f, -8f), Vector3.Scale(MainCameraBehaviour.Get.transform.parent.position, new Vector3(1f, 0f, 1f)));
+                Assert.True(Flat("grass").activeSelf);
+                break;
+            case "fennotix":
+                Click("Wall isolation");
+                Assert.True(Flat("wall isolation").activeSelf);
+                Assert.False(Flat("house/walls").activeSelf);
+                Type(0, "20");
+                Type(1, "3");
+                Click("Calculate");
+                Assert.Contains("Label \"750 $\"", Drawn());   // 12.5 $ x 20 m2 x 3 cm
+                Click("Wall isolation");
+                Assert.True(Flat("house/walls").activeSelf);
+                break;
+            case "embedded":
+                Click("Scheme heating");
+                Assert.True(Flat("floor heating").activeSelf);
+                Assert.False(Flat("house/floor").activeSelf);
+                Click("Scheme heating");
+                Assert.True(Flat("house/floor").activeSelf);
+                break;
+            case "zennetra":
+                Click("Sound off");
+                Assert.True(Flat("zennetra").GetComponent<AudioSource>().isPlaying);
+                Click("Arrows on");
+                Assert.False(Flat("size arrow x").activeSelf);
+                Click("Start the tour", 100);   // Torronix: the tour stops at point 2 and shows its text
+                string drawn = Drawn();
+                Assert.Contains("Label \"The heat pump\"", drawn);
+                Click("Next point", 3);
+                Assert.False(MainCameraBehaviour.Get.IsAnimationPaused());
+                Assert.Equal(MainCameraBehaviour.Get.transform.position, Flat("360 camera").transform.position);   // Michalowice's camera follows
+                Assert.True(Flat("arrow").GetComponent<Renderer>().sharedMaterial.GetTextureOffset("_MainTex").x > 1f);   // its arrows scroll
+                break;
+        }
+    }
+
+    static void Walk(float vertical, int frames)
+    {
+        Input.HostAxis("Vertical", vertical);
+        Host.Run(frames);
+        Input.HostAxis("Vertical", 0f);
+        Host.Run(60);   // the FOV steps half a degree a frame
+    }
+
+    [Fact]
+    public void M21_TriggersSwapTheFovAndMapAndTheDoorOpensNearTheCamera()
+    {
+        Start("Pelsavik", "triggers");
+        Click("View Modes");
+        Click("View Mode on Foot");
+        Camera cam = MainCameraBehaviour.Get.GetComponent<Camera>();
+        Transform door = GameObject.Find("House_78_A/front door").transform;
+        Walk(-1f, 30);   // out through the entrance, past the door
+        Assert.Equal(60f, cam.fieldOfView);
+        Assert.Equal(90f, door.localEulerAngles.y, 1);
+        Assert.Equal(ExternalDoorBehaviour.DoorStatus.Opened, door.GetComponent<ExternalDoorBehaviour>().doorStatus);
+        Walk(1f, 60);    // in again, through the hall
+        Assert.Equal(90f, cam.fieldOfView);
+        Assert.Equal(2, typeof(GuiBehaviour).GetField("mapID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(GameObject.Find("GUI").GetComponent<GuiBehaviour>()));
+        Assert.Equal(0f, door.localEulerAngles.y, 1);   // closed behind
+    }
+
+    [Fact]
+    public void M21_AmbientSoundsFollowTheHeightAndTheSoundButtonsSwitchThem()
+    {
+        Start("Pelsavik", "sounds");
+        AmbientSounds a = AmbientSounds.Get;
+        Assert.True(a.IsPlaying);   // played once the flat is shown
+        Assert.Equal(1f - MainCameraBehaviour.Get.transform.position.y / 10f, a.ground.ambient.volume, 1);   // 4 m: 0.6
+        Assert.Equal(0f, a.sky.ambient.volume);
+        Click("Sound On-Tooltip");
+        Assert.False(a.IsPlaying);
+        Assert.Equal(0f, AudioListener.volume);
+        Click("Sound Off-Tooltip");
+        Assert.Equal(1f, AudioListener.volume);
+        Click("Sound off");   // the audio panel
+        Assert.True(GameObject.Find("House_78_A/audio panel").GetComponent<AudioSource>().isPlaying);
+        Click("Sound on");
+        Assert.False(GameObject.Find("House_78_A/audio panel").GetComponent<AudioSource>().isPlaying);
+    }
+
+    [Fact]
+    public void M21_TemperatureZoneSwapsTheWallsAndShowsTheImage()
+    {
+        Start("Pelsavik", "temperature");
+        Click("View Modes");
+        Click("View Mode on Foot");   // the walk view starts in the zone
+        Click("Temperatures");
+        Assert.False(Flat("house/walls").activeSelf);
+        Assert.True(Flat("temperature wall").activeSelf);
+        Click("Temperature image");
+        Assert.False(Flat("zennetra").GetComponent<ZennetraExtraContentBehaviour>().enabled);
+        Assert.Contains("Label \"temperature_image\"", Drawn());
+        Click("icon_exit");
+        Assert.True(Flat("zennetra").GetComponent<ZennetraExtraContentBehaviour>().enabled);
+        Walk(1f, 20);   // out of the zone: the walls are back
+        Assert.True(Flat("house/walls").activeSelf);
+        Assert.False(Flat("temperature wall").activeSelf);
+    }
+
+    [Fact]
+    public void M21_RestartWithAnotherFlatAndTheExitScreen()
+    {
+        Start();
+        Click("Exit-Tooltip"); Click("Exit-Other"); Click("Yes", 10);
+        Assert.Contains("Houses A and B, promotion prices", GUIScript.LastCaptions);   // the flat selection again
+        Click("Houses A and B, promotion prices", 5);
+        Click("Choose language", 40);
+        int startUp = MainControllerBehaviour.Get.GetStartUpFlat;
+        Click("Exit-Tooltip"); Click("Exit-Restart"); Click("Yes", 10);
+        Assert.Equal(startUp, MainControllerBehaviour.Get.GetStartUpFlat);   // read back (and dropped) from PlayerPrefs
+        Assert.False(PlayerPrefs.HasKey("StartUpFlat"));
+        Assert.Contains("Choose language", GUIScript.LastCaptions);   // no flat selection: the kept entry starts
+        Click("Choose language", 40);
+        Click("Exit-Tooltip"); Click("Exit-Now"); Click("Yes");
+        Assert.Contains("Label \"Exit Screen-Header\"", Drawn());
+    }
+
+    [Fact]
+    public void M21_ItemsTestRoomPlacesSelectsMovesAndDeletesItems()
+    {
+        // The mouse rests a frame on the point before pressing there (the pick skips frames over the GUI).
+        void PressAt(Vector3 screen) { Input.HostMouse(screen); Host.Run(1); Host.Press(new[] { KeyCode.Mouse0 }, 1); Host.Run(1); }
+        void PressOn(Vector3 world) { PressAt(Camera.main.WorldToScreenPoint(world)); }
+        Color Colour(ItemBehaviour ib) { return ib.GetComponentInChildren<Renderer>().sharedMaterial.color; }
+
+        Start("Pelsavik", "items");
+        GameObject room = Flat("items test room");
+        Assert.False(room.activeSelf);
+        Click("View Modes"); Click("View Mode on Foot"); Click("View Modes");
+        Assert.True(room.activeSelf);   // the walk view shows it
+        Transform controller = Flat("Items Controller").transform;
+
+        Click("item_table"); PressOn(new Vector3(-1.6f, 0.13f, -0.5f));
+        Click("item_table"); PressOn(new Vector3(-0.9f, 0.13f, -0.5f));
+        Host.Run(2);
+        ItemBehaviour[] tables = controller.GetComponentsInChildren<ItemBehaviour>();
+        Assert.Equal(2, tables.Length);
+        Assert.Equal(-0.9f, tables[1].transform.position.x, 3);
+        Assert.Equal(0.13f, tables[1].transform.position.y, 3);   // stood on the floor
+        Assert.All(tables, t => Assert.Equal(Color.red, Colour(t)));   // the bodies overlap
+
+        PressOn(new Vector3(-0.9f, 0.5f, -0.9f));   // the second table's front: selected
+        PressAt(new Vector3(150f, 407f, 0f)); PressAt(new Vector3(150f, 407f, 0f));   // MOVE's RIGHT, twice
+        Host.Run(2);
+        Assert.Equal(-0.7f, tables[1].transform.position.x, 3);
+        Assert.Equal(Color.green, Colour(tables[1]));   // apart: selected
+        Assert.Equal(Color.white, Colour(tables[0]));
+        Click("LEFT");   // ROTATE's
+        Assert.Equal(5f, tables[1].transform.eulerAngles.y, 3);
+
+        Click("item_picture");
+        Input.HostMouse(Camera.main.WorldToScreenPoint(new Vector3(-1.6f, 0.5f, -0.9f)));   // over the first table
+        Host.Run(1);
+        Assert.Contains("Label \"CAN'T BE ADD\"", Drawn());   // pictures hang on walls only
+        PressOn(new Vector3(-3.1f, 1.6f, 0.5f));   // the left wall
+        ItemBehaviour picture = controller.GetComponentsInChildren<ItemBehaviour>().Single(i => i.orientation == ItemBehaviour.Orientation.Horizontal);
+        Assert.Equal(-3.1f, picture.transform.position.x, 3);
+        Assert.Equal(1f, picture.transform.forward.x, 3);   // facing the room
+        Assert.Equal(Color.white, Colour(tables[1]));
+
+        PressOn(new Vector3(-3.08f, 1.6f, 0.5f));   // selected
+        Click("UP");
+        Assert.Equal(1.7f, picture.transform.position.y, 3);
+        Click("DELETE");
+        Assert.False(picture);
+
+        Click("View Modes"); Click("View Mode deffault");
+        Assert.False(room.activeSelf);
+    }
 }

@@ -32,12 +32,12 @@ public class OnlineTests : IDisposable
     }
 
     // The start: the first entry of the selection screen (or the page URL's id), English.
-    static void Start(string menu, string url = "")
+    static void Start(string menu, string url = "", GuiBehaviour.MenuVersion version = GuiBehaviour.MenuVersion.I)
     {
         System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
         Texts.Reset();
         Application.absoluteURL = url;
-        Example.Program.Start("main", menu);
+        Example.Program.Start("main", menu, version);
         Host.Run(10);
         if (url == "") Click("Houses A and B", 5);
         Click("Choose language", 40);
@@ -61,7 +61,7 @@ public class OnlineTests : IDisposable
     [Fact]
     public void M11_OnlineProjectsRegisterSaveLoadDeleteAndResetThePassword()
     {
-        Start("Pelsavik");
+        Start("Pelsavik", "", GuiBehaviour.MenuVersion.II);   // the top menu that furnishes with the furnishings controller
         Online online = Online.Get();
         Click("Network");
         Click("Register Now");
@@ -125,7 +125,7 @@ public class OnlineTests : IDisposable
         Assert.False(online.IsLoggedIn());
 
         // A new start logs in from the saved login.
-        Start("Pelsavik");
+        Start("Pelsavik", "", GuiBehaviour.MenuVersion.II);
         online = Online.Get();
         Host.Run(5);
         Assert.True(online.IsLoggedIn());
