@@ -131,7 +131,8 @@ namespace Example
         }
 
         // ---- the items test room (`--extras items`, flat A): shown in the walk view, ahead and left of the
-        // start position (the kitchen is on the right); the icons place a table on the floor (or on an item) and a picture on the wall ----
+        // start position (the kitchen is on the right): a floor and two walls; the icons place a table on the
+        // floor (or on an item) and a picture on a wall ----
         static void ItemsTestRoom(GameObject root)
         {
             GameObject room = Child("items test room", root);
