@@ -103,6 +103,31 @@ namespace Example
             floor.AddComponent<Floor>();
         }
 
+        /// <summary>M14, scene 0: the flat editor's wallpaper prefab (WallElement: the image and four
+        /// corner handles), TileMaker's area prefab (a unit quad facing its forward) and the scene's
+        /// button that starts TileMaker (its onClick calls TileMaker.SetActive(true)).</summary>
+        public static void FlatEditorParts(FlatEditor fed, TileMaker tm)
+        {
+            GameObject prefabs = new GameObject("Flat Editor Prefabs");
+            prefabs.SetActive(false);   // templates stay inactive, as prefabs are
+            GameObject we = Child("WallElement", prefabs);
+            Cube("Image", we, Vector3.zero, new Vector3(1f, 1f, 0.01f), 0, true, "wallpaper");
+            foreach (string c in new[] { "Corner_LU", "Corner_LD", "Corner_RU", "Corner_RD" })
+                Cube(c, we, Vector3.zero, Vector3.one * 0.1f, 0, true, "corner");
+            WallElement wel = we.AddComponent<WallElement>();
+            wel.m_DefaultCornerMat = Mat("corner");
+            wel.m_HighCornerMat = Mat("corner_high");
+            fed.m_WallElementPrefab = we;
+            tm.m_AreaPrefab = Cube("TileArea", prefabs, Vector3.zero, new Vector3(1f, 1f, 0.01f), 0, true, "tile_area");
+            tm.m_AreaPrefab.AddComponent<TileArea>();
+
+            GameObject tools = new GameObject("Editor Tools");
+            tools.AddComponent<Canvas>();
+            GameObject tiles = Child("Tiles", tools);
+            tiles.AddComponent<UnityEngine.UI.Image>();
+            tiles.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => tm.SetActive(true));
+        }
+
         static void FenceElement(string name, GameObject house, int layer, GameObject part)
         {
             GameObject go = Child(name, house);

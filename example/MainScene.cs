@@ -154,6 +154,7 @@ namespace Example
             Cube("AreaHighlight", tiles, Vector3.zero, new Vector3(1f, 0.01f, 1f), 0, false);
             TileMaker tm = tiles.AddComponent<TileMaker>();
             tm.m_tAlignmentIcons = Array.ConvertAll(Numbered("alignment", 9), t => (Texture2D)t);
+            MainEditors.FlatEditorParts(fed, tm);
 
             Cube("Terrain", null, new Vector3(0f, -0.2f, 0f), new Vector3(200f, 0.2f, 200f), 0, true);
             GameObject starts = new GameObject("Start Points");

@@ -1787,7 +1787,9 @@ public class MainControllerBehaviour : MonoBehaviour
 
     private void HighlightEditElement()
     {
-        if (flatHit)
+        // Furnishings the flat editor places sit on the same layer with no FlatElementInfo above
+        // them: as in OnClickLMB, they highlight nothing.
+        if (flatHit && hit.transform.parent.GetComponent<FlatElementInfo>() != null)
         {
             // The hover highlight is only shown on elements other than the selected one. The
             // selected element keeps its outline instead.

@@ -541,3 +541,228 @@ public class FlatEditorTests : System.IDisposable
         Assert.Equal(Color.red, wall.GetSideColor(Wall.Side.RIGHT));
     }
 }
+
+// The rest of M14 (the flat editor of the Normal menu) over the sample catalogue with the "Home"
+// collection of example/editor-flat: material variants, tiling with TileMaker, a wallpaper, a fence
+// handed to the area gizmo and a roof window.
+[Collection("engine")]
+public class FlatEditorPartsTests : System.IDisposable
+{
+    readonly BackEnd.BackEndServer server = new BackEnd.BackEndServer { Log = false };
+    readonly string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "flat-editor-parts-" + System.Guid.NewGuid().ToString("N"));
+
+    public FlatEditorPartsTests()
+    {
+        Copy(System.IO.Path.Combine(System.AppContext.BaseDirectory, "data"), dir);
+        Copy(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Application.dataPath), "example", "editor-flat"), dir);
+        server.Start(0, dir);
+        System.Environment.SetEnvironmentVariable("WWW_SERVER", server.BaseUrl);
+    }
+
+    public void Dispose()
+    {
+        System.Environment.SetEnvironmentVariable("WWW_SERVER", null);
+        server.Stop();
+        System.IO.Directory.Delete(dir, true);
+    }
+
+    static void Copy(string from, string to)
+    {
+        foreach (string f in System.IO.Directory.GetFiles(from, "*", System.IO.SearchOption.AllDirectories))
+        {
+            string dst = System.IO.Path.Combine(to, System.IO.Path.GetRelativePath(from, f));
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(dst));
+            System.IO.File.Copy(f, dst, true);
+        }
+    }
+
+    static void Click(string caption, int frames = 3) { GUIScript.Click(caption); Host.Run(frames); }
+
+    static void ClickAt(float x, float y, int frames = 3)
+    {
+        Input.HostMouse(new Vector3(x, y, 0f)); Host.Run(1);
+        Host.Press(new[] { KeyCode.Mouse0 }, 1); Host.Run(frames);
+    }
+
+    static void ClickAt(Vector3 world, int frames = 3) { Vector3 p = Camera.main.WorldToScreenPoint(world); ClickAt(p.x, p.y, frames); }
+
+    static void ClickOn(string path, int frames = 3)
+    {
+        Vector3 p = Host.ScreenPointOf(GameObject.Find(path));
+        ClickAt(p.x, p.y, frames);
+    }
+
+    static FlatEditor Start()
+    {
+        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+        Texts.Reset();
+        Program.Start("main", "Normal");
+        Host.Run(10);
+        Click("Houses A and B", 5);
+        Click("Choose language", 40);
+        return FlatEditor.GetInstance();
+    }
+
+    // The catalogue's product in the first cell of the category's grid, downloaded.
+    static void Product(string category)
+    {
+        ClickAt(21f, 534f, 5);   // the editor's Furnishing icon
+        Click(category);
+        ClickAt(300f, 386f, 10);
+    }
+
+    static TileArea[] Areas() { return TileMaker.GetInstance().GetComponentsInChildren<TileArea>(); }
+
+    static void Near(Vector3 expected, Vector3 actual, float eps = 0.02f) { Assert.True(Vector3.Distance(expected, actual) < eps, expected + " != " + actual); }
+
+    // TileMaker (the scene's Tiles button starts it) over the kitchen floor: a tile chosen in the
+    // editor's tile list, the whole floor covered, an area drawn, split, then edited (an edge dragged,
+    // the tiles centred, the split-off part destroyed).
+    [Fact]
+    public void M14_TileMakerCoversDrawsSplitsAndEditsAreasOnTheFloor()
+    {
+        FlatEditor fe = Start();
+        TileMaker tm = TileMaker.GetInstance();
+        Assert.True(GameObject.Find("Editor Tools/Tiles").GetComponent<UnityEngine.UI.Button>().Press());
+        Host.Run(2);
+        Click("Choose Tile", 6);
+        Assert.Equal(FlatEditor.Mode.TILES, fe.m_iMode);
+        Assert.Equal("Stone tile 30x60", fe.GetObjectList(0).GetName());
+        ClickAt(300f, 386f, 5);
+        Assert.Equal(TileMaker.Mode.Main, tm.m_iMode);
+        Assert.Equal(FlatEditor.Mode.MAIN, fe.m_iMode);
+
+        // Cover all: one area of the floor's scale (the code takes a floor for a unit plate scaled
+        // from its corner; the scene's kitchen floor has scale 1), 30 x 60 cm tiles repeated
+        // 1/0.3 x 1/0.6 times.
+        Click("Cover All");
+        ClickOn("House_78_A/house/Floor_Kitchen");
+        TileArea cover = Areas().Single();
+        Near(new Vector3(2.95f, 0.12f, -2.95f), cover.transform.position);
+        Assert.Equal(1f, cover.GetWidthAbs(), 3);
+        Assert.Equal(1f, cover.GetHeightAbs(), 3);
+        Material m = cover.GetComponent<Renderer>().sharedMaterial;
+        Assert.Equal("tile_stone_30x60", m.name);
+        Assert.Equal(1f / 0.3f, m.GetTextureScale("_MainTex").x, 3);
+        Assert.Equal(1f / 0.6f, m.GetTextureScale("_MainTex").y, 3);
+
+        // Draw a 2 x 3 m area from corner to corner.
+        Click("Cancel Q");
+        Click("Draw Area");
+        ClickAt(new Vector3(1f, 0.12f, -1f));
+        ClickAt(new Vector3(3f, 0.12f, -4f));
+        Assert.Equal(TileMaker.Mode.Main, tm.m_iMode);
+        TileArea drawn = Areas().Single(a => a != cover);
+        Assert.Equal(2f, drawn.GetWidthAbs(), 2);
+        Assert.Equal(3f, drawn.GetHeightAbs(), 2);
+        Near(new Vector3(2f, 0.13f, -2.5f), drawn.transform.position);
+
+        // Split it across where the mouse is, 0.5 m from its side.
+        Click("Split Area");
+        ClickAt(new Vector3(2.5f, 0.13f, -2.5f));
+        TileArea part = Areas().Single(a => a != cover && a != drawn);
+        Assert.Equal(2f, drawn.GetWidthAbs() + part.GetWidthAbs(), 1);
+        Assert.Equal(0.5f, part.GetWidthAbs(), 1);
+        Assert.Equal(3f, part.GetHeightAbs(), 2);
+
+        // Edit the drawn area: its side edge dragged out, the tiles centred; then the split-off
+        // part destroyed.
+        Click("Cancel Q");
+        ClickAt(drawn.transform.position);
+        Assert.Equal(TileMaker.Mode.EditArea, tm.m_iMode);
+        float width = drawn.GetWidthAbs();
+        Input.HostMouse(Camera.main.WorldToScreenPoint(drawn.transform.position - drawn.transform.right * (0.5f * drawn.GetWidth() - 0.05f)));
+        Host.Run(1);
+        Input.HostKey(KeyCode.Mouse0, true);
+        Input.HostAxis("Mouse X", 1f);
+        Host.Run(15);
+        Input.HostAxis("Mouse X", 0f);
+        Input.HostKey(KeyCode.Mouse0, false);
+        Host.Run(2);
+        Assert.Equal(width + 14f / 30f, drawn.GetWidthAbs(), 2);   // grabbed in the first frame, then 1/30 m a frame
+        ClickAt(109f, 720f - 334f);   // the alignment grid's centre
+        Assert.True(drawn.IsAlignment(0, 0));
+        Assert.NotEqual(Vector2.zero, drawn.GetComponent<Renderer>().sharedMaterial.GetTextureOffset("_MainTex"));
+        Click("Cancel Q");
+        ClickAt(part.transform.position);
+        Click("Destroy Area");
+        Assert.False(part);
+        Assert.Equal(2, Areas().Length);
+        Assert.Equal(TileMaker.Mode.Main, tm.m_iMode);
+    }
+
+    // A chair's second finish from the swatch strip; a fence product handed to the area gizmo; a
+    // wallpaper on the kitchen wall (wallpapering is started by the editor's caller, ForceMode),
+    // selected and resized by a corner; a roof window on a house model's roof.
+    [Fact]
+    public void M14_MaterialVariantFenceWallpaperAndRoofWindow()
+    {
+        FlatEditor fe = Start();
+        Product("Chairs");
+        // The mouse rests on the placed chair (the flat's layer, no FlatElementInfo above it): the
+        // main controller's hover highlight passes over it without an exception.
+        System.IO.TextWriter console = System.Console.Out;
+        var log = new System.IO.StringWriter();
+        System.Console.SetOut(log);
+        try
+        {
+            ClickOn("House_78_A/house/Floor_Kitchen", 5);
+            Click("FED Stop Placing Object");
+            ClickOn("House_78_A/house/Floor_Kitchen");
+        }
+        finally { System.Console.SetOut(console); }
+        Assert.DoesNotContain("Exception", log.ToString());
+        GameObject chair = fe.m_Selected;
+        Assert.Equal("chair_oslo", chair.name);
+        ClickAt(397f, 720f - 211f);   // the strip's second swatch
+        Assert.Equal("chair_oslo_walnut", chair.GetComponent<Renderer>().sharedMaterial.name);
+
+        // The fence goes to the area gizmo (whose rectangle mode builds no fence), not into the flat.
+        Product("Fences");
+        Assert.Equal(FlatEditor.Mode.MAIN, fe.m_iMode);
+        Assert.Null(GameObject.Find("Flat Editor/fence_wood"));
+        object fence = typeof(AreaGizmo).GetField("m_FencePrefab", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(AreaGizmo.Get);
+        Assert.Equal("fence_wood", ((Fence)fence).name);
+
+        // Wallpaper: 300 x 250 cm on the wall's side facing the kitchen (+x), 1 cm off it.
+        fe.ForceMode(FlatEditor.Mode.WALLPAPERS);
+        Host.Run(2);
+        ClickAt(300f, 386f, 10);
+        ClickOn("House_78_A/house/Wall_Kitchen/Right");
+        WallElement we = GameObject.Find("WallElement").GetComponent<WallElement>();
+        Assert.Equal("wallpaper_forest", we.GetImageName());
+        Assert.Equal("300", we.GetWidth(true));
+        Assert.Equal("250", we.GetHeight(true));
+        Assert.Equal(0.16f, we.transform.position.x, 2);
+        Near(Vector3.right, we.transform.forward);
+        Host.Press(new[] { KeyCode.Q }, 1);
+        ClickAt(we.transform.position);
+        Assert.Same(we, fe.m_SelectedWallElement);
+        Assert.Equal(FlatEditor.Mode.WALLPAPERS, fe.m_iMode);
+        Assert.True(we.transform.Find("Corner_LU").gameObject.activeSelf);
+        Input.HostMouse(Camera.main.WorldToScreenPoint(we.transform.Find("Corner_LU").position));
+        Host.Run(1);
+        Input.HostKey(KeyCode.Mouse0, true);
+        Input.HostAxis("Mouse X", 1f);
+        Host.Run(10);
+        Input.HostAxis("Mouse X", 0f);
+        Input.HostKey(KeyCode.Mouse0, false);
+        Host.Run(2);
+        Assert.NotEqual("300", we.GetWidth(true));
+        Assert.NotEqual("250", we.GetHeight(true));
+
+        // A house model (set at the origin), then a roof window clicked onto its roof: glued to the
+        // roof's face where the ray met it; the editor then stops.
+        Host.Press(new[] { KeyCode.Q }, 1);
+        Product("Houses");
+        GameObject house = GameObject.Find("Flat Editor/house_gable_roof");
+        Near(new Vector3(0f, 0.26f, 0f), house.transform.position);
+        Product("Windows");
+        ClickOn("House_78_A/house/floor");
+        Window window = GameObject.Find("Flat Editor").GetComponentsInChildren<Window>().Single();
+        Host.Run(1);
+        Assert.Equal(0.5f, window.transform.position.z, 3);   // the house's front face
+        Assert.True(Mathf.Abs(window.transform.position.x) <= 0.5f && Mathf.Abs(window.transform.position.y - 0.26f) <= 0.5f, "on the face: " + window.transform.position);
+        Assert.False(fe.m_bEnabled);
+    }
+}
