@@ -9,11 +9,16 @@ namespace Example
 {
     public static class MainEditors
     {
+        /// <summary>The mode of the client's gizmo prefab when a scene sets it (host option --area-gizmo;
+        /// CUSTOM, the four corners, is chosen by no menu); null: the menu's own.</summary>
+        public static AreaGizmo.Mode? GizmoMode;
+
         /// <summary>Scene 0, before the area gizmo wakes: its fence prefab, and the mode of the
         /// client's gizmo prefab (Pelsavik's menu edits the outline, the others' the rectangle).</summary>
         public static void Build(string menu, AreaGizmo agz)
         {
             if (string.Equals(menu, "Pelsavik", StringComparison.OrdinalIgnoreCase)) agz.m_iMode = AreaGizmo.Mode.OUTLINE;
+            if (GizmoMode != null) agz.m_iMode = GizmoMode.Value;
             GameObject prefabs = new GameObject("Editor Prefabs");
             prefabs.SetActive(false);   // templates stay inactive, as prefabs are
             GameObject fence = Child("Fence", prefabs);
@@ -76,31 +81,61 @@ namespace Example
             FlatEditorObjects(house);
         }
 
-        /// <summary>M14: the flat editor's walls and floors (FlatEditor.InitFromModel collects them):
-        /// a kitchen wall (Wall: sides Left/Right, Front, Back, Top, Bottom) and the kitchen floor
-        /// (Floor: its surface the first child), blank art.</summary>
+        /// <summary>M14: the flat editor's walls and floors (FlatEditor.InitFromModel collects them),
+        /// shaped as Wall, Floor, TileMaker and FlatLightmapper take them, blank art. The kitchen wall
+        /// is built as the editor builds a wall (start, end, width, height, Rebuild): its origin at the
+        /// start's bottom, forward along it, scaled width x height x length over unit faces (Left/Right
+        /// at x -/+0.5, their local y along the wall; Back/Front caps at z 0/1; Bottom/Top at y 0/1) and
+        /// a unit box collider. The kitchen floor is a unit plate from its corner (x 0..1, z -1..0, the
+        /// top at y 0) scaled to size, its surface the first child.</summary>
         static void FlatEditorObjects(GameObject house)
         {
-            // The wall runs along z at x = 0.1 (its right side faces +x, the kitchen).
-            GameObject wall = Cube("Wall_Kitchen", house, new Vector3(0.1f, 1.4f, -2.3f), new Vector3(0.1f, 2.6f, 4.2f), LayerMask.NameToLayer("Wall"), true);
+            // The wall runs along +z at x = 0.1 (its right side faces +x, the kitchen), 4.2 m long, 2.6 m high.
+            int wl = LayerMask.NameToLayer("Wall");
+            GameObject wall = Child("Wall_Kitchen", house);
+            wall.layer = wl;
             wall.SetActive(false);
-            Cube("Left", wall, new Vector3(-0.05f, 0f, 0f), new Vector3(0.001f, 2.6f, 4.2f), wall.layer, false);
-            Cube("Right", wall, new Vector3(0.05f, 0f, 0f), new Vector3(0.001f, 2.6f, 4.2f), wall.layer, false);
-            Cube("Front", wall, new Vector3(0f, 0f, 2.1f), new Vector3(0.1f, 2.6f, 0.001f), wall.layer, false);
-            Cube("Back", wall, new Vector3(0f, 0f, -2.1f), new Vector3(0.1f, 2.6f, 0.001f), wall.layer, false);
-            Cube("Top", wall, new Vector3(0f, 1.3f, 0f), new Vector3(0.1f, 0.001f, 4.2f), wall.layer, false);
-            Cube("Bottom", wall, new Vector3(0f, -1.3f, 0f), new Vector3(0.1f, 0.001f, 4.2f), wall.layer, false);
+            Quaternion along = Quaternion.Euler(new Vector3(90f, 0f, 0f));   // a side's local y runs along the wall (Wall.RefreshOfssets)
+            Face("Left", wall, new Vector3(-0.5f, 0f, -1f), new Vector3(-0.5f, 1f, 0f), along);
+            Face("Right", wall, new Vector3(0.5f, 0f, -1f), new Vector3(0.5f, 1f, 0f), along);
+            Face("Front", wall, new Vector3(-0.5f, 0f, 1f), new Vector3(0.5f, 1f, 1f), Quaternion.identity);
+            Face("Back", wall, new Vector3(-0.5f, 0f, 0f), new Vector3(0.5f, 1f, 0f), Quaternion.identity);
+            Face("Top", wall, new Vector3(-0.5f, 1f, 0f), new Vector3(0.5f, 1f, 1f), Quaternion.identity);
+            Face("Bottom", wall, new Vector3(-0.5f, 0f, 0f), new Vector3(0.5f, 0f, 1f), Quaternion.identity);
+            BoxCollider wc = wall.AddComponent<BoxCollider>();
+            wc.center = new Vector3(0f, 0.5f, 0.5f);
             Wall w = wall.AddComponent<Wall>();
             w.m_Materials = new[] { Mat("wall_left"), Mat("wall_right"), Mat("wall_inner") };
-            w.m_fLength = 4.2f;
+            w.m_vTileSizes = new[] { Vector2.one, Vector2.one, Vector2.one };
             wall.SetActive(true);
+            // Built as the wall tool builds it while the scene is made (before Awake, as in the editor).
+            w.SetStart(house.transform.TransformPoint(new Vector3(0.1f, 0.1f, -4.4f)));
+            w.SetEnd(house.transform.TransformPoint(new Vector3(0.1f, 0.1f, -0.2f)));
+            w.SetWidth(0.1f);
+            w.SetHeight(2.6f);
+            w.Rebuild();
 
+            // The floor covers x 0.2..4.7, z -4.7..-0.2, its top at 0.12.
             GameObject floor = Child("Floor_Kitchen", house);
             floor.layer = LayerMask.NameToLayer("Floor");
-            floor.transform.localPosition = new Vector3(2.45f, 0.11f, -2.45f);
-            Cube("surface", floor, Vector3.zero, new Vector3(4.5f, 0.02f, 4.5f), floor.layer, false, "floor_kitchen");
-            floor.AddComponent<BoxCollider>().size = new Vector3(4.5f, 0.02f, 4.5f);
+            floor.transform.localPosition = new Vector3(0.2f, 0.12f, -0.2f);
+            floor.transform.localScale = new Vector3(4.5f, 1f, 4.5f);
+            Face("surface", floor, new Vector3(0f, -0.02f, -1f), new Vector3(1f, 0f, 0f), Quaternion.identity, "floor_kitchen");
+            BoxCollider fc = floor.AddComponent<BoxCollider>();
+            fc.center = new Vector3(0.5f, -0.01f, -0.5f);
+            fc.size = new Vector3(1f, 0.02f, 1f);
             floor.AddComponent<Floor>();
+        }
+
+        /// <summary>A part of a unit model: a mesh spanning min..max in its own space, a renderer, its parent's layer.</summary>
+        static GameObject Face(string name, GameObject parent, Vector3 min, Vector3 max, Quaternion rotation, string material = null)
+        {
+            GameObject go = Child(name, parent);
+            go.layer = parent.layer;
+            go.transform.localRotation = rotation;
+            go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = name, vertices = new[] { min, max } };
+            go.AddComponent<MeshRenderer>().sharedMaterial = Mat(material ?? name);
+            return go;
         }
 
         /// <summary>M14, scene 0: the flat editor's wallpaper prefab (WallElement: the image and four

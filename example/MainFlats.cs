@@ -64,6 +64,15 @@ namespace Example
             Element("roof tiles", roof, new Vector3(0f, 6.5f, 0f), new Vector3(10f, 0.3f, 10f), FlatDB.FlatElementType.Roof, custom, 1, 0, null);
             Element("floor", house, new Vector3(0f, 0.05f, 0f), new Vector3(9.6f, 0.1f, 9.6f), FlatDB.FlatElementType.Floor, custom, 2, 1, null);
             Element("walls", house, new Vector3(-4.8f, 1.5f, 0f), new Vector3(0.2f, 3f, 9.6f), FlatDB.FlatElementType.Wall, custom, 0, 2, mini.gameObject);
+            if (rootName == "House_78_A")
+            {
+                // Flat A's info board by the house (group 0's last element): an Info element, no options; picked, it opens the info panel.
+                GameObject board = Child("info_board", root);
+                board.layer = custom;
+                board.transform.localPosition = new Vector3(2f, 1f, 8f);
+                Cube("info_board mesh", board, Vector3.zero, new Vector3(1.2f, 0.8f, 0.1f), custom, true);
+                board.AddComponent<FlatElementInfo>().type = FlatDB.FlatElementType.Info;
+            }
             // The floor shows its visuals (set 0) and is looked at on foot from a start point with the walk map 0.
             FlatElementInfo floor = house.transform.Find("floor").GetComponent<FlatElementInfo>();
             floor.showVisuals = floor.isIndoor = floor.setCameraInPosition = true;

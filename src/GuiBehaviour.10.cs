@@ -115,6 +115,14 @@ public partial class GuiBehaviour : MonoBehaviour
 	}
 
 	/// <summary>
+	/// A pick in 3D records the element's group and element numbers, as the list's buttons do.
+	/// </summary>
+	public void SetActiveEditElement( int groupNr, int elementNr ) {
+		activeEditGroupNr = groupNr;
+		activeEditElementNr = elementNr;
+	}
+
+	/// <summary>
 	/// Minus one for both numbers means no element is selected.
 	/// </summary>
 	public void HideInfoMenu() {

@@ -1727,6 +1727,7 @@ public class MainControllerBehaviour : MonoBehaviour
                         s += Texts.Get("flatTypes_s" + activeFlatTypeSet + "f" + activeFlatType + "_g" + (int)indexes.x + "_e" + (int)indexes.y);
 
                         scrGUIB.ShowCustomMenu(scr_FEI, s);
+                        scrGUIB.SetActiveEditElement((int)indexes.x, (int)indexes.y);
                     }
                     else
                     {

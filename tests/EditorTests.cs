@@ -68,6 +68,29 @@ public class EditorTests
         Assert.Empty(g.GetGates());
     }
 
+    // M17 corners: CUSTOM mode (a client's gizmo prefab sets it; the host's --area-gizmo custom) edits
+    // the four corners that the flat's setter places; a dragged corner stays where it is dropped and
+    // the edges' lengths follow.
+    [Fact]
+    public void M17_CustomModeCornerDragged()
+    {
+        MainEditors.GizmoMode = AreaGizmo.Mode.CUSTOM;
+        try { Start(); }
+        finally { MainEditors.GizmoMode = null; }
+        Click("Edit Mode-Garden");
+        Click("Home Location", 60);
+        AreaGizmo g = AreaGizmo.Get;
+        Assert.Equal(AreaGizmo.Mode.CUSTOM, g.m_iMode);
+        Transform corner = g.transform.Find("CornerPoint_2");
+        Assert.Equal(new Vector3(12f, 0f, 9f), corner.position);   // the setter's 24 x 18 m
+        Drag(new Vector3(12f, 0f, 9f), new Vector3(14f, 0f, 11f));
+        Host.Run(5);
+        Assert.True((corner.position - new Vector3(14f, 0f, 11f)).magnitude < 0.05f, "dropped at " + corner.position);
+        Assert.Equal("26.08m", g.transform.Find("Dimension_1").GetComponent<TextMesh>().text);   // from (-12, 9)
+        Assert.Equal("20.10m", g.transform.Find("Dimension_2").GetComponent<TextMesh>().text);   // to (12, -9)
+        Assert.Equal(new Vector3(12f, 0f, -9f), g.transform.Find("CornerPoint_3").position);   // the others stay
+    }
+
     // Rectangle mode (the other menus' gizmo): a drag outside the rectangle turns it in 5 degree
     // steps; Reset goes back to the size the gizmo woke with.
     [Fact]
@@ -615,9 +638,9 @@ public class FlatEditorPartsTests : System.IDisposable
 
     static void Near(Vector3 expected, Vector3 actual, float eps = 0.02f) { Assert.True(Vector3.Distance(expected, actual) < eps, expected + " != " + actual); }
 
-    // TileMaker (the scene's Tiles button starts it) over the kitchen floor: a tile chosen in the
-    // editor's tile list, the whole floor covered, an area drawn, split, then edited (an edge dragged,
-    // the tiles centred, the split-off part destroyed).
+    // TileMaker (the scene's Tiles button starts it) over the kitchen: a tile chosen in the editor's
+    // tile list, the whole floor and the wall's side covered, an area drawn, split, then edited (an
+    // edge dragged, the tiles centred, the split-off part destroyed).
     [Fact]
     public void M14_TileMakerCoversDrawsSplitsAndEditsAreasOnTheFloor()
     {
@@ -632,19 +655,25 @@ public class FlatEditorPartsTests : System.IDisposable
         Assert.Equal(TileMaker.Mode.Main, tm.m_iMode);
         Assert.Equal(FlatEditor.Mode.MAIN, fe.m_iMode);
 
-        // Cover all: one area of the floor's scale (the code takes a floor for a unit plate scaled
-        // from its corner; the scene's kitchen floor has scale 1), 30 x 60 cm tiles repeated
-        // 1/0.3 x 1/0.6 times.
+        // Cover all: one area over the whole 4.5 x 4.5 m floor (a unit plate scaled from its corner),
+        // 1 cm above it, 30 x 60 cm tiles repeated 4.5/0.3 x 4.5/0.6 times.
         Click("Cover All");
         ClickOn("House_78_A/house/Floor_Kitchen");
         TileArea cover = Areas().Single();
-        Near(new Vector3(2.95f, 0.12f, -2.95f), cover.transform.position);
-        Assert.Equal(1f, cover.GetWidthAbs(), 3);
-        Assert.Equal(1f, cover.GetHeightAbs(), 3);
+        Near(new Vector3(2.45f, 0.13f, -2.45f), cover.transform.position);
+        Assert.Equal(4.5f, cover.GetWidthAbs(), 3);
+        Assert.Equal(4.5f, cover.GetHeightAbs(), 3);
         Material m = cover.GetComponent<Renderer>().sharedMaterial;
         Assert.Equal("tile_stone_30x60", m.name);
-        Assert.Equal(1f / 0.3f, m.GetTextureScale("_MainTex").x, 3);
-        Assert.Equal(1f / 0.6f, m.GetTextureScale("_MainTex").y, 3);
+        Assert.Equal(15f, m.GetTextureScale("_MainTex").x, 3);
+        Assert.Equal(7.5f, m.GetTextureScale("_MainTex").y, 3);
+        // And the kitchen wall's side facing the camera (+x): one area of its 4.2 x 2.6 m, 1 cm off it.
+        ClickOn("House_78_A/house/Wall_Kitchen/Right");
+        TileArea side = Areas().Single(a => a != cover);
+        Near(new Vector3(0.16f, 1.4f, -2.3f), side.transform.position);
+        Near(Vector3.right, side.transform.forward);
+        Assert.Equal(4.2f, side.GetWidthAbs(), 3);
+        Assert.Equal(2.6f, side.GetHeightAbs(), 3);
 
         // Draw a 2 x 3 m area from corner to corner.
         Click("Cancel Q");
@@ -652,7 +681,7 @@ public class FlatEditorPartsTests : System.IDisposable
         ClickAt(new Vector3(1f, 0.12f, -1f));
         ClickAt(new Vector3(3f, 0.12f, -4f));
         Assert.Equal(TileMaker.Mode.Main, tm.m_iMode);
-        TileArea drawn = Areas().Single(a => a != cover);
+        TileArea drawn = Areas().Single(a => a != cover && a != side);
         Assert.Equal(2f, drawn.GetWidthAbs(), 2);
         Assert.Equal(3f, drawn.GetHeightAbs(), 2);
         Near(new Vector3(2f, 0.13f, -2.5f), drawn.transform.position);
@@ -660,7 +689,7 @@ public class FlatEditorPartsTests : System.IDisposable
         // Split it across where the mouse is, 0.5 m from its side.
         Click("Split Area");
         ClickAt(new Vector3(2.5f, 0.13f, -2.5f));
-        TileArea part = Areas().Single(a => a != cover && a != drawn);
+        TileArea part = Areas().Single(a => a != cover && a != side && a != drawn);
         Assert.Equal(2f, drawn.GetWidthAbs() + part.GetWidthAbs(), 1);
         Assert.Equal(0.5f, part.GetWidthAbs(), 1);
         Assert.Equal(3f, part.GetHeightAbs(), 2);
@@ -687,7 +716,7 @@ public class FlatEditorPartsTests : System.IDisposable
         ClickAt(part.transform.position);
         Click("Destroy Area");
         Assert.False(part);
-        Assert.Equal(2, Areas().Length);
+        Assert.Equal(3, Areas().Length);
         Assert.Equal(TileMaker.Mode.Main, tm.m_iMode);
     }
 
@@ -734,6 +763,7 @@ public class FlatEditorPartsTests : System.IDisposable
         Assert.Equal("300", we.GetWidth(true));
         Assert.Equal("250", we.GetHeight(true));
         Assert.Equal(0.16f, we.transform.position.x, 2);
+        Assert.Equal(1.4f, we.transform.position.y, 2);   // centred on the wall's 2.6 m from the floor at 0.1
         Near(Vector3.right, we.transform.forward);
         Host.Press(new[] { KeyCode.Q }, 1);
         ClickAt(we.transform.position);

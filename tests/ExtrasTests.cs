@@ -263,14 +263,16 @@ public class ExtrasTests : IDisposable
     {
         Start("Pelsavik", "lightmapper");
         Host.Press(new[] { KeyCode.L }, 1);
-        Host.Run(12);
+        Host.Run(22);   // 2000 pixels a frame: the wall's sides and the floor's top take most of the ~20 frames
         Assert.False(GameObject.Find("Directional Light").GetComponent<Light>().enabled);   // the sun is in the bake now
         Transform wall = GameObject.Find("House_78_A/house/Wall_Kitchen").transform;
         foreach (string side in new[] { "Left", "Right", "Top" })
             Assert.NotNull(wall.Find(side).GetComponent<Renderer>().material.GetTexture("_Illum"));
-        Texture2D top = (Texture2D)wall.Find("Top").GetComponent<Renderer>().material.GetTexture("_Illum");
-        Assert.Equal(32, top.width);   // 64 px per 2.7 m of the wall's scale, a power of two
-        Assert.NotNull(GameObject.Find("House_78_A/house/Floor_Kitchen/surface").GetComponent<Renderer>().material.GetTexture("_Illum"));
+        Texture2D right = (Texture2D)wall.Find("Right").GetComponent<Renderer>().material.GetTexture("_Illum");
+        Assert.Equal(128, right.width);   // 64 px per 2.7 m of the wall's 4.2 m length, a power of two
+        Assert.Equal(64, right.height);   // and of its 2.6 m height
+        Texture2D floor = (Texture2D)GameObject.Find("House_78_A/house/Floor_Kitchen/surface").GetComponent<Renderer>().material.GetTexture("_Illum");
+        Assert.Equal(128, floor.width);   // the 4.5 m floor
     }
 
     [Fact]

@@ -45,6 +45,11 @@ public class MainTests
         Host.Run(3);
         Assert.Equal("PL View Modes", Texts.Get("viewModes"));
         Assert.Contains("PL View Modes", GUIScript.LastCaptions);
+        Start("NoEditMenu");                              // the flags: drawn by the menus other than Pelsavik
+        Click("flag_pl_small");
+        Assert.Contains("PL View Modes", GUIScript.LastCaptions);
+        Click("flag_en_small");
+        Assert.Contains("View Modes", GUIScript.LastCaptions);
     }
 
     [Fact]
@@ -100,10 +105,18 @@ public class MainTests
         Assert.Contains("facade_brick_icon", GUIScript.LastCaptions);   // the facade's options
         Start("Sylevik");
         FlatInfo flat = MainControllerBehaviour.Get.GetActiveFlatScript();
+        Point(Find("House_78_A/info_board"));             // an Info element: the info panel shows its texts
+        string info = Drawn();
+        Assert.Contains("Label \"Built 2024\"", info);
+        Assert.Contains("Label \"A two-storey house with a garden; the price includes the plot.\"", info);
         Click("Facade", 30);
         Assert.False(flat.IsEditElementDisabled(0, 1));
         Mouse(990f, 475f, true, 40);                      // Next
         Assert.True(flat.IsEditElementDisabled(0, 1));    // the roof tiles, marked as walked through
+        Point(Find("House_78_A/house/facade"));           // picked in 3D, Next walks on from it as well
+        Assert.Contains("Label \"facade_brick_icon\"", Drawn());
+        Mouse(990f, 475f, true, 40);
+        Assert.Contains("Label \"roof_red_icon\"", Drawn());
     }
 
     static void Point(GameObject go)
