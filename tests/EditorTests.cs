@@ -4,28 +4,11 @@ using System.Linq;
 using Example;
 using UnityEngine;
 using Xunit;
+using static Harness;
 
 [Collection("engine")]
 public class EditorTests
 {
-    static void Start(string menu = "Pelsavik")
-    {
-        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
-        Texts.Reset();
-        Program.Start("main", menu);
-        Host.Run(10);
-        Click("Houses A and B", 5);
-        Click("Choose language", 40);
-    }
-
-    static void Click(string caption, int frames = 3) { GUIScript.Click(caption); Host.Run(frames); }
-
-    static Vector3 Screen(Vector3 world) { return Camera.main.WorldToScreenPoint(world); }
-
-    static void ClickAt(Vector3 world) { Input.HostMouse(Screen(world)); Host.Run(1); Host.Press(new[] { KeyCode.Mouse0 }, 1); }
-
-    static void Drag(Vector3 from, Vector3 to) { Host.Drag(Screen(from), Screen(to), 10); }
-
     static Vector3[] Outline(AreaGizmo g) { return Enumerable.Range(0, g.GetPointsCount()).Select(g.GetPointPosition).ToArray(); }
 
     [Fact]
@@ -40,25 +23,25 @@ public class EditorTests
         Assert.Equal(new Vector3(12f, 0f, 9f), g.GetPointPosition(2));   // the flat's gizmo setter: 24 x 18
 
         // Drag a corner; the fence follows the outline.
-        Drag(new Vector3(12f, 0f, 9f), new Vector3(14f, 0f, 11f));
+        DragInWorld(new Vector3(12f, 0f, 9f), new Vector3(14f, 0f, 11f));
         Assert.True((g.GetPointPosition(2) - new Vector3(14f, 0f, 11f)).magnitude < 0.05f);
         Assert.True(g.FenceChanged);
         Assert.Equal(4, GameObject.Find("CustomFenceParent").transform.childCount);
 
         // Add a point on the front edge, a gate and a car gate.
         Click("Area Gizmo add");
-        ClickAt(new Vector3(0f, 0f, -9f));
+        ClickInWorld(new Vector3(0f, 0f, -9f), 0);
         Assert.Equal(5, g.GetPointsCount());
         Click("Area Gizmo add Gate");
-        ClickAt(new Vector3(-6f, 0f, -9f));
+        ClickInWorld(new Vector3(-6f, 0f, -9f), 0);
         Click("Area Gizmo add Car Gate");
-        ClickAt(new Vector3(-12f, 0f, 0f));
+        ClickInWorld(new Vector3(-12f, 0f, 0f), 0);
         Assert.Equal(2, g.GetGates().Length);
         Assert.Matches(@"\)AreaGizmo Gate ""Gate"" 4 (5\.99|6\.00)\d* Gate ""CarGate"" 0 (8\.99|9\.00)\d* \(AreaGizmo", g.GetProjectString());
 
         // Measure 10 m.
         Click("Area Gizmo measure");
-        Drag(new Vector3(-5f, 0f, 2f), new Vector3(5f, 0f, 2f));
+        DragInWorld(new Vector3(-5f, 0f, 2f), new Vector3(5f, 0f, 2f));
         Assert.Equal("10.00m", GameObject.Find("AreaGizmo/MeasuerDimension").GetComponent<TextMesh>().text.Trim());
 
         // Reset: the setter's rectangle, no gates.
@@ -83,7 +66,7 @@ public class EditorTests
         Assert.Equal(AreaGizmo.Mode.CUSTOM, g.m_iMode);
         Transform corner = g.transform.Find("CornerPoint_2");
         Assert.Equal(new Vector3(12f, 0f, 9f), corner.position);   // the setter's 24 x 18 m
-        Drag(new Vector3(12f, 0f, 9f), new Vector3(14f, 0f, 11f));
+        DragInWorld(new Vector3(12f, 0f, 9f), new Vector3(14f, 0f, 11f));
         Host.Run(5);
         Assert.True((corner.position - new Vector3(14f, 0f, 11f)).magnitude < 0.05f, "dropped at " + corner.position);
         Assert.Equal("26.08m", g.transform.Find("Dimension_1").GetComponent<TextMesh>().text);   // from (-12, 9)
@@ -103,7 +86,7 @@ public class EditorTests
         Assert.Equal(AreaGizmo.Mode.RECTANGLE, g.m_iMode);
         Assert.Equal(24f, g.GetGizmoWidth());
         Input.HostAxis("Mouse X", 1f);
-        Drag(new Vector3(0f, 0f, 15f), new Vector3(3f, 0f, 15f));
+        DragInWorld(new Vector3(0f, 0f, 15f), new Vector3(3f, 0f, 15f));
         Input.HostAxis("Mouse X", 0f);
         float y = g.transform.eulerAngles.y;
         Assert.True(y > 1f && Mathf.Abs(y / 5f - Mathf.Round(y / 5f)) < 0.01f, "rotation " + y);
@@ -117,12 +100,7 @@ public class EditorTests
     [Fact]
     public void M17_BlueprintUnderlayAndElevationBackground()
     {
-        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
-        Texts.Reset();
-        Program.Start("main", "Pelsavik", GuiBehaviour.MenuVersion.II);
-        Host.Run(10);
-        Click("Houses A and B", 5);
-        Click("Choose language", 40);
+        Start("Pelsavik", GuiBehaviour.MenuVersion.II);
         Click("Edit Mode-Garden");
         Click("Home Location", 60);
         Blueprint bp = Blueprint.Get;
@@ -131,7 +109,7 @@ public class EditorTests
         Host.Run(2);
         Assert.True(bp.IsBlueprontVisible());
         Assert.Equal(15f * 640f / 360f, bp.GetBlueprintScale().x, 3);   // the 640 x 360 image, 15 m high
-        GUIScript.Type(0, "20"); Host.Run(2);
+        Type(0, "20", 2);
         Assert.Equal(20f, bp.GetBlueprintScale().x, 3);
         Assert.Equal(11.25f, bp.GetBlueprintScale().y, 3);
         Click("moveUp");
@@ -166,57 +144,21 @@ public class EditorTests
 [Collection("engine")]
 public class GardenAndFurnishingsTests : System.IDisposable
 {
-    readonly BackEnd.BackEndServer server = new BackEnd.BackEndServer { Log = false };
-    readonly string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "editor-tests-" + System.Guid.NewGuid().ToString("N"));
+    readonly BackEnds backEnds = new BackEnds("editor-tests-", "editor-garden");
 
-    public GardenAndFurnishingsTests()
+    public void Dispose() { backEnds.Dispose(); }
+
+    // The start, then the catalogue loaded.
+    static void Start(GuiBehaviour.MenuVersion version = GuiBehaviour.MenuVersion.I)
     {
-        Copy(System.IO.Path.Combine(System.AppContext.BaseDirectory, "data"), dir);
-        Copy(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Application.dataPath), "example", "editor-garden"), dir);
-        server.Start(0, dir);
-        System.Environment.SetEnvironmentVariable("WWW_SERVER", server.BaseUrl);
+        Harness.Start("Pelsavik", version);
+        StepUntil(() => DatabaseManager.GetInstance().IsFullyLoaded());
     }
-
-    public void Dispose()
-    {
-        System.Environment.SetEnvironmentVariable("WWW_SERVER", null);
-        server.Stop();
-        System.IO.Directory.Delete(dir, true);
-    }
-
-    static void Copy(string from, string to)
-    {
-        foreach (string f in System.IO.Directory.GetFiles(from, "*", System.IO.SearchOption.AllDirectories))
-        {
-            string dst = System.IO.Path.Combine(to, System.IO.Path.GetRelativePath(from, f));
-            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(dst));
-            System.IO.File.Copy(f, dst, true);
-        }
-    }
-
-    static void Start()
-    {
-        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
-        Texts.Reset();
-        Program.Start("main", "Pelsavik");
-        Host.Run(10);
-        Click("Houses A and B", 5);
-        Click("Choose language", 40);
-        for (int i = 0; i < 300 && !DatabaseManager.GetInstance().IsFullyLoaded(); i++) Engine.Step();
-    }
-
-    static void Click(string caption, int frames = 3) { GUIScript.Click(caption); Host.Run(frames); }
-
-    static void MouseAt(Vector3 world) { Input.HostMouse(Camera.main.WorldToScreenPoint(world)); Host.Run(2); }
-
-    static void ClickAt(Vector3 world) { MouseAt(world); Host.Press(new[] { KeyCode.Mouse0 }, 1); Host.Run(1); }
 
     static GameObject[] Items(Component editor, string name)
     {
         return editor.GetComponentsInChildren<DatabaseObject>().Where(d => d.transform.parent == editor.transform && d.name == name).Select(d => d.gameObject).ToArray();
     }
-
-    static void Near(Vector3 expected, Vector3 actual, float eps = 0.05f) { Assert.True(Vector3.Distance(expected, actual) < eps, expected + " != " + actual); }
 
     [Fact]
     public void M16_GardenEditorPlacesSelectsMovesRotatesReplacesDeletesAndClears()
@@ -228,20 +170,20 @@ public class GardenAndFurnishingsTests : System.IDisposable
         Click("GardenEditor");
         Click("Vegetation", 5);
         Click("401", 5);   // a thumbnail places one item
-        ClickAt(new Vector3(6f, 0f, 6f));
+        ClickInWorld(new Vector3(6f, 0f, 6f), 1, 2);
         Click("401", 5);
-        ClickAt(new Vector3(8f, 0f, 6f));
+        ClickInWorld(new Vector3(8f, 0f, 6f), 1, 2);
         Host.Run(3);
         GameObject[] thujas = Items(ge, "thuja");
         Assert.Equal(2, thujas.Length);
-        Near(new Vector3(6f, 0f, 6f), thujas[0].transform.position);
+        Near(new Vector3(6f, 0f, 6f), thujas[0].transform.position, 0.05f);
         Assert.Equal(DatabaseObject.Category.OGROD_ROSLINY, thujas[0].GetComponent<DatabaseObject>().m_iCategory);
 
         // A plant line: the start, then the end 3 m on; plants step by half their diagonal (0.71 m).
         Click("GE Plant Line");
         Click("404", 5);
-        ClickAt(new Vector3(6f, 0f, 2f));
-        ClickAt(new Vector3(9f, 0f, 2f));
+        ClickInWorld(new Vector3(6f, 0f, 2f), 1, 2);
+        ClickInWorld(new Vector3(9f, 0f, 2f), 1, 2);
         Host.Run(2);
         Assert.Equal(4, Items(ge, "boxwood").Length);
 
@@ -249,15 +191,15 @@ public class GardenAndFurnishingsTests : System.IDisposable
         Click("Back");
         Click("Garden Furnishings");
         Click("402", 5);
-        ClickAt(new Vector3(10f, 0f, 4f));
+        ClickInWorld(new Vector3(10f, 0f, 4f), 1, 2);
         Click("Back");
         Click("Garden Floor");
         Click("403", 5);
-        ClickAt(new Vector3(0f, 0f, 8f));
-        ClickAt(new Vector3(4f, 0f, 8f));
+        ClickInWorld(new Vector3(0f, 0f, 8f), 1, 2);
+        ClickInWorld(new Vector3(4f, 0f, 8f), 1, 2);
         Click("GE Path Single");
         Click("403", 5);
-        ClickAt(new Vector3(0f, 0f, 10f));
+        ClickInWorld(new Vector3(0f, 0f, 10f), 1, 2);
         Host.Run(2);
         GameObject[] slabs = Items(ge, "path_slab");
         Assert.Equal(5, slabs.Length);
@@ -267,11 +209,11 @@ public class GardenAndFurnishingsTests : System.IDisposable
 
         // Select the bench, turn it 15 degrees, drag it 2 m, replace it by a table, delete that.
         GameObject bench = Items(ge, "garden_bench").Single();
-        ClickAt(new Vector3(10f, 0f, 4f));
+        ClickInWorld(new Vector3(10f, 0f, 4f), 1, 2);
         Assert.Equal(1, ge.GetSelectionCount());
         Click("m_Tex_RotateCW");
         Assert.Equal(15f, bench.transform.eulerAngles.y, 1);
-        Host.Drag(Camera.main.WorldToScreenPoint(new Vector3(10f, 0f, 4f)), Camera.main.WorldToScreenPoint(new Vector3(10f, 0f, 6f)), 10);
+        DragInWorld(new Vector3(10f, 0f, 4f), new Vector3(10f, 0f, 6f));
         Near(new Vector3(10f, 0f, 6f), bench.transform.position, 0.2f);
         Click("GE Replace Selected");
         Click("405", 5);
@@ -303,7 +245,7 @@ public class GardenAndFurnishingsTests : System.IDisposable
         Start();
         DatabaseEntry entry = DatabaseManager.GetInstance().GetEntryByID("402");
         entry.StartDownloading();
-        for (int i = 0; i < 100 && !entry.IsDownloaded(); i++) Engine.Step();
+        StepUntil(() => entry.IsDownloaded(), 100);
         GameObject model = entry.GetPrefab();
         foreach (Component c in model.GetComponents<Component>().Where(c => !(c is Transform)).ToArray()) Object.DestroyImmediate(c, true);
         GameObject mesh = new GameObject("bench mesh");
@@ -316,12 +258,12 @@ public class GardenAndFurnishingsTests : System.IDisposable
         Click("GardenEditor");
         Click("Garden Furnishings");
         Click("402", 5);
-        ClickAt(new Vector3(10f, 0f, 4f));
+        ClickInWorld(new Vector3(10f, 0f, 4f), 1, 2);
         Click("Back");
         GameObject bench = Items(ge, "garden_bench").Single();
-        ClickAt(new Vector3(10f, 0f, 4f));
+        ClickInWorld(new Vector3(10f, 0f, 4f), 1, 2);
         Assert.Equal(1, ge.GetSelectionCount());
-        Host.Drag(Camera.main.WorldToScreenPoint(new Vector3(10f, 0f, 4f)), Camera.main.WorldToScreenPoint(new Vector3(10f, 0f, 6f)), 10);
+        DragInWorld(new Vector3(10f, 0f, 4f), new Vector3(10f, 0f, 6f));
         Near(new Vector3(10f, 0f, 6f), bench.transform.position, 0.2f);
         Click("GE Delete Selected (1)", 2);
         Assert.False(bench);
@@ -333,36 +275,29 @@ public class GardenAndFurnishingsTests : System.IDisposable
     [Fact]
     public void M15_FurnishingsPlaceSelectMoveRotateVariantReplaceDeleteAndClear()
     {
-        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
-        Texts.Reset();
-        Program.Start("main", "Pelsavik", GuiBehaviour.MenuVersion.II);
-        Host.Run(10);
-        Click("Houses A and B", 5);
-        Click("Choose language", 40);
-        for (int i = 0; i < 300 && !DatabaseManager.GetInstance().IsFullyLoaded(); i++) Engine.Step();
+        Start(GuiBehaviour.MenuVersion.II);
         FurnishingsController fc = FurnishingsController.Get;
         Click("Furnishing", 5);
         Assert.Equal(5, fc.GetCategoriesCount());   // sofas, tables, chairs, beds, lighting
         Click("Furnishing-Custom Category 2 (2)");
         Click("102", 10);
-        ClickAt(new Vector3(0f, 0.1f, 3f));   // on the floor's top
+        ClickInWorld(new Vector3(0f, 0.1f, 3f), 1, 2);   // on the floor's top
         Click("Furnishing-Custom Category 0 (1)");
         Click("101", 10);
-        ClickAt(new Vector3(1f, 0.1f, 3f));
+        ClickInWorld(new Vector3(1f, 0.1f, 3f), 1, 2);
         GameObject chair = Items(fc, "chair_oslo").Single();
-        Near(new Vector3(0f, 0.11f, 3f), chair.transform.position);
-        Near(new Vector3(1f, 0.11f, 3f), Items(fc, "sofa_oslo").Single().transform.position);
+        Near(new Vector3(0f, 0.11f, 3f), chair.transform.position, 0.05f);
+        Near(new Vector3(1f, 0.11f, 3f), Items(fc, "sofa_oslo").Single().transform.position, 0.05f);
 
         // Select, turn, drag 1 m north, take the second material variant (the bundle's MaterialVariants).
-        ClickAt(new Vector3(0f, 0.11f, 3f));
+        ClickInWorld(new Vector3(0f, 0.11f, 3f), 1, 2);
         Assert.Equal(1, fc.GetSelectionCount());
         Assert.Equal(3, fc.MaterialVariantsCount());
         Click("m_Tex_RotateCW");
         Assert.Equal(15f, chair.transform.eulerAngles.y, 1);
-        Host.Drag(Camera.main.WorldToScreenPoint(new Vector3(0f, 0.11f, 3f)), Camera.main.WorldToScreenPoint(new Vector3(0f, 0.11f, 4f)), 10);
-        Near(new Vector3(0f, 0.11f, 4f), chair.transform.position);
-        Input.HostMouse(new Vector3(1087.4f, 521.5f, 0f)); Host.Run(1);   // the second swatch
-        Host.Press(new[] { KeyCode.Mouse0 }, 1);
+        DragInWorld(new Vector3(0f, 0.11f, 3f), new Vector3(0f, 0.11f, 4f));
+        Near(new Vector3(0f, 0.11f, 4f), chair.transform.position, 0.05f);
+        ClickAt(1087.4f, 521.5f, 0);   // the second swatch
         Assert.Equal("chair_oslo_walnut", chair.GetComponent<Renderer>().sharedMaterial.name);
 
         // Replace by the Bergen chair (selected in its place), delete it; clear all takes the sofa.
@@ -370,7 +305,7 @@ public class GardenAndFurnishingsTests : System.IDisposable
         Click("106", 10);
         Assert.False(chair);
         GameObject bergen = Items(fc, "chair_bergen").Single();
-        Near(new Vector3(0f, 0.11f, 4f), bergen.transform.position);
+        Near(new Vector3(0f, 0.11f, 4f), bergen.transform.position, 0.05f);
         Assert.Equal(1, fc.GetSelectionCount());
         Click("FC Delete Selected (1)");
         Assert.False(bergen);
@@ -409,21 +344,21 @@ public class GardenAndFurnishingsTests : System.IDisposable
         Click("Edit Mode-Garden");
         Click("Vegetation", 5);
         Click("401", 5);
-        ClickAt(new Vector3(6f, 0f, 6f));
+        ClickInWorld(new Vector3(6f, 0f, 6f), 1, 2);
         Click("Back");
         Click("Home Location", 60);
         AreaGizmo g = AreaGizmo.Get;
-        Host.Drag(Camera.main.WorldToScreenPoint(new Vector3(12f, 0f, 9f)), Camera.main.WorldToScreenPoint(new Vector3(14f, 0f, 11f)), 10);
+        DragInWorld(new Vector3(12f, 0f, 9f), new Vector3(14f, 0f, 11f));
         Click("Area Gizmo add Gate");
-        ClickAt(new Vector3(-6f, 0f, -9f));
+        ClickInWorld(new Vector3(-6f, 0f, -9f), 1, 2);
         Click("Area Gizmo add Car Gate");
-        ClickAt(new Vector3(-12f, 0f, 0f));
+        ClickInWorld(new Vector3(-12f, 0f, 0f), 1, 2);
         Vector3[] outline = Enumerable.Range(0, g.GetPointsCount()).Select(g.GetPointPosition).ToArray();
         string gates = g.GetProjectString();
         Assert.Equal(2, g.GetGates().Length);
         Click("Network");
         Click("Save Project");
-        GUIScript.Type(0, "Garden villa"); Host.Run(1);
+        Type(0, "Garden villa");
         Click("Save Now", 5);
 
         Start();
@@ -431,13 +366,13 @@ public class GardenAndFurnishingsTests : System.IDisposable
         LogIn(false);
         Click("Load Project");
         Click("Garden villa", 5);
-        for (int i = 0; i < 300 && GameObject.Find("Flat Editor/chair_oslo") == null; i++) Engine.Step();
+        StepUntil(() => GameObject.Find("Flat Editor/chair_oslo") != null);
         GameObject chair = GameObject.Find("Flat Editor/chair_oslo");
         Assert.NotNull(chair);
-        Near(new Vector3(1f, 0.11f, 3f), chair.transform.position);
+        Near(new Vector3(1f, 0.11f, 3f), chair.transform.position, 0.05f);
         Assert.Equal(90f, chair.transform.eulerAngles.y, 1);
         Assert.Equal("chair_oslo_walnut", chair.GetComponent<Renderer>().sharedMaterial.name);
-        Near(new Vector3(6f, 0f, 6f), Items(GardenEditor.GetInstance(), "thuja").Single().transform.position);
+        Near(new Vector3(6f, 0f, 6f), Items(GardenEditor.GetInstance(), "thuja").Single().transform.position, 0.05f);
         g = AreaGizmo.Get;
         Assert.Equal(outline, Enumerable.Range(0, g.GetPointsCount()).Select(g.GetPointPosition).ToArray());
         Assert.Equal(gates, g.GetProjectString());
@@ -450,58 +385,16 @@ public class GardenAndFurnishingsTests : System.IDisposable
 [Collection("engine")]
 public class FlatEditorTests : System.IDisposable
 {
-    readonly BackEnd.BackEndServer server = new BackEnd.BackEndServer { Log = false };
-    readonly string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "flat-editor-tests-" + System.Guid.NewGuid().ToString("N"));
+    readonly BackEnds backEnds = new BackEnds("flat-editor-tests-");
 
-    public FlatEditorTests()
-    {
-        server.Start(0, dir);
-        System.Environment.SetEnvironmentVariable("WWW_SERVER", server.BaseUrl);
-    }
-
-    public void Dispose()
-    {
-        System.Environment.SetEnvironmentVariable("WWW_SERVER", null);
-        server.Stop();
-        System.IO.Directory.Delete(dir, true);
-    }
-
-    static void Click(string caption, int frames = 3) { GUIScript.Click(caption); Host.Run(frames); }
-
-    // A release of the left button at a screen point (GUI buttons without a caption, the 3D view).
-    static void ClickAt(float x, float y, int frames = 3)
-    {
-        Input.HostMouse(new Vector3(x, y, 0f)); Host.Run(1);
-        Host.Press(new[] { KeyCode.Mouse0 }, 1); Host.Run(frames);
-    }
-
-    static void ClickOn(string path, int frames = 3)
-    {
-        Vector3 p = Host.ScreenPointOf(GameObject.Find(path));
-        ClickAt(p.x, p.y, frames);
-    }
+    public void Dispose() { backEnds.Dispose(); }
 
     // Holds the left button on a gizmo handle while the mouse moves right.
-    static void DragHandle(string handle, int frames)
-    {
-        Vector3 p = Host.ScreenPointOf(GameObject.Find("Flat Editor/Gizmo/" + handle));
-        Input.HostMouse(p); Host.Run(2);
-        Input.HostKey(KeyCode.Mouse0, true);
-        Input.HostAxis("Mouse X", 1f);
-        Host.Run(frames);
-        Input.HostAxis("Mouse X", 0f);
-        Input.HostKey(KeyCode.Mouse0, false);
-        Host.Run(2);
-    }
+    static void DragHandle(string handle, int frames) { HoldSlidingRight(Host.ScreenPointOf(GameObject.Find("Flat Editor/Gizmo/" + handle)), frames, 2); }
 
     static FlatEditor Start()
     {
-        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
-        Texts.Reset();
-        Program.Start("main", "Normal");
-        Host.Run(10);
-        Click("Houses A and B", 5);
-        Click("Choose language", 40);
+        Harness.Start("Normal");
         ClickAt(21f, 534f);                              // the editor's Furnishing icon
         return FlatEditor.GetInstance();
     }
@@ -543,7 +436,7 @@ public class FlatEditorTests : System.IDisposable
         // Paint: the catalogue's paint (found by the search) on the wall's side facing the camera.
         ClickAt(26f, 720f - 623f);                        // tree sorting: producers first (the search spans every category)
         Click("Szukaj...");
-        GUIScript.Type(0, "paint"); Host.Run(3);
+        Type(0, "paint", 3);
         ClickAt(300f, 386f, 5);
         Assert.Equal(FlatEditor.Mode.WALLSIDE, fe.m_iMode);
         ClickOn("House_78_A/house/Wall_Kitchen/Right");
@@ -571,58 +464,13 @@ public class FlatEditorTests : System.IDisposable
 [Collection("engine")]
 public class FlatEditorPartsTests : System.IDisposable
 {
-    readonly BackEnd.BackEndServer server = new BackEnd.BackEndServer { Log = false };
-    readonly string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "flat-editor-parts-" + System.Guid.NewGuid().ToString("N"));
+    readonly BackEnds backEnds = new BackEnds("flat-editor-parts-", "editor-flat");
 
-    public FlatEditorPartsTests()
-    {
-        Copy(System.IO.Path.Combine(System.AppContext.BaseDirectory, "data"), dir);
-        Copy(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Application.dataPath), "example", "editor-flat"), dir);
-        server.Start(0, dir);
-        System.Environment.SetEnvironmentVariable("WWW_SERVER", server.BaseUrl);
-    }
-
-    public void Dispose()
-    {
-        System.Environment.SetEnvironmentVariable("WWW_SERVER", null);
-        server.Stop();
-        System.IO.Directory.Delete(dir, true);
-    }
-
-    static void Copy(string from, string to)
-    {
-        foreach (string f in System.IO.Directory.GetFiles(from, "*", System.IO.SearchOption.AllDirectories))
-        {
-            string dst = System.IO.Path.Combine(to, System.IO.Path.GetRelativePath(from, f));
-            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(dst));
-            System.IO.File.Copy(f, dst, true);
-        }
-    }
-
-    static void Click(string caption, int frames = 3) { GUIScript.Click(caption); Host.Run(frames); }
-
-    static void ClickAt(float x, float y, int frames = 3)
-    {
-        Input.HostMouse(new Vector3(x, y, 0f)); Host.Run(1);
-        Host.Press(new[] { KeyCode.Mouse0 }, 1); Host.Run(frames);
-    }
-
-    static void ClickAt(Vector3 world, int frames = 3) { Vector3 p = Camera.main.WorldToScreenPoint(world); ClickAt(p.x, p.y, frames); }
-
-    static void ClickOn(string path, int frames = 3)
-    {
-        Vector3 p = Host.ScreenPointOf(GameObject.Find(path));
-        ClickAt(p.x, p.y, frames);
-    }
+    public void Dispose() { backEnds.Dispose(); }
 
     static FlatEditor Start()
     {
-        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
-        Texts.Reset();
-        Program.Start("main", "Normal");
-        Host.Run(10);
-        Click("Houses A and B", 5);
-        Click("Choose language", 40);
+        Harness.Start("Normal");
         return FlatEditor.GetInstance();
     }
 
@@ -635,8 +483,6 @@ public class FlatEditorPartsTests : System.IDisposable
     }
 
     static TileArea[] Areas() { return TileMaker.GetInstance().GetComponentsInChildren<TileArea>(); }
-
-    static void Near(Vector3 expected, Vector3 actual, float eps = 0.02f) { Assert.True(Vector3.Distance(expected, actual) < eps, expected + " != " + actual); }
 
     // TileMaker (the scene's Tiles button starts it) over the kitchen: a tile chosen in the editor's
     // tile list, the whole floor and the wall's side covered, an area drawn, split, then edited (an
@@ -660,7 +506,7 @@ public class FlatEditorPartsTests : System.IDisposable
         Click("Cover All");
         ClickOn("House_78_A/house/Floor_Kitchen");
         TileArea cover = Areas().Single();
-        Near(new Vector3(2.45f, 0.13f, -2.45f), cover.transform.position);
+        Near(new Vector3(2.45f, 0.13f, -2.45f), cover.transform.position, 0.02f);
         Assert.Equal(4.5f, cover.GetWidthAbs(), 3);
         Assert.Equal(4.5f, cover.GetHeightAbs(), 3);
         Material m = cover.GetComponent<Renderer>().sharedMaterial;
@@ -670,25 +516,25 @@ public class FlatEditorPartsTests : System.IDisposable
         // And the kitchen wall's side facing the camera (+x): one area of its 4.2 x 2.6 m, 1 cm off it.
         ClickOn("House_78_A/house/Wall_Kitchen/Right");
         TileArea side = Areas().Single(a => a != cover);
-        Near(new Vector3(0.16f, 1.4f, -2.3f), side.transform.position);
-        Near(Vector3.right, side.transform.forward);
+        Near(new Vector3(0.16f, 1.4f, -2.3f), side.transform.position, 0.02f);
+        Near(Vector3.right, side.transform.forward, 0.02f);
         Assert.Equal(4.2f, side.GetWidthAbs(), 3);
         Assert.Equal(2.6f, side.GetHeightAbs(), 3);
 
         // Draw a 2 x 3 m area from corner to corner.
         Click("Cancel Q");
         Click("Draw Area");
-        ClickAt(new Vector3(1f, 0.12f, -1f));
-        ClickAt(new Vector3(3f, 0.12f, -4f));
+        ClickInWorld(new Vector3(1f, 0.12f, -1f));
+        ClickInWorld(new Vector3(3f, 0.12f, -4f));
         Assert.Equal(TileMaker.Mode.Main, tm.m_iMode);
         TileArea drawn = Areas().Single(a => a != cover && a != side);
         Assert.Equal(2f, drawn.GetWidthAbs(), 2);
         Assert.Equal(3f, drawn.GetHeightAbs(), 2);
-        Near(new Vector3(2f, 0.13f, -2.5f), drawn.transform.position);
+        Near(new Vector3(2f, 0.13f, -2.5f), drawn.transform.position, 0.02f);
 
         // Split it across where the mouse is, 0.5 m from its side.
         Click("Split Area");
-        ClickAt(new Vector3(2.5f, 0.13f, -2.5f));
+        ClickInWorld(new Vector3(2.5f, 0.13f, -2.5f));
         TileArea part = Areas().Single(a => a != cover && a != side && a != drawn);
         Assert.Equal(2f, drawn.GetWidthAbs() + part.GetWidthAbs(), 1);
         Assert.Equal(0.5f, part.GetWidthAbs(), 1);
@@ -697,23 +543,16 @@ public class FlatEditorPartsTests : System.IDisposable
         // Edit the drawn area: its side edge dragged out, the tiles centred; then the split-off
         // part destroyed.
         Click("Cancel Q");
-        ClickAt(drawn.transform.position);
+        ClickInWorld(drawn.transform.position);
         Assert.Equal(TileMaker.Mode.EditArea, tm.m_iMode);
         float width = drawn.GetWidthAbs();
-        Input.HostMouse(Camera.main.WorldToScreenPoint(drawn.transform.position - drawn.transform.right * (0.5f * drawn.GetWidth() - 0.05f)));
-        Host.Run(1);
-        Input.HostKey(KeyCode.Mouse0, true);
-        Input.HostAxis("Mouse X", 1f);
-        Host.Run(15);
-        Input.HostAxis("Mouse X", 0f);
-        Input.HostKey(KeyCode.Mouse0, false);
-        Host.Run(2);
+        HoldSlidingRight(Camera.main.WorldToScreenPoint(drawn.transform.position - drawn.transform.right * (0.5f * drawn.GetWidth() - 0.05f)), 15);
         Assert.Equal(width + 14f / 30f, drawn.GetWidthAbs(), 2);   // grabbed in the first frame, then 1/30 m a frame
         ClickAt(109f, 720f - 334f);   // the alignment grid's centre
         Assert.True(drawn.IsAlignment(0, 0));
         Assert.NotEqual(Vector2.zero, drawn.GetComponent<Renderer>().sharedMaterial.GetTextureOffset("_MainTex"));
         Click("Cancel Q");
-        ClickAt(part.transform.position);
+        ClickInWorld(part.transform.position);
         Click("Destroy Area");
         Assert.False(part);
         Assert.Equal(3, Areas().Length);
@@ -730,17 +569,13 @@ public class FlatEditorPartsTests : System.IDisposable
         Product("Chairs");
         // The mouse rests on the placed chair (the flat's layer, no FlatElementInfo above it): the
         // main controller's hover highlight passes over it without an exception.
-        System.IO.TextWriter console = System.Console.Out;
-        var log = new System.IO.StringWriter();
-        System.Console.SetOut(log);
-        try
+        string log = Printed(() =>
         {
             ClickOn("House_78_A/house/Floor_Kitchen", 5);
             Click("FED Stop Placing Object");
             ClickOn("House_78_A/house/Floor_Kitchen");
-        }
-        finally { System.Console.SetOut(console); }
-        Assert.DoesNotContain("Exception", log.ToString());
+        });
+        Assert.DoesNotContain("Exception", log);
         GameObject chair = fe.m_Selected;
         Assert.Equal("chair_oslo", chair.name);
         ClickAt(397f, 720f - 211f);   // the strip's second swatch
@@ -764,20 +599,13 @@ public class FlatEditorPartsTests : System.IDisposable
         Assert.Equal("250", we.GetHeight(true));
         Assert.Equal(0.16f, we.transform.position.x, 2);
         Assert.Equal(1.4f, we.transform.position.y, 2);   // centred on the wall's 2.6 m from the floor at 0.1
-        Near(Vector3.right, we.transform.forward);
+        Near(Vector3.right, we.transform.forward, 0.02f);
         Host.Press(new[] { KeyCode.Q }, 1);
-        ClickAt(we.transform.position);
+        ClickInWorld(we.transform.position);
         Assert.Same(we, fe.m_SelectedWallElement);
         Assert.Equal(FlatEditor.Mode.WALLPAPERS, fe.m_iMode);
         Assert.True(we.transform.Find("Corner_LU").gameObject.activeSelf);
-        Input.HostMouse(Camera.main.WorldToScreenPoint(we.transform.Find("Corner_LU").position));
-        Host.Run(1);
-        Input.HostKey(KeyCode.Mouse0, true);
-        Input.HostAxis("Mouse X", 1f);
-        Host.Run(10);
-        Input.HostAxis("Mouse X", 0f);
-        Input.HostKey(KeyCode.Mouse0, false);
-        Host.Run(2);
+        HoldSlidingRight(Camera.main.WorldToScreenPoint(we.transform.Find("Corner_LU").position), 10);
         Assert.NotEqual("300", we.GetWidth(true));
         Assert.NotEqual("250", we.GetHeight(true));
 
@@ -786,7 +614,7 @@ public class FlatEditorPartsTests : System.IDisposable
         Host.Press(new[] { KeyCode.Q }, 1);
         Product("Houses");
         GameObject house = GameObject.Find("Flat Editor/house_gable_roof");
-        Near(new Vector3(0f, 0.26f, 0f), house.transform.position);
+        Near(new Vector3(0f, 0.26f, 0f), house.transform.position, 0.02f);
         Product("Windows");
         ClickOn("House_78_A/house/floor");
         Window window = GameObject.Find("Flat Editor").GetComponentsInChildren<Window>().Single();

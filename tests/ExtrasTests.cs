@@ -4,10 +4,10 @@
 using System;
 using System.IO;
 using System.Linq;
-using BackEnd;
 using Example;
 using UnityEngine;
 using Xunit;
+using static Harness;
 
 [Collection("engine")]
 public class ExtrasTests : IDisposable
@@ -20,34 +20,9 @@ public class ExtrasTests : IDisposable
 
     static void Start(string menu = "Pelsavik", params string[] extras)
     {
-        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
-        Texts.Reset();
         MainExtras.Options.Clear();
         foreach (string e in extras) MainExtras.Options.Add(e);
-        Example.Program.Start("main", menu);
-        Host.Run(10);
-        Click("Houses A and B", 5);
-        Click("Choose language", 40);
-    }
-
-    static void Click(string caption, int frames = 3) { GUIScript.Click(caption); Host.Run(frames); }
-    static void Type(int field, string text) { GUIScript.Type(field, text); Host.Run(1); }
-
-    /// <summary>What the code printed (the page's calls) while running the action.</summary>
-    static string Printed(Action run)
-    {
-        TextWriter was = Console.Out;
-        var w = new StringWriter();
-        Console.SetOut(w);
-        try { run(); } finally { Console.SetOut(was); }
-        return w.ToString();
-    }
-
-    /// <summary>The controls drawn in a frame (the host's GUI trace).</summary>
-    static string Drawn()
-    {
-        GUIScript.Trace = true;
-        try { return Printed(() => Host.Run(1)); } finally { GUIScript.Trace = false; }
+        Harness.Start(menu);
     }
 
     [Fact]
@@ -82,12 +57,9 @@ public class ExtrasTests : IDisposable
     [Fact]
     public void M18_MegaGrabUploadsAnUpscaledCaptureAndOffersItsLink()
     {
-        var server = new BackEndServer { Log = false };
-        string dir = Path.Combine(Path.GetTempPath(), "extras-tests-" + Guid.NewGuid().ToString("N"));
-        server.Start(0, dir);
-        Environment.SetEnvironmentVariable("WWW_SERVER", server.BaseUrl);
-        try
+        using (var backEnds = new BackEnds("extras-tests-"))
         {
+            string dir = backEnds.Dir;
             Start();
             Click("Mega Grab-Tooltip");
             int w = Screen.width * 2, h = Screen.height * 2;
@@ -100,12 +72,6 @@ public class ExtrasTests : IDisposable
             Assert.Equal(h, (png[20] << 24) | (png[21] << 16) | (png[22] << 8) | png[23]);
             string page = Printed(() => Click("Download Photo"));
             Assert.Contains("[page] DownloadScreenshot(http://www.planner-host.example/upload/" + name + ")", page);
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("WWW_SERVER", null);
-            server.Stop();
-            Directory.Delete(dir, true);
         }
     }
 
@@ -144,20 +110,10 @@ public class ExtrasTests : IDisposable
         Assert.True(avatar == null);
     }
 
-    static void ClickAvatar()
-    {
-        Input.HostMouse(Host.ScreenPointOf(GameObject.Find("Avatar")));
-        Host.Press(new[] { KeyCode.Mouse0 }, 1);
-        Host.Run(3);
-    }
+    static void ClickAvatar() { Mouse(Host.ScreenPointOf(GameObject.Find("Avatar")), true, 3); }
 
     /// <summary>A mouse click at a point measured from the screen's top left (IMGUI's space).</summary>
-    static void MouseClick(float x, float y, int frames = 2)
-    {
-        Input.HostMouse(new Vector3(x, Screen.height - y, 0f));
-        Host.Press(new[] { KeyCode.Mouse0 }, 1);
-        Host.Run(frames);
-    }
+    static void MouseClick(float x, float y) { Mouse(x, Screen.height - y, true); }
 
     [Fact]
     public void M20_CabinetIsHungSizedFinishedOpenedPricedAndSaved()
@@ -166,9 +122,7 @@ public class ExtrasTests : IDisposable
         GameObject.Find("CustomFurnitureCreator").SendMessage("SetActive", true);
         Host.Run(2);
         MouseClick(300, 145);   // the first thumbnail: the base cabinet
-        Input.HostMouse(Host.ScreenPointOf(GameObject.Find("House_78_A/cabinet_anchor/cabinet_wall")));
-        Host.Press(new[] { KeyCode.Mouse0 }, 1);
-        Host.Run(2);
+        Mouse(Host.ScreenPointOf(GameObject.Find("House_78_A/cabinet_anchor/cabinet_wall")), true, 2);
         CustomFurniture cf = CustomFurnitureCreator.GetInstance().GetCurrent();
         Assert.Equal(CustomFurnitureCreator.Mode.DIMENSIONS, CustomFurnitureCreator.GetInstance().m_iMode);
         Assert.Equal(-4.68f + 0.28f + 0.085f, cf.transform.position.x, 3);   // off the wall by half its depth, in the room
@@ -205,12 +159,9 @@ public class ExtrasTests : IDisposable
     [Fact]
     public void M20_BarnIsExportedToObjAndUploaded()
     {
-        var server = new BackEndServer { Log = false };
-        string dir = Path.Combine(Path.GetTempPath(), "extras-tests-" + Guid.NewGuid().ToString("N"));
-        server.Start(0, dir);
-        Environment.SetEnvironmentVariable("WWW_SERVER", server.BaseUrl);
-        try
+        using (var backEnds = new BackEnds("extras-tests-"))
         {
+            string dir = backEnds.Dir;
             Start("Pelsavik", "barn");
             GameObject.Find("CustomFurnitureCreator").SendMessage("SetActive", true);
             Host.Run(2);
@@ -224,12 +175,6 @@ public class ExtrasTests : IDisposable
             Assert.Contains(walls, l => l.StartsWith("v ") && Math.Abs(float.Parse(l.Split(' ')[2], System.Globalization.CultureInfo.InvariantCulture) - 2.4f) < 1e-3f);   // 2.2 m walls raised with the height
             string page = Printed(() => Click("Download now"));
             Assert.Contains("[page] DownloadScreenshot(http://www.homeplanner.example/meble/upload/" + Path.GetFileName(files[0]) + ")", page);
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("WWW_SERVER", null);
-            server.Stop();
-            Directory.Delete(dir, true);
         }
     }
 
@@ -309,8 +254,7 @@ public class ExtrasTests : IDisposable
     {
         if (client == "zennetra") Start("Pelsavik", "zennetra", "torronix", "michalowice");
         else Start("Pelsavik", client);
-        Input.HostMouse(new Vector3(1144f, 16f, 0f));   // on the bottom right bar: the hover menus open
-        Host.Run(2);
+        Mouse(1144f, 16f);   // on the bottom right bar: the hover menus open
         switch (client)
         {
             case "alledor":
@@ -455,8 +399,7 @@ public class ExtrasTests : IDisposable
     public void M21_ItemsTestRoomPlacesSelectsMovesAndDeletesItems()
     {
         // The mouse rests a frame on the point before pressing there (the pick skips frames over the GUI).
-        void PressAt(Vector3 screen) { Input.HostMouse(screen); Host.Run(1); Host.Press(new[] { KeyCode.Mouse0 }, 1); Host.Run(1); }
-        void PressOn(Vector3 world) { PressAt(Camera.main.WorldToScreenPoint(world)); }
+        void PressOn(Vector3 world) { ClickInWorld(world, 1); }
         Color Colour(ItemBehaviour ib) { return ib.GetComponentInChildren<Renderer>().sharedMaterial.color; }
 
         Start("Pelsavik", "items");
@@ -476,7 +419,7 @@ public class ExtrasTests : IDisposable
         Assert.All(tables, t => Assert.Equal(Color.red, Colour(t)));   // the bodies overlap
 
         PressOn(new Vector3(-0.9f, 0.5f, -0.9f));   // the second table's front: selected
-        PressAt(new Vector3(150f, 407f, 0f)); PressAt(new Vector3(150f, 407f, 0f));   // MOVE's RIGHT, twice
+        ClickAt(150f, 407f, 1); ClickAt(150f, 407f, 1);   // MOVE's RIGHT, twice
         Host.Run(2);
         Assert.Equal(-0.7f, tables[1].transform.position.x, 3);
         Assert.Equal(Color.green, Colour(tables[1]));   // apart: selected
@@ -485,8 +428,7 @@ public class ExtrasTests : IDisposable
         Assert.Equal(5f, tables[1].transform.eulerAngles.y, 3);
 
         Click("item_picture");
-        Input.HostMouse(Camera.main.WorldToScreenPoint(new Vector3(-1.6f, 0.5f, -0.9f)));   // over the first table
-        Host.Run(1);
+        Mouse(Camera.main.WorldToScreenPoint(new Vector3(-1.6f, 0.5f, -0.9f)), false, 1);   // over the first table
         Assert.Contains("Label \"CAN'T BE ADD\"", Drawn());   // pictures hang on walls only
         PressOn(new Vector3(-3.1f, 1.6f, 0.5f));   // the left wall
         ItemBehaviour picture = controller.GetComponentsInChildren<ItemBehaviour>().Single(i => i.orientation == ItemBehaviour.Orientation.Horizontal);

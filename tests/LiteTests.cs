@@ -6,6 +6,7 @@ using Example;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Harness;
 
 [Collection("engine")]
 public class LiteTests : IDisposable
@@ -36,8 +37,6 @@ public class LiteTests : IDisposable
     static void Run(string line) { new ScriptRunner().Execute(line); }
 
     static void PickFlatA() { Run("uiclick Canvas/PickFlat/FlatButton0"); Host.Run(90); }
-
-    static GameObject Find(string path) { return Engine.AllObjects<Transform>().First(t => Host.Path(t) == path).gameObject; }
 
     static float Alpha(string path) { return Find(path).GetComponent<CanvasGroup>().alpha; }
 

@@ -1,10 +1,8 @@
 // The main program's jobs, run from the start through the GUI as the example joins the classes.
-using System;
-using System.IO;
-using System.Linq;
 using Example;
 using UnityEngine;
 using Xunit;
+using static Harness;
 
 [Collection("engine")]
 public class MainTests
@@ -12,18 +10,10 @@ public class MainTests
     // Start-up: the flat selection screen, the first entry, English at the language choice.
     static void Start(string menu = "Pelsavik")
     {
-        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
-        Texts.Reset();  // a new player run starts with no texts
-        Program.Start("main", menu);
-        Host.Run(10);
+        Launch(menu);
         Assert.Contains("Houses A and B, promotion prices", GUIScript.LastCaptions);
-        Click("Houses A and B", 5);
-        Click("Choose language", 40);
+        Enter();
     }
-
-    static void Click(string caption, int frames = 3) { GUIScript.Click(caption); Host.Run(frames); }
-
-    static GameObject Find(string path) { return Engine.AllObjects<Transform>().First(t => Host.Path(t) == path).gameObject; }
 
     [Fact]
     public void M1_StartUpShowsTheChosenEntryIn3D()
@@ -66,15 +56,6 @@ public class MainTests
         Assert.NotEqual(before, MainCameraBehaviour.Get.transform.position);
     }
 
-    static void Near(Vector3 expected, Vector3 actual) { Assert.True(Vector3.Distance(expected, actual) < 0.01f, expected + " != " + actual); }
-
-    static void Mouse(float x, float y, bool press = false, int frames = 2)
-    {
-        Input.HostMouse(new Vector3(x, y, 0f));
-        if (press) Host.Press(new[] { KeyCode.Mouse0 }, 1);
-        Host.Run(frames);
-    }
-
     [Fact]
     public void M3_TourSpeedMiniOrbitElevationAndPanorama()
     {
@@ -101,11 +82,11 @@ public class MainTests
     public void M4_PickInTheViewAndWalkToTheNextElement()
     {
         Start();
-        Point(Find("House_78_A/house/facade"));
+        ClickOn(Find("House_78_A/house/facade"));
         Assert.Contains("facade_brick_icon", GUIScript.LastCaptions);   // the facade's options
         Start("Sylevik");
         FlatInfo flat = MainControllerBehaviour.Get.GetActiveFlatScript();
-        Point(Find("House_78_A/info_board"));             // an Info element: the info panel shows its texts
+        ClickOn(Find("House_78_A/info_board"));             // an Info element: the info panel shows its texts
         string info = Drawn();
         Assert.Contains("Label \"Built 2024\"", info);
         Assert.Contains("Label \"A two-storey house with a garden; the price includes the plot.\"", info);
@@ -113,16 +94,10 @@ public class MainTests
         Assert.False(flat.IsEditElementDisabled(0, 1));
         Mouse(990f, 475f, true, 40);                      // Next
         Assert.True(flat.IsEditElementDisabled(0, 1));    // the roof tiles, marked as walked through
-        Point(Find("House_78_A/house/facade"));           // picked in 3D, Next walks on from it as well
+        ClickOn(Find("House_78_A/house/facade"));           // picked in 3D, Next walks on from it as well
         Assert.Contains("Label \"facade_brick_icon\"", Drawn());
         Mouse(990f, 475f, true, 40);
         Assert.Contains("Label \"roof_red_icon\"", Drawn());
-    }
-
-    static void Point(GameObject go)
-    {
-        Input.HostMouse(Host.ScreenPointOf(go)); Host.Run(1);
-        Host.Press(new[] { KeyCode.Mouse0 }, 1); Host.Run(3);
     }
 
     [Fact]
@@ -171,23 +146,6 @@ public class MainTests
         Assert.Equal(-1, facade.activeDyeOption);          // a custom colour
         Color c = facade.GetActiveDyeCustomColor();
         Assert.True(c.r > 0.99f && c.g == 0f && c.b == 0f, c.ToString());
-    }
-
-    /// <summary>What the code printed while running the action.</summary>
-    static string Printed(Action run)
-    {
-        TextWriter was = Console.Out;
-        var w = new StringWriter();
-        Console.SetOut(w);
-        try { run(); } finally { Console.SetOut(was); }
-        return w.ToString();
-    }
-
-    /// <summary>The controls drawn in a frame (the host's GUI trace).</summary>
-    static string Drawn()
-    {
-        GUIScript.Trace = true;
-        try { return Printed(() => Host.Run(1)); } finally { GUIScript.Trace = false; }
     }
 
     [Fact]

@@ -4,57 +4,40 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using BackEnd;
 using Example;
 using UnityEngine;
 using Xunit;
+using static Harness;
 
 [Collection("engine")]
 public class OnlineTests : IDisposable
 {
-    readonly BackEndServer server = new BackEndServer { Log = false };
-    readonly string dir = Path.Combine(Path.GetTempPath(), "online-tests-" + Guid.NewGuid().ToString("N"));
-
-    public OnlineTests()
-    {
-        server.Start(0, dir);
-        Environment.SetEnvironmentVariable("WWW_SERVER", server.BaseUrl);
-    }
+    readonly BackEnds backEnds = new BackEnds("online-tests-");
 
     public void Dispose()
     {
-        Environment.SetEnvironmentVariable("WWW_SERVER", null);
         Application.absoluteURL = "";
         PlayerPrefs.DeleteKey("PreviousLogin");
         PlayerPrefs.DeleteKey("PreviousPass");
-        server.Stop();
-        Directory.Delete(dir, true);
+        backEnds.Dispose();
     }
 
     // The start: the first entry of the selection screen (or the page URL's id), English.
     static void Start(string menu, string url = "", GuiBehaviour.MenuVersion version = GuiBehaviour.MenuVersion.I)
     {
-        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
-        Texts.Reset();
         Application.absoluteURL = url;
-        Example.Program.Start("main", menu, version);
-        Host.Run(10);
-        if (url == "") Click("Houses A and B", 5);
-        Click("Choose language", 40);
+        Harness.Start(menu, version, url == "");
     }
-
-    static void Click(string caption, int frames = 3) { GUIScript.Click(caption); Host.Run(frames); }
-    static void Type(int field, string text) { GUIScript.Type(field, text); Host.Run(1); }
 
     static FlatElementInfo Facade() { return GameObject.Find("House_78_A/house/facade").GetComponent<FlatElementInfo>(); }
 
     static T Field<T>(object o, string name) { return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o); }
 
-    string Stored(string file) { string f = Path.Combine(dir, file); return File.Exists(f) ? File.ReadAllText(f) : ""; }
+    string Stored(string file) { string f = Path.Combine(backEnds.Dir, file); return File.Exists(f) ? File.ReadAllText(f) : ""; }
 
-    static void RunUntil(Func<bool> done, int frames = 300)
+    static void RunUntil(Func<bool> done)
     {
-        for (int i = 0; i < frames && !done(); i++) Engine.Step();
+        StepUntil(done);
         Assert.True(done());
     }
 
