@@ -152,6 +152,7 @@ public class DynamicCarSpawnPointBehaviour : MonoBehaviour
             // DestroyImmediate while iterating children can skip some of them as the child list
             // shrinks.
             DestroyImmediate(t.gameObject);
+            ms_iTotalCount--;
         }
     }
 }

@@ -89,6 +89,12 @@ public class ExtrasTests : IDisposable
         }
         Assert.Equal(3, most);   // numberOfCars: the spawn point counts its cars
         Assert.Contains(spawn.GetComponentsInChildren<DynamicCarBehaviour>(), c => (c.transform.position - start).magnitude > 20f);
+
+        // The mirror removes the cars and frees their places: new ones spawn.
+        Click("Mirror Off-Tooltip", 2);
+        Assert.Empty(spawn.GetComponentsInChildren<DynamicCarBehaviour>());
+        Host.Run(300);
+        Assert.NotEmpty(spawn.GetComponentsInChildren<DynamicCarBehaviour>());
     }
 
     [Fact]
