@@ -1106,7 +1106,7 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
         public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
         public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
-        public static KeyCode KeyFromName(string name)
+        static KeyCode KeyFromName(string name)
         {
             switch (name)
             {
