@@ -1,4 +1,4 @@
-// The editors' part of the main program's scenes (issue 6): the area gizmo's fence prefab (posts,
+// The editors' part of the main program's scenes: the area gizmo's fence prefab (posts,
 // bases, a gate and a car gate) and mode, and in each flat the fence edit elements, the garden and
 // the Wall/Floor objects the flat editor paints and tiles, blank art.
 using System;

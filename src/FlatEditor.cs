@@ -3377,19 +3377,12 @@ public class FlatEditor : MonoBehaviour
     {
         Clear(false);
         m_Objects.Clear();
-        // The model's walls and floors are the objects to paint, tile and save.
-        if (m_Model != null)
-        {
-            foreach (Wall w in m_Model.GetComponentsInChildren<Wall>()) m_Objects.Add(w.gameObject);
-            foreach (Floor f in m_Model.GetComponentsInChildren<Floor>()) m_Objects.Add(f.gameObject);
-        }
         // A mode or selection forced earlier is applied again after reinitialising.
         if (m_iForcedMode != Mode.MAIN)
             ForceMode(m_iForcedMode);
         if (m_ForcedSelected != null)
             OnObjectSelected(m_ForcedSelected);
     }
-    private Transform m_Model;
     public void InitFromModel(Transform model)
     {
         gameObject.SetActive(true);
@@ -3397,8 +3390,17 @@ public class FlatEditor : MonoBehaviour
         m_bEnabled = true;
 
         Clear(true);
-        m_Model = model;
-        InitNow();
+        // The model's walls and floors are the objects to paint, tile and save.
+        Wall[] walls = model.GetComponentsInChildren<Wall>();
+        for (int i = 0; i < walls.Length; i++)
+        {
+            m_Objects.Add(walls[i].gameObject);
+        }
+        Floor[] floors = model.GetComponentsInChildren<Floor>();
+        for (int i = 0; i < floors.Length; i++)
+        {
+            m_Objects.Add(floors[i].gameObject);
+        }
 
         ShowGizmos(false);
 
@@ -3968,7 +3970,18 @@ public class FlatEditor : MonoBehaviour
             txt += mvs.Length + " ";
             // Each variant's index follows the count, as LoadFromBuffer reads them back.
             for (int v = 0; v < mvs.Length; v++)
-                txt += Mathf.Max(0, Array.FindIndex(mvs[v].m_Materials, m => m.name == mvs[v].m_sReplacedMaterialName)) + " ";
+            {
+                int index = 0;
+                for (int m = 0; m < mvs[v].m_Materials.Length; m++)
+                {
+                    if (mvs[v].m_Materials[m].name == mvs[v].m_sReplacedMaterialName)
+                    {
+                        index = m;
+                        break;
+                    }
+                }
+                txt += index + " ";
+            }
         }
 
         for (int i = 0; i < m_Objects.Count; i++)

@@ -1,4 +1,4 @@
-// The main program's editor jobs (issue 6), each run from the start through the GUI and the mouse
+// The main program's editor jobs, each run from the start through the GUI and the mouse
 // as the example's scripts do.
 using System.Linq;
 using Example;
@@ -164,6 +164,17 @@ public class GardenAndFurnishingsTests : System.IDisposable
     public void M16_GardenEditorPlacesSelectsMovesRotatesReplacesDeletesAndClears()
     {
         Start();
+        // The bench's model carries its mesh on a child, as imported models do: the pick, the turn,
+        // the drag and the replace act on the placed item, not on the mesh the ray hits.
+        DatabaseEntry entry = DatabaseManager.GetInstance().GetEntryByID("402");
+        entry.StartDownloading();
+        StepUntil(() => entry.IsDownloaded(), 100);
+        GameObject model = entry.GetPrefab();
+        foreach (Component c in model.GetComponents<Component>().Where(c => !(c is Transform)).ToArray()) Object.DestroyImmediate(c, true);
+        GameObject mesh = new GameObject("bench mesh");
+        mesh.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = "bench mesh", vertices = new[] { -Vector3.one * 0.5f, Vector3.one * 0.5f } };
+        mesh.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+        mesh.transform.SetParent(model.transform, false);
         GardenEditor ge = GardenEditor.GetInstance();
         Click("Edit Mode-Garden");
         Assert.False(MainControllerBehaviour.Get.FlatEditMode);
@@ -237,39 +248,6 @@ public class GardenAndFurnishingsTests : System.IDisposable
         Assert.False(MainControllerBehaviour.Get.GetActiveFlatScript().IsDefaultGardenEnabled);
     }
 
-    // Imported models carry their mesh on a child: the pick, the drag and the delete act on the
-    // placed item (the editor's child with DatabaseObject), not on the mesh the ray hits.
-    [Fact]
-    public void GardenPickTakesThePlacedItemOfAModelWithItsMeshOnAChild()
-    {
-        Start();
-        DatabaseEntry entry = DatabaseManager.GetInstance().GetEntryByID("402");
-        entry.StartDownloading();
-        StepUntil(() => entry.IsDownloaded(), 100);
-        GameObject model = entry.GetPrefab();
-        foreach (Component c in model.GetComponents<Component>().Where(c => !(c is Transform)).ToArray()) Object.DestroyImmediate(c, true);
-        GameObject mesh = new GameObject("bench mesh");
-        mesh.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = "bench mesh", vertices = new[] { -Vector3.one * 0.5f, Vector3.one * 0.5f } };
-        mesh.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
-        mesh.transform.SetParent(model.transform, false);
-
-        GardenEditor ge = GardenEditor.GetInstance();
-        Click("Edit Mode-Garden");
-        Click("GardenEditor");
-        Click("Garden Furnishings");
-        Click("402", 5);
-        ClickInWorld(new Vector3(10f, 0f, 4f), 1, 2);
-        Click("Back");
-        GameObject bench = Items(ge, "garden_bench").Single();
-        ClickInWorld(new Vector3(10f, 0f, 4f), 1, 2);
-        Assert.Equal(1, ge.GetSelectionCount());
-        DragInWorld(new Vector3(10f, 0f, 4f), new Vector3(10f, 0f, 6f));
-        Near(new Vector3(10f, 0f, 6f), bench.transform.position, 0.2f);
-        Click("GE Delete Selected (1)", 2);
-        Assert.False(bench);
-        Assert.Empty(Items(ge, "garden_bench"));
-    }
-
     // M15: the furnishings of menu version II (HomeFurnishings2); the camera stands at the main start
     // point, (0, 1.6, 0) looking north, over the flat's floor (its top 0.1 high).
     [Fact]
@@ -329,7 +307,7 @@ public class GardenAndFurnishingsTests : System.IDisposable
         Assert.True(Online.Get().IsLoggedIn());
     }
 
-    // Issue 6's round trip (Pelsavik, top menu I: the flat editor holds the furniture): a chair in its
+    // The save and load round trip (Pelsavik, top menu I: the flat editor holds the furniture): a chair in its
     // second finish (placed as a loaded project places it: this menu draws no flat editor), a plant,
     // the outline with a dragged corner, a gate and a car gate, saved online; a fresh start loads them.
     [Fact]

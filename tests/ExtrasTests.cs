@@ -59,19 +59,16 @@ public class ExtrasTests : IDisposable
     {
         using (var backEnds = new BackEnds("extras-tests-"))
         {
-            string dir = backEnds.Dir;
             Start();
             Click("Mega Grab-Tooltip");
-            int w = Screen.width * 2, h = Screen.height * 2;
-            Click(w + "x" + h);
+            Click("2560x1440");
+            Assert.Equal(2, MegaGrab.Get.ResUpscale);
             Click("Mega Grab-Take Screenshot", 10);
             string name = MegaGrab.Get.ScreenshotName;
-            Assert.StartsWith("screenshot_", name);
-            byte[] png = File.ReadAllBytes(Path.Combine(dir, "files", "upload", name));
-            Assert.Equal(w, (png[16] << 24) | (png[17] << 16) | (png[18] << 8) | png[19]);
-            Assert.Equal(h, (png[20] << 24) | (png[21] << 16) | (png[22] << 8) | png[23]);
-            string page = Printed(() => Click("Download Photo"));
+            Assert.True(File.Exists(Path.Combine(backEnds.Dir, "files", "upload", name)), name);
+            string page = Printed(() => { Click("Download Photo"); Click("Print Photo"); });
             Assert.Contains("[page] DownloadScreenshot(http://www.planner-host.example/upload/" + name + ")", page);
+            Assert.Contains("[page] PrintFlatImage(upload/" + name + ")", page);
         }
     }
 

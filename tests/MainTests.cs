@@ -19,10 +19,12 @@ public class MainTests
     public void M1_StartUpShowsTheChosenEntryIn3D()
     {
         Start();
-        Assert.Equal("main_flats.xml", MainControllerBehaviour.Get.flatTypesIniName);
+        Assert.Same(FlatDB.GetFlat(0, 0).GetComponent<FlatInfo>(), MainControllerBehaviour.Get.GetActiveFlatScript());
         Assert.True(FlatDB.GetFlat(0, 0).activeSelf);
         Assert.False(FlatDB.GetFlat(0, 1).activeSelf);
-        Assert.Equal(450000f + 0f + 0f + 0f + 0f, MainControllerBehaviour.Get.GetFlatTypePrice());
+        Transform cam = MainCameraBehaviour.Get.transform;   // on the orbit: radius 20, height 2, looking at the point
+        Near(cam.forward * 20.1f, GameObject.Find("House_78_A/orbit point").transform.position - cam.position, 0.05f);
+        Assert.Equal(450000f + 0f + 0f + 0f + 0f, MainControllerBehaviour.Get.GetFlatTypePrice());   // the entry's main_prices.xml
         Assert.Contains("View Modes", GUIScript.LastCaptions);
     }
 
