@@ -496,20 +496,19 @@ public class CustomFurnitureCreator : MonoBehaviour
             _fSliderValue = _Dimension.GetValue();
             _fSliderValue = GUI.HorizontalSlider(new Rect(_iX, _iY, _iTexfieldWidth, 25), _fSliderValue, _Dimension.GetMinValue(), _Dimension.GetMaxValue());
 
-            // Writing the slider value back on every frame rounds the text up to whole units, so a
-            // valid typed value is reformatted once the slider has settled on it.
+            // Writing the slider value back on every frame rounds the text to whole units.
             if (!_bIsOutOfBounds)
             {
                 // Abs keeps the text positive for negative dimensions; the sign is restored from
                 // m_bNegative when the text is parsed again.
-                if (ms_bMetricUnits) _Dimension.SetValue(_fSliderValue, string.Empty + Mathf.Abs(Mathf.CeilToInt(100 * _fSliderValue)));
+                if (ms_bMetricUnits) _Dimension.SetValue(_fSliderValue, string.Empty + Mathf.Abs(Mathf.RoundToInt(100 * _fSliderValue)));
                 else _Dimension.SetValue(_fSliderValue, string.Empty + Mathf.Abs(Mathf.CeilToInt(100 * _fSliderValue / 2.54f)));
             }
 
             _iY += 10;
             m_GS_Texts.alignment = TextAnchor.MiddleLeft;
 
-            // Range labels are truncated while the text is rounded up, so a limit of 0.305 m shows
+            // Range labels are truncated while the text is rounded, so a limit of 0.306 m shows
             // as 30 while the field can read 31.
             if (ms_bMetricUnits) _sText = string.Empty + (int)(100f * _Dimension.GetMinValueAbs());
             else _sText = string.Empty + (int)(100f * _Dimension.GetMinValueAbs() / 2.54f) + "\"";

@@ -121,6 +121,10 @@ public partial class GuiBehaviour : MonoBehaviour
 							if (GUI.Button(rect, new GUIContent(string.Concat(Texts.Get("colorScheme"), " ", i), this.mainMenuIcons[2]), this.mmButton))
 							{
 								this.scrMConB.GetActiveFlatScript().SetColorScheme(i - 1);
+								if (this.scrMConB.IsCountFlatPriceAvailable())
+								{
+									this.scrMConB.CountFlatTypePrice();
+								}
 								this.activeColorScheme = i;
 							}
 						}

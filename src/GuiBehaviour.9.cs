@@ -273,6 +273,7 @@ public partial class GuiBehaviour : MonoBehaviour {
             if (GUI.Button(scrollPos, new GUIContent((Texts.Get("colorScheme") + " " + i), mainMenuIcons[2]), mmButton)) {
               // Buttons are labelled from 1, but schemes are indexed from 0.
               scrMConB.GetActiveFlatScript().SetColorScheme(i - 1); // set color scheme of flat
+              if (scrMConB.IsCountFlatPriceAvailable()) scrMConB.CountFlatTypePrice();
             }
             if (scrollPos.Contains(Event.current.mousePosition))
               DrawSimpleBorder(scrollPos, mainButtonBorderHover, 1);

@@ -1550,6 +1550,10 @@ public class MainControllerBehaviour : MonoBehaviour
 
     public void DismissFlatHitObject()
     {
+        if (scr_FEI == null)
+        {
+            return;
+        }
         // Camera restore uses the numbering 0 orbit, 1 walking, 2 animation. Any other stored
         // value falls back to the default orbit view.
         if (scr_FEI.setCameraInPosition == true && lastViewModeNr != -1)
@@ -4629,11 +4633,9 @@ public class MainControllerBehaviour : MonoBehaviour
                             s = "colorOptions " + i + " " + j + " " + scr_FEI.activeColorOptionSet + " " + scr_FEI.activeColorOption;
                         }
 
-                        // When an element uses both colour and dye options, the dye entry
-                        // overwrites the colour entry. Only one entry per element is written.
                         if (scr_FEI.useDyeOptions == true)
                         {
-                            s = "dyeOptions " + i + " " + j + " " + scr_FEI.activeDyeOptionSet + " " + scr_FEI.activeDyeOption;
+                            s += " dyeOptions " + i + " " + j + " " + scr_FEI.activeDyeOptionSet + " " + scr_FEI.activeDyeOption;
                             // For a custom dye the RGB components (0–1 floats) are appended. This
                             // matches the three extra GetFloat reads in ApplyFlatConfiguration.
                             if (scr_FEI.activeDyeOptionSet < 0 || scr_FEI.activeDyeOption < 0)

@@ -80,7 +80,7 @@ public class VertexDimension : MonoBehaviour {
     // Is it a negative?
     m_bNegative = m_fMaxValue < m_fMinValue;
     if (CustomFurnitureCreator.ms_bMetricUnits)
-      m_sValue = "" + Mathf.Abs (Mathf.CeilToInt (m_fValue * 100));
+      m_sValue = "" + Mathf.Abs (Mathf.RoundToInt (m_fValue * 100));
     else
       m_sValue = "" + Mathf.Abs (Mathf.CeilToInt (m_fValue * 100 / 2.54f));
     // Awake runs before any Start, so the limits are in place before a default value is applied.

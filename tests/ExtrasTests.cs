@@ -132,6 +132,7 @@ public class ExtrasTests : IDisposable
         CustomFurniture cf = CustomFurnitureCreator.GetInstance().GetCurrent();
         Assert.Equal(CustomFurnitureCreator.Mode.DIMENSIONS, CustomFurnitureCreator.GetInstance().m_iMode);
         Assert.Equal(-4.68f + 0.28f + 0.085f, cf.transform.position.x, 3);   // off the wall by half its depth, in the room
+        Assert.Equal("60", cf.GetDimensionByName("Width").GetStringValue());   // 0.6 m reads 60 cm, not 61
 
         Type(0, "120");
         Host.Run(2);

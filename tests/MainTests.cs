@@ -163,6 +163,25 @@ public class MainTests
         string page = Printed(() => Click("Send Project"));
         Assert.Contains("[page] SendConfStart(<table", page);
         Assert.Contains(">Brick<", page);
+        Start("Normal");                                  // the colour schemes recount the price
+        Click("Outside"); Click("Facade", 30); Click("facade_brick_icon");
+        Assert.Equal(462000f, MainControllerBehaviour.Get.GetFlatTypePrice());
+        Click("Color Scheme 1");
+        Assert.Equal(450000f, MainControllerBehaviour.Get.GetFlatTypePrice());
+        Click("Color Scheme 2");
+        Assert.Equal(470000f, MainControllerBehaviour.Get.GetFlatTypePrice());
+        Start(); Click("Color Schemes"); Click("Color Scheme 2");   // Pelsavik's menu of schemes
+        Assert.Equal(470000f, MainControllerBehaviour.Get.GetFlatTypePrice());
+    }
+
+    [Fact]
+    public void M4_M10_NextPastTheLastElementThenTheSketches()
+    {
+        Start("Sylevik");
+        Click("Walls", 60);
+        string run = Printed(() => { Mouse(990f, 475f, true, 40); Click("Summary back"); Click("Edit Option sketches", 5); });
+        Assert.DoesNotContain("Exception", run);          // nothing is selected any more: deselecting again is harmless
+        Assert.Contains("Label \"Sketches s0\"", Drawn());
     }
 
     [Fact]

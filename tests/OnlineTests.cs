@@ -96,6 +96,7 @@ public class OnlineTests : IDisposable
         Click("Villa", 5);
         RunUntil(() => FurnishingsController.Get.GetSaveData().Contains("\"101\"") && GardenEditor.GetInstance().GetProjectString().Contains("\"202\""));
         Assert.Equal(1, Facade().activeDyeOption);
+        Assert.Equal(1, Facade().activeColorOption);     // the scheme's brick, saved with its dye
         Assert.Equal("Villa", online.GetProjectName());
 
         // Delete.
