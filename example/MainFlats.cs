@@ -85,6 +85,8 @@ namespace Example
             Cube("first floor slab", first, new Vector3(0f, 3.05f, 0f), new Vector3(9.6f, 0.1f, 9.6f), 0, true);
             GameObject furniture = Child("furniture", house);
             Cube("sofa", furniture, new Vector3(1f, 0.4f, 1f), new Vector3(2f, 0.8f, 0.9f), 0, true);
+            // The staged furnishings, hide element 2: the furnishings menu hides them, and shown again they switch the visitor's furnishings off.
+            Cube("dining table", Child("arrangement", house), new Vector3(-3f, 0.4f, 3f), new Vector3(1.6f, 0.8f, 0.9f), 0, false);
             GameObject surroundings = Child("surroundings", root);
             Cube("neighbour house", surroundings, new Vector3(20f, 3f, 0f), new Vector3(8f, 6f, 8f), 0, true);
             Cube("ground", root, new Vector3(0f, -0.05f, 0f), new Vector3(40f, 0.1f, 40f), 0, true);

@@ -239,7 +239,7 @@ public class OnlineTests : IDisposable
         Type(1, "secret4");
         Click("Submit");
         Assert.True(online.Error);
-        Assert.Equal(Texts.Get("Err_ERR_USER_EXIST"), online.Message);
+        Assert.Equal("This e-mail is already registered", online.Message);
         Click("Close");
         Click("Resigns");
         Click("Log In Now");
@@ -247,13 +247,13 @@ public class OnlineTests : IDisposable
         Type(1, "secret4");
         Click("Login Now");
         Assert.True(online.Error);
-        Assert.Equal(Texts.Get("Err_ERR_INVALID_LOGIN"), online.Message);
+        Assert.Equal("Wrong e-mail or password", online.Message);
         Click("Close");
         Type(0, "dora@example.com");
         Click("Login Now");
         Click("Save Project");
         Click("Save Now");
-        Assert.Equal(Texts.Get("Err_BAD_PROJECT_NAME"), online.Message);
+        Assert.Equal("Enter a name for the project", online.Message);
 
         Start("Sylevik");
         QuasatroDbConnectorBehaviour api = MainControllerBehaviour.Get.GetComponent<QuasatroDbConnectorBehaviour>();
@@ -261,12 +261,12 @@ public class OnlineTests : IDisposable
         Type(0, "dora@example.com");
         Type(1, "secret4");
         Click("Register Now");
-        Assert.Equal(Texts.Get("Message_ERR_USER_EXIST"), Field<string>(api, "message"));
+        Assert.Equal("This e-mail is already registered", Field<string>(api, "message"));
         Click("Message Ok");
         Click("Cancel");
         Type(0, "nobody@example.com");
         Click("Log In Now");
-        Assert.Equal(Texts.Get("Message_ERR_INVALID_LOGIN"), Field<string>(api, "message"));
+        Assert.Equal("Wrong e-mail or password", Field<string>(api, "message"));
         Click("Message Ok");
 
         SylevikDbConnectorBehaviour service = MainControllerBehaviour.Get.GetComponent<SylevikDbConnectorBehaviour>();
@@ -276,6 +276,6 @@ public class OnlineTests : IDisposable
         Type(1, "secret4");
         Click("Log In Now");
         Assert.True(service.IsErrorMsgShown());
-        Assert.Equal(Texts.Get("OnlineError_ERR_INVALID_LOGIN"), Field<string>(service, "errorMessage"));
+        Assert.Equal("Wrong login or password", Field<string>(service, "errorMessage"));
     }
 }
