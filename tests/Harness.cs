@@ -11,6 +11,15 @@ using Xunit;
 
 static class Harness
 {
+    /// <summary>The test run's player prefs: a new folder, empty at start (not the user's saved prefs), removed at the end.</summary>
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void OwnPrefs()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "test-prefs-" + Guid.NewGuid().ToString("N"));
+        Application.persistentDataPath = dir;
+        AppDomain.CurrentDomain.ProcessExit += (s, e) => { if (Directory.Exists(dir)) Directory.Delete(dir, true); };
+    }
+
     /// <summary>A fresh run of the main program, up to the flat selection screen (or the page URL's flat).</summary>
     public static void Launch(string menu = "Pelsavik", GuiBehaviour.MenuVersion version = GuiBehaviour.MenuVersion.I)
     {

@@ -994,6 +994,22 @@ namespace UnityEngine
             set { s_DataPath = value; }
         }
         public static string streamingAssetsPath { get { return dataPath + "/StreamingAssets"; } }
+        // As a Linux player's: the user's config folder, unity3d/company/product (outside the repo).
+        static string s_PersistentDataPath;
+        public static string persistentDataPath
+        {
+            get
+            {
+                if (s_PersistentDataPath == null)
+                {
+                    string config = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+                    if (string.IsNullOrEmpty(config)) config = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".config");
+                    s_PersistentDataPath = System.IO.Path.Combine(config, "unity3d", "DefaultCompany", "FlatConfigurator").Replace('\\', '/');
+                }
+                return s_PersistentDataPath;
+            }
+            set { s_PersistentDataPath = value; }
+        }
         public static string absoluteURL { get; set; } = "";
         public static bool isEditor { get { return false; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
@@ -1027,18 +1043,38 @@ namespace UnityEngine
 
     public static class Cursor { public static bool visible { get; set; } = true; }
 
+    // Kept in the file "prefs" under Application.persistentDataPath, as a Linux player keeps them, so a
+    // later run finds them; read at the first use, written at each change.
     public static class PlayerPrefs
     {
-        static readonly Dictionary<string, object> s_Values = new Dictionary<string, object>();
-        public static bool HasKey(string key) { return s_Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { s_Values.Remove(key); }
-        public static void SetString(string key, string value) { s_Values[key] = value; }
+        static Dictionary<string, object> s_Values;
+        static string FilePath { get { return System.IO.Path.Combine(Application.persistentDataPath, "prefs"); } }
+        static Dictionary<string, object> Values
+        {
+            get
+            {
+                if (s_Values != null) return s_Values;
+                s_Values = new Dictionary<string, object>();
+                if (System.IO.File.Exists(FilePath))
+                    foreach (System.Xml.Linq.XElement e in System.Xml.Linq.XElement.Load(FilePath).Elements("pref"))
+                        s_Values[(string)e.Attribute("name")] = (string)e.Attribute("type") == "int" ? (object)(int)e : e.Value;
+                return s_Values;
+            }
+        }
+        public static bool HasKey(string key) { return Values.ContainsKey(key); }
+        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
+        public static void SetString(string key, string value) { Values[key] = value; Save(); }
         public static string GetString(string key) { return GetString(key, ""); }
-        public static string GetString(string key, string defaultValue) { return s_Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
-        public static void SetInt(string key, int value) { s_Values[key] = value; }
+        public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
+        public static void SetInt(string key, int value) { Values[key] = value; Save(); }
         public static int GetInt(string key) { return GetInt(key, 0); }
-        public static int GetInt(string key, int defaultValue) { return s_Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-        public static void Save() { }
+        public static int GetInt(string key, int defaultValue) { return Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
+        public static void Save()
+        {
+            System.IO.Directory.CreateDirectory(Application.persistentDataPath);
+            new System.Xml.Linq.XElement("unity_prefs", Values.Select(kv => new System.Xml.Linq.XElement("pref", new System.Xml.Linq.XAttribute("name", kv.Key),
+                new System.Xml.Linq.XAttribute("type", kv.Value is int ? "int" : "string"), kv.Value))).Save(FilePath);
+        }
     }
 
     public static class Debug
@@ -1088,6 +1124,7 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>(), s_Down = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>();
         static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
         public static Vector3 mousePosition { get; private set; }
+        static Vector3 s_LastFrameMouse;
         internal static IEnumerable<KeyCode> KeysDownThisFrame { get { return s_Down.Where(k => k < KeyCode.Mouse0).ToArray(); } }
 
         // ---- the host's script feeds these ----
@@ -1098,8 +1135,8 @@ namespace UnityEngine
         }
         public static void HostMouse(Vector3 position) { mousePosition = position; }
         public static void HostAxis(string axis, float value) { s_Axes[axis] = value; }
-        internal static void EndFrame() { s_Down.Clear(); s_Up.Clear(); }
-        internal static void Reset() { s_Held.Clear(); EndFrame(); s_Axes.Clear(); mousePosition = Vector3.zero; }
+        internal static void EndFrame() { s_Down.Clear(); s_Up.Clear(); s_LastFrameMouse = mousePosition; }
+        internal static void Reset() { s_Held.Clear(); mousePosition = Vector3.zero; EndFrame(); s_Axes.Clear(); }
 
         public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
@@ -1136,12 +1173,15 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
         public static float GetAxis(string axisName)
         {
-            if (s_Axes.TryGetValue(axisName, out float v)) return v;
+            if (s_Axes.TryGetValue(axisName, out float v) && v != 0f) return v;   // the host's value, unless at rest
             switch (axisName)
             {
                 case "Horizontal": return (GetKey(KeyCode.D) || GetKey(KeyCode.RightArrow) ? 1f : 0f) - (GetKey(KeyCode.A) || GetKey(KeyCode.LeftArrow) ? 1f : 0f);
                 case "Vertical": return (GetKey(KeyCode.W) || GetKey(KeyCode.UpArrow) ? 1f : 0f) - (GetKey(KeyCode.S) || GetKey(KeyCode.DownArrow) ? 1f : 0f);
-                case "Mouse X": case "Mouse Y": case "Mouse ScrollWheel": return 0f;
+                // The mouse's movement since the last frame times the input manager's sensitivity (0.1).
+                case "Mouse X": return (mousePosition.x - s_LastFrameMouse.x) * 0.1f;
+                case "Mouse Y": return (mousePosition.y - s_LastFrameMouse.y) * 0.1f;
+                case "Mouse ScrollWheel": return 0f;
             }
             throw new ArgumentException("Input Axis " + axisName + " is not setup.");
         }

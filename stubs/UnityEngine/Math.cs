@@ -826,10 +826,12 @@ namespace UnityEngine
         }
     }
 
-    // A fixed seed, so every run draws the same numbers.
+    // Seeded from the clock at start, as Unity is; InitState gives a fixed sequence.
     public static class Random
     {
-        static readonly System.Random s_Rng = new System.Random(20240601);
+        static System.Random s_Rng = new System.Random(Environment.TickCount);
+
+        public static void InitState(int seed) { s_Rng = new System.Random(seed); }
 
         // Both ends can come out.
         public static float Range(float min, float max)
