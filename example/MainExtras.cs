@@ -346,7 +346,9 @@ namespace Example
             cfc.m_MatGizmo = Mat("Gizmo_CFC");
             cfc.m_MatGizmoActive = Mat("Gizmo_CFC_Active");
             go.SetActive(true);
-            go.AddComponent<FurnitureCreatorScene>();
+            CustomFurnitureWallPicker picker = go.AddComponent<CustomFurnitureWallPicker>();
+            picker.m_sWallName = "cabinet_wall";
+            picker.m_WallLayers = 1 << LayerMask.NameToLayer("Ignore Raycast");
 
             new GameObject("FileUploader").AddComponent<FileUploader>();
         }
@@ -508,32 +510,6 @@ namespace Example
             foreach (ItemBehaviour ib in GetComponentsInChildren<ItemBehaviour>())
                 list.Add(ib.name + " at " + ib.transform.position + " turned " + ib.transform.eulerAngles + " " + ib.GetComponentInChildren<Renderer>().sharedMaterial.color);
             items = list.ToArray();
-        }
-    }
-
-    /// <summary>The scene's part around the custom furniture creator: while it waits for a wall, a
-    /// click on a cabinet wall hangs the cabinet there (along the wall at the click, on the camera's
-    /// side); once its object is saved or cancelled, the creator is switched off.</summary>
-    public class FurnitureCreatorScene : MonoBehaviour
-    {
-        bool m_bHad;
-
-        void Update()
-        {
-            CustomFurnitureCreator cfc = CustomFurnitureCreator.GetInstance();
-            if (!cfc.enabled) return;
-            if (cfc.IsSelection()) m_bHad = true;
-            else if (m_bHad) { m_bHad = false; cfc.SetActive(false); return; }
-            if (cfc.m_iMode != CustomFurnitureCreator.Mode.SELECTING_ANCHOR || !Input.GetMouseButtonDown(0)) return;
-            Ray ray = cfc.m_Camera.ScreenPointToRay(Input.mousePosition);
-            foreach (RaycastHit hit in Physics.RaycastAll(ray, 1000f, 1 << LayerMask.NameToLayer("Ignore Raycast")))
-            {
-                if (hit.transform.name != "cabinet_wall") continue;
-                Transform anchor = hit.transform.parent;
-                cfc.SetAnchorForCurrent(anchor, Vector3.Dot(hit.point - anchor.position, anchor.forward), Mathf.Sign(Vector3.Dot(ray.origin - anchor.position, anchor.right)));
-                cfc.ConfirmCurrentAnchor();
-                return;
-            }
         }
     }
 }

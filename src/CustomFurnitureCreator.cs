@@ -200,7 +200,7 @@ public class CustomFurnitureCreator : MonoBehaviour
         switch (m_iMode)
         {
             case Mode.SELECT_MAIN: OnGUI_SelectMain(); break;
-            case Mode.DIMENSIONS: if (m_Current != null) OnGUI_Dimensions(); break;   // Save and Cancel above leave no object
+            case Mode.DIMENSIONS: OnGUI_Dimensions(); break;
         }
     }
 
@@ -666,6 +666,10 @@ public class CustomFurnitureCreator : MonoBehaviour
             Destroy(m_Current.gameObject);
             m_Current = null;
         }
+
+        // With no object left the creator is back at its picker; the dimensions menu would read the
+        // missing object.
+        SetMode(Mode.SELECT_MAIN);
     }
 
     void ClearList()

@@ -156,9 +156,10 @@ public class ExtrasTests : IDisposable
         Assert.Contains("Body 2 pcs.  120cm x 56cm  material: body_oak", drawn);
         Assert.Contains("Label \"4$\"", drawn);   // 2*.8*.56 + 2*1.2*.56 + 2*1.2*.8 m2 at 1$
 
-        Click("Save");
+        Click("Dimensions");
+        Assert.DoesNotContain("Exception:", Printed(() => Click("Save")));   // the dimensions menu with no object left
         Assert.Same(GameObject.Find("Flat Editor").transform, cf.transform.parent);
-        Assert.False(CustomFurnitureCreator.GetInstance().enabled);   // the scene closes the creator
+        Assert.False(CustomFurnitureCreator.GetInstance().enabled);   // CustomFurnitureWallPicker switches the creator off
         Assert.Equal("Code,Width,Height,Depth,Qty\n\"B60\",120,80,56,\"1\"\n", CustomFurnitureCreator.GetInstance().GetCSVString());
     }
 
@@ -177,7 +178,9 @@ public class ExtrasTests : IDisposable
             Click("Export to OBJ", 5);
             string[] files = Directory.GetFiles(Path.Combine(dir, "files", "meble", "upload"), "*.obj");
             Assert.Single(files);
-            string[] walls = File.ReadAllText(files[0]).Split("g Roof")[0].Split('\n');
+            string obj = File.ReadAllText(files[0]);
+            Assert.DoesNotContain("g Line", obj);   // the measuring lines are hidden for the export
+            string[] walls = obj.Split("g Roof")[0].Split('\n');
             Assert.Contains(walls, l => l.StartsWith("v ") && Math.Abs(float.Parse(l.Split(' ')[2], System.Globalization.CultureInfo.InvariantCulture) - 2.4f) < 1e-3f);   // 2.2 m walls raised with the height
             string page = Printed(() => Click("Download now"));
             Assert.Contains("[page] DownloadScreenshot(http://www.homeplanner.example/meble/upload/" + Path.GetFileName(files[0]) + ")", page);

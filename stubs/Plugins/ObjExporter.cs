@@ -1,5 +1,5 @@
 // Stand-in for the ObjExporter plug-in (outside code): writes the meshes under one object as
-// Wavefront OBJ text, in world space.
+// Wavefront OBJ text, in world space; a mesh whose renderer is disabled (hidden) is left out.
 using System.Globalization;
 using System.Text;
 using UnityEngine;
@@ -22,7 +22,8 @@ public static class ObjExporter
         foreach (MeshFilter mf in ms_Object.GetComponentsInChildren<MeshFilter>())
         {
             Mesh m = mf.sharedMesh;
-            if (m == null) continue;
+            Renderer r = mf.GetComponent<Renderer>();
+            if (m == null || (r != null && !r.enabled)) continue;
             if (makeSubmeshes) sb.Append("g ").Append(mf.gameObject.name).Append('\n');
             foreach (Vector3 v in m.vertices)
             {
