@@ -165,11 +165,13 @@ namespace Example
                     Vector3 d1 = new Vector3(float.Parse(w[2], CultureInfo.InvariantCulture), float.Parse(w[3], CultureInfo.InvariantCulture), 0f);
                     Host.Drag(d0, d1, w.Length > 4 ? int.Parse(w[4]) : 10, w.Length > 5 ? int.Parse(w[5]) : 0);
                     break;
-                case "point":
-                    GameObject target = Find(w[0]);
+                case "point":   // point PATH [BUTTON]: the path may hold spaces; only a last word that is a number is the button
+                    int button = 0;
+                    bool press = w.Length > 1 && int.TryParse(w[w.Length - 1], out button);
+                    GameObject target = Find(press ? rest.Substring(0, rest.LastIndexOf(' ')) : rest);
                     if (target == null) break;
                     Input.HostMouse(Host.ScreenPointOf(target));
-                    if (w.Length > 1) Host.Press(new[] { KeyCode.Mouse0 + int.Parse(w[1]) }, 1); else Host.Run(1);
+                    if (press) Host.Press(new[] { KeyCode.Mouse0 + button }, 1); else Host.Run(1);
                     break;
                 case "send":
                     string[] s = rest.Split(new[] { ' ' }, 3);
