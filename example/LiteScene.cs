@@ -12,7 +12,8 @@ namespace Example
         /// <summary>The flat scenes, as Data/XMLs/lite_flat_types_*.xml name them (SCENE, PREFAB).</summary>
         public static readonly string[] Flats = { "A", "B", "C" };
 
-        /// <summary>MainControllerLite's inspector value for the view the flat opens in (the code's default is walk).</summary>
+        /// <summary>MainControllerLite's inspector value for the view the flat opens in (the code's default is walk;
+        /// host option --view-mode).</summary>
         public static MainCameraLite.ViewMode StartingViewMode = MainCameraLite.ViewMode.FPP;
 
         public static void Register()
@@ -79,10 +80,13 @@ namespace Example
                 pick.onClick.AddListener(() => canvas.OnFlatPicked(nr));
                 pick.onClick.AddListener(() => mcl.OnFlatPicked(nr));
             }
-            c.Find("buttons/Tour/Play").GetComponent<Button>().onClick.AddListener(camLite.AnimationViewMode_Play);
-            c.Find("buttons/Tour/Pause").GetComponent<Button>().onClick.AddListener(camLite.AnimationViewMode_Pause);
-            c.Find("buttons/Tour/Rewind").GetComponent<Button>().onClick.AddListener(camLite.AnimationViewMode_Rewind);
-            c.Find("buttons/Tour/FastForward").GetComponent<Button>().onClick.AddListener(camLite.AnimationViewMode_FastForward);
+            if (StartingViewMode == MainCameraLite.ViewMode.Animation)
+            {
+                c.Find("buttons/Tour/Play").GetComponent<Button>().onClick.AddListener(camLite.AnimationViewMode_Play);
+                c.Find("buttons/Tour/Pause").GetComponent<Button>().onClick.AddListener(camLite.AnimationViewMode_Pause);
+                c.Find("buttons/Tour/Rewind").GetComponent<Button>().onClick.AddListener(camLite.AnimationViewMode_Rewind);
+                c.Find("buttons/Tour/FastForward").GetComponent<Button>().onClick.AddListener(camLite.AnimationViewMode_FastForward);
+            }
             Button close = c.Find("editOptionsPanel/CloseButton").GetComponent<Button>();
             close.onClick.AddListener(() => canvas.EnableEditOptionsPanel(false));
             close.onClick.AddListener(mcl.DismissFlatHitObject);
@@ -139,9 +143,12 @@ namespace Example
             IconButton("FullScreenButton", full, Half, Vector2.zero);
             cc.fullScreenOnIcon = new Sprite { name = "lite_full_screen_on" };
             cc.fullScreenOffIcon = new Sprite { name = "lite_full_screen_off" };
-            GameObject tour = Ui("Tour", buttons, new Vector2(1f, 0f), new Vector2(1f, 0f), new Vector2(-230f, 60f), new Vector2(420f, 80f));
-            string[] tourButtons = { "Rewind", "Play", "Pause", "FastForward" };
-            for (int i = 0; i < tourButtons.Length; i++) IconButton(tourButtons[i], tour, new Vector2(0f, 0.5f), new Vector2(50f + i * 105f, 0f));
+            if (StartingViewMode == MainCameraLite.ViewMode.Animation)   // the tour buttons only in a scene that starts in the tour
+            {
+                GameObject tour = Ui("Tour", buttons, new Vector2(1f, 0f), new Vector2(1f, 0f), new Vector2(-230f, 60f), new Vector2(420f, 80f));
+                string[] tourButtons = { "Rewind", "Play", "Pause", "FastForward" };
+                for (int i = 0; i < tourButtons.Length; i++) IconButton(tourButtons[i], tour, new Vector2(0f, 0.5f), new Vector2(50f + i * 105f, 0f));
+            }
 
             // The finishes panel: a scroll view of option sets, each a header and a grid of option buttons.
             cc.editOptionsPanel = Ui("editOptionsPanel", root, new Vector2(0.65f, 0.1f), new Vector2(0.98f, 0.9f), Vector2.zero, Vector2.zero);

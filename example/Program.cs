@@ -20,7 +20,7 @@ namespace Example
             Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
             if (args.Length == 0 || (args[0] != "main" && args[0] != "lite"))
             {
-                Console.WriteLine("usage: example main|lite [--menu MenuType] [--frames N] [--script FILE] [--trace-gui] [--url URL] [--extras NAME] [--menu-version I|II|III] [--area-gizmo rectangle|custom|outline]");
+                Console.WriteLine("usage: example main|lite [--menu MenuType] [--frames N] [--script FILE] [--trace-gui] [--url URL] [--extras NAME] [--menu-version I|II|III] [--area-gizmo rectangle|custom|outline] [--view-mode Orbit|FPP|Animation]");
                 return 2;
             }
             int frames = 60;
@@ -37,6 +37,7 @@ namespace Example
                     case "--trace-gui": GUIScript.Trace = true; break;
                     case "--url": Application.absoluteURL = args[++i]; break;   // the web page's address (?id=N&cid=N)
                     case "--extras": MainExtras.Options.Add(args[++i]); break;   // scene extras of one client's scene (example/MainExtras.cs)
+                    case "--view-mode": LiteScene.StartingViewMode = (MainCameraLite.ViewMode)Enum.Parse(typeof(MainCameraLite.ViewMode), args[++i], true); break;   // lite: the view the flat opens in (Orbit, FPP, Animation)
                     case "--area-gizmo": MainEditors.GizmoMode = (AreaGizmo.Mode)Enum.Parse(typeof(AreaGizmo.Mode), args[++i], true); break;   // the client's gizmo prefab mode (rectangle, custom, outline)
                 }
             }

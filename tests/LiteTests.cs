@@ -78,6 +78,7 @@ public class LiteTests : IDisposable
         // Walk (the scene's view): keys, the mouse wheel, and looking round with the right button held.
         Start();
         PickFlatA();
+        Assert.Null(GameObject.Find("Canvas/buttons/Tour"));   // the tour buttons only in a scene that starts in the tour
         Transform cam = MainCameraLite.Get.transform;
         Vector3 p = cam.position;
         Run("key W 10");
