@@ -45,8 +45,10 @@ namespace Example
             mcb.flatEditorIniName = "NULL";
             mcb.startingViewMode = MainControllerBehaviour.StartingViewMode.Orbit;
             mcb.isMirrorReflectionAvailable = true;
-            Art(mc.AddComponent<SylevikDbConnectorBehaviour>()).icons = Textures("online_user");
-            Art(mc.AddComponent<QuasatroDbConnectorBehaviour>()).icons = Textures("online_user");
+            // One configuration connector a scene (the GUI takes one): the service's; a client's scene
+            // holds the api's instead (--extras quasatro).
+            if (MainExtras.Options.Contains("quasatro")) Art(mc.AddComponent<QuasatroDbConnectorBehaviour>()).icons = Textures("online_user");
+            else Art(mc.AddComponent<SylevikDbConnectorBehaviour>()).icons = Textures("online_user");
 
             // Camera rig: the character controller moves, the camera looks.
             GameObject rig = new GameObject("Main Camera");
@@ -80,9 +82,10 @@ namespace Example
             g.customCursors = Numbered("customCursors", 4);
             g.infoMenuImages = Numbered("infoMenuImages", 2);
             g.quasatroGuiSkin = new GUISkin { name = "QuasatroSkin" };
-            g.onlineScript = Art(gui.AddComponent<Online>());
+            Online online = Art(gui.AddComponent<Online>());
             g.dbConnector = mc.GetComponent<SylevikDbConnectorBehaviour>();
             g.quasatroConnector = mc.GetComponent<QuasatroDbConnectorBehaviour>();
+            if (g.quasatroConnector == null) g.onlineScript = online;   // the api connector's scene shows no Online panel (the editors still use it)
             Art(g);
             Art(gui.AddComponent<CommonGUI>());
             Art(gui.AddComponent<DatabaseManager>());

@@ -17,15 +17,19 @@ public class OnlineTests : IDisposable
     public void Dispose()
     {
         Application.absoluteURL = "";
+        MainExtras.Options.Clear();
         PlayerPrefs.DeleteKey("PreviousLogin");
         PlayerPrefs.DeleteKey("PreviousPass");
         backEnds.Dispose();
     }
 
-    // The start: the first entry of the selection screen (or the page URL's id), English.
-    static void Start(string menu, string url = "", GuiBehaviour.MenuVersion version = GuiBehaviour.MenuVersion.I)
+    // The start: the first entry of the selection screen (or the page URL's id), English; the scene holds the
+    // service connector, or the api connector instead (a client's scene: --extras quasatro).
+    static void Start(string menu, string url = "", GuiBehaviour.MenuVersion version = GuiBehaviour.MenuVersion.I, bool api = false)
     {
         Application.absoluteURL = url;
+        MainExtras.Options.Clear();
+        if (api) MainExtras.Options.Add("quasatro");
         Harness.Start(menu, version, url == "");
     }
 
@@ -136,15 +140,18 @@ public class OnlineTests : IDisposable
     [Fact]
     public void M12_ServiceConnectorLogsInSavesAndOpensTheProjectOfThePageUrl()
     {
-        Start("Sylevik");
-        SylevikDbConnectorBehaviour service = MainControllerBehaviour.Get.GetComponent<SylevikDbConnectorBehaviour>();
-        Assert.False(service.IsUserLoggedIn());
-        // An account, made with the api connector's registration.
+        // An account, made with the api connector's registration (the service's page registers).
+        Start("Sylevik", api: true);
         Click("Register");
         Type(0, "bob@example.com");
         Type(1, "secret2");
         Click("Register Now");
         Click("Message Ok");
+
+        Start("Sylevik");
+        SylevikDbConnectorBehaviour service = MainControllerBehaviour.Get.GetComponent<SylevikDbConnectorBehaviour>();
+        Assert.False(service.IsUserLoggedIn());
+        Assert.Single(GUIScript.LastCaptions, c => c == "Log In Now");   // the service's login box alone
 
         // Saving asks to log in first, then saves into a slot.
         MainControllerBehaviour.Get.ApplyColorOption(Facade(), 0, 1);
@@ -174,7 +181,7 @@ public class OnlineTests : IDisposable
     [Fact]
     public void M13_ApiConnectorRegistersSavesAndLoadsAConfiguration()
     {
-        Start("Sylevik");
+        Start("Sylevik", api: true);
         QuasatroDbConnectorBehaviour api = MainControllerBehaviour.Get.GetComponent<QuasatroDbConnectorBehaviour>();
         Click("Register");
         Type(0, "carl@example.com");
@@ -255,7 +262,7 @@ public class OnlineTests : IDisposable
         Click("Save Now");
         Assert.Equal(Texts.Get("Err_BAD_PROJECT_NAME"), online.Message);
 
-        Start("Sylevik");
+        Start("Sylevik", api: true);
         QuasatroDbConnectorBehaviour api = MainControllerBehaviour.Get.GetComponent<QuasatroDbConnectorBehaviour>();
         Click("Register");
         Type(0, "dora@example.com");
@@ -269,6 +276,7 @@ public class OnlineTests : IDisposable
         Assert.Equal(Texts.Get("Message_ERR_INVALID_LOGIN"), Field<string>(api, "message"));
         Click("Message Ok");
 
+        Start("Sylevik");
         SylevikDbConnectorBehaviour service = MainControllerBehaviour.Get.GetComponent<SylevikDbConnectorBehaviour>();
         Click("Summary", 5);
         Click("Save Project");
