@@ -20,7 +20,7 @@ namespace Example
             Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
             if (args.Length == 0 || (args[0] != "main" && args[0] != "lite"))
             {
-                Console.WriteLine("usage: example main|lite [--menu MenuType] [--frames N] [--script FILE] [--trace-gui] [--url URL] [--extras NAME] [--menu-version I|II|III] [--area-gizmo rectangle|custom|outline]");
+                Console.WriteLine("usage: example main|lite [--menu MenuType] [--frames N] [--script FILE] [--trace-gui] [--url URL] [--extras NAME] [--menu-version I|II|III] [--area-gizmo rectangle|custom|outline] [--view-mode Orbit|FPP|Animation]");
                 return 2;
             }
             int frames = 60;
@@ -37,6 +37,7 @@ namespace Example
                     case "--trace-gui": GUIScript.Trace = true; break;
                     case "--url": Application.absoluteURL = args[++i]; break;   // the web page's address (?id=N&cid=N)
                     case "--extras": MainExtras.Options.Add(args[++i]); break;   // scene extras of one client's scene (example/MainExtras.cs)
+                    case "--view-mode": LiteScene.StartingViewMode = (MainCameraLite.ViewMode)Enum.Parse(typeof(MainCameraLite.ViewMode), args[++i], true); break;   // lite: the view the flat opens in (Orbit, FPP, Animation)
                     case "--area-gizmo": MainEditors.GizmoMode = (AreaGizmo.Mode)Enum.Parse(typeof(AreaGizmo.Mode), args[++i], true); break;   // the client's gizmo prefab mode (rectangle, custom, outline)
                 }
             }
@@ -165,11 +166,13 @@ namespace Example
                     Vector3 d1 = new Vector3(float.Parse(w[2], CultureInfo.InvariantCulture), float.Parse(w[3], CultureInfo.InvariantCulture), 0f);
                     Host.Drag(d0, d1, w.Length > 4 ? int.Parse(w[4]) : 10, w.Length > 5 ? int.Parse(w[5]) : 0);
                     break;
-                case "point":
-                    GameObject target = Find(w[0]);
+                case "point":   // point PATH [BUTTON]: the path may hold spaces; only a last word that is a number is the button
+                    int button = 0;
+                    bool press = w.Length > 1 && int.TryParse(w[w.Length - 1], out button);
+                    GameObject target = Find(press ? rest.Substring(0, rest.LastIndexOf(' ')) : rest);
                     if (target == null) break;
                     Input.HostMouse(Host.ScreenPointOf(target));
-                    if (w.Length > 1) Host.Press(new[] { KeyCode.Mouse0 + int.Parse(w[1]) }, 1); else Host.Run(1);
+                    if (press) Host.Press(new[] { KeyCode.Mouse0 + button }, 1); else Host.Run(1);
                     break;
                 case "send":
                     string[] s = rest.Split(new[] { ' ' }, 3);
