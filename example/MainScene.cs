@@ -30,7 +30,7 @@ namespace Example
             GameObject mc = new GameObject("Main Controller");
             MainControllerBehaviour mcb = mc.AddComponent<MainControllerBehaviour>();
             mcb.selectFlat = true;
-            mcb.startupIniName = "main_startup.xml";
+            mcb.startupIniName = MainExtras.Options.Contains("fennotix") ? "main_startup_fennotix.xml" : "main_startup.xml";   // that client's flats list the isolations
             mcb.startupTexts = "main_startup_texts.xml";
             mcb.langChoice = true;
             mcb.langIniName = new[] { "main_lang_pl.xml", "main_lang_en.xml" };

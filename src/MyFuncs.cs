@@ -13,8 +13,8 @@ public class MyFuncs {
         if (parent.name == childName)
             return parent;
 
-        // Only active children are included, so a match on an inactive object is missed.
-        Transform[] transformArray = parent.transform.GetComponentsInChildren<Transform>();
+        // Inactive children are included: an element may be hidden when the flat is read.
+        Transform[] transformArray = parent.transform.GetComponentsInChildren<Transform>(true);
         foreach (Transform trans in transformArray) {
             if (trans.name == childName) {
                 return trans.gameObject;
