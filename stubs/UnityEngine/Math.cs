@@ -826,12 +826,10 @@ namespace UnityEngine
         }
     }
 
-    // Seeded from the clock at start, as Unity is; InitState gives a fixed sequence.
+    // Seeded from the clock at start, as Unity is.
     public static class Random
     {
         static System.Random s_Rng = new System.Random(Environment.TickCount);
-
-        public static void InitState(int seed) { s_Rng = new System.Random(seed); }
 
         // Both ends can come out.
         public static float Range(float min, float max)
