@@ -61,7 +61,9 @@ public class AmbientSounds : MonoBehaviour
 
 	void OnDestroy()
 	{
-		instance = null;
+		if(instance == this) {
+			instance = null;
+		}
 	}
 
 	/* Start is called just before any of the Update methods is called the first time.. */
@@ -158,6 +160,7 @@ public class AmbientSounds : MonoBehaviour
 		// Without a turn-up the listener jumps straight to full. With one, it fades from 0 to 1
 		// over crossFadeDuration.
 		if(!doTurnUp) {
+			doCrossFade = false;
 			AudioListener.volume = 1.0f;
 		} else {
 			startVolume = 0.0f;
@@ -179,6 +182,7 @@ public class AmbientSounds : MonoBehaviour
 		if(sky.ambient != null) sky.ambient.Stop();
 
 		if(!doTurnDown) {
+			doCrossFade = false;
 			AudioListener.volume = 0.0f;
 		} else {
 			startVolume = 1.0f;
