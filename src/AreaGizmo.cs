@@ -1691,6 +1691,7 @@ public class AreaGizmo : MonoBehaviour
 					prefab = m_FencePrefab.m_CarGatePrefab;
 				}
 
+				if (prefab == null) continue;
 				GameObject newGate = (GameObject)Instantiate(prefab);
 				(newGate).name = prefab.name;
 				newGate.transform.parent = fenceParent.transform;
