@@ -174,7 +174,10 @@ public class CanvasController : MonoBehaviour
 	{
 		// Clears the static reference so Get does not hand out a destroyed object after a scene
 		// change.
-		instance = null;
+		if (instance == this)
+		{
+			instance = null;
+		}
     }
 	#endregion
 
