@@ -20,7 +20,10 @@ public class CarsController : MonoBehaviour
 
     void OnDestroy()
     {
-        instance = null;
+        if (instance == this)
+        {
+            instance = null;
+        }
     }
 
     public void StartMakingCars(GameObject flat) 
