@@ -355,8 +355,8 @@ public class CustomFurniture : MonoBehaviour
 					}
 				}
 			}
-			// Rod price uses length only; the quantity is shown but not multiplied in.
-			m_fPrice += fResultLength * CustomFurnitureCreator.ms_fRodBasePrice;
+			// Rod price is quantity times length.
+			m_fPrice += iResultQuantities * fResultLength * CustomFurnitureCreator.ms_fRodBasePrice;
 			
 			
 			if(CustomFurnitureCreator.ms_bMetricUnits == false)
