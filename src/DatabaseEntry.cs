@@ -55,8 +55,8 @@ public class DatabaseEntry
                     sSplit[1] += ".0";
                 }
 
-                m_vSize2d.x = float.Parse(sSplit[0]);
-                m_vSize2d.y = float.Parse(sSplit[1]);
+                m_vSize2d.x = float.Parse(sSplit[0], System.Globalization.CultureInfo.InvariantCulture);
+                m_vSize2d.y = float.Parse(sSplit[1], System.Globalization.CultureInfo.InvariantCulture);
 
                 m_vSize2d *= 0.01f;
 
@@ -72,7 +72,7 @@ public class DatabaseEntry
                 string sSizes = m_sDescription.Substring(m_sDescription.IndexOf(": ") + 2);
                 string[] sSplit = sSizes.Split(' ');
 
-                if(sSplit[3] == "cm")
+                if(sSplit.Length > 3 && sSplit[3] == "cm")
                 {
                     m_vSize2d.x = int.Parse(sSplit[0]) * 0.01f;
                     m_vSize2d.y = int.Parse(sSplit[2]) * 0.01f;
@@ -326,7 +326,11 @@ public class DatabaseEntry
 
             if (m_WWW != null && m_WWW.isDone == true)
             {
-                if (IsImagerOnly())
+                if (!string.IsNullOrEmpty(m_WWW.error))
+                {
+                    m_WWW = null;
+                }
+                else if (IsImagerOnly())
                 {
                     m_Image = m_WWW.texture;
                     m_bDownloaded = true;
