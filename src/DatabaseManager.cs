@@ -3,6 +3,7 @@ using System.IO;
 using System.Xml;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -345,6 +346,18 @@ public class DatabaseManager : MonoBehaviour
             if (stream.error != null)
             {
                 Debug.Log(stream.error);
+
+                m_iManufacturerToLoadID ++;
+
+                if (m_iManufacturerToLoadID >= m_EnabledManufacturers.Count)
+                {
+                    m_bFullyLoaded = true;
+                    Debug.Log("All database objects loaded.");
+                }
+                else
+                {
+                    StartCoroutine(GetObjectsFromServer(m_EnabledManufacturersShort[m_iManufacturerToLoadID]));
+                }
             }
             else
             {
@@ -410,7 +423,7 @@ public class DatabaseManager : MonoBehaviour
                 string sID = attr["id"].Value;
                 string sElementID = attr["element_id"].Value;
                 string sName = attr["el_name"].Value;
-                float fPrice = float.Parse(attr["el_price"].Value);
+                float fPrice = float.Parse(attr["el_price"].Value, CultureInfo.InvariantCulture);
                 string sDesc = attr["el_description"].Value;
 
                 string sImgLink = attr["el_image_link"].Value;
