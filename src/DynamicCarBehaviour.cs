@@ -136,6 +136,19 @@ public class DynamicCarBehaviour : MonoBehaviour
         NavigateToWaypoint();
     }
 
+    void OnDestroy()
+    {
+        if (defaultMaterials == null) return;
+        foreach (Material[] mats in defaultMaterials)
+        {
+            if (mats == null) continue;
+            foreach (Material m in mats)
+            {
+                if (m != null) Destroy(m);
+            }
+        }
+    }
+
     void SetTransforms()
     {
         myTransform = transform;
