@@ -45,6 +45,10 @@ public class DynamicMirror : MonoBehaviour
 		{
 			m_MainCamera = GameObject.Find(mainCameraName).GetComponent<Camera>();
 		}
+		else
+		{
+			m_MainCamera = Camera.main;
+		}
 	}
 
 	// Update is called once per frame
