@@ -378,8 +378,8 @@ public class EmbeddedSchemes : MonoBehaviour {
 						scrFI = scrMConB.GetActiveFlatScript();
 					}
 					foreach(HideElementsData hideElement in schemesData[i].hideElementsData) {
-						// Check if the hideObject is visible
-						if(scrFI.IsHideObjectVisible(hideElement.hideElementNr)) {
+						// Check if the hideObject is hidden and restore it to visible
+						if(!scrFI.IsHideObjectVisible(hideElement.hideElementNr)) {
 							scrFI.ShowOrHideObject(hideElement.hideElementNr);
 						}
 						
