@@ -57,6 +57,7 @@ public class Fence : MonoBehaviour
 	public void Rebuild()
 	{
 		Clear();
+		foreach (FenceGate fg in m_Gates) fg.m_bUsed = false;
 
 		// The templates must be active so the clones come out active; they are hidden again at the
 		// end.
@@ -113,7 +114,7 @@ public class Fence : MonoBehaviour
 				m_Segments.Add(segmentGO);
 				float remainingLen = m_fLength - len;
 				// The last segment is trimmed so the fence ends exactly at m_fLength.
-				if (remainingLen < m_fBaseLength)
+				if (remainingLen < segmentLen)
 				{
 					segmentLen = remainingLen;
 				}
