@@ -819,8 +819,8 @@ public class FlatController : MonoBehaviour {
     }
     /// <summary>
     /// Reverses SetCustomGarden. Garden and furnishings items are looked up by the last path
-    /// segment because they were re-parented directly under the holder. Vegetation uses the full
-    /// path, which only resolves when the path has no separators. This method must only be called
+    /// segment because they were re-parented directly under the holder. Vegetation is looked up
+    /// the same way. This method must only be called
     /// after SetCustomGarden.
     /// </summary>
     public void SetDefaultGarden() {
@@ -842,7 +842,8 @@ public class FlatController : MonoBehaviour {
                 transf = gardenDefault.transform.Find(n);
                 transf.parent = furn;
             }else if (objectsToDelete[i].ToLower().Contains("vegetation")) {
-                transf = gardenDefault.transform.Find(objectsToDelete[i]);
+                n = objectsToDelete[i].Substring(objectsToDelete[i].LastIndexOf("/") + 1);
+                transf = gardenDefault.transform.Find(n);
                 transf.parent = this.transform;
             }
         }
@@ -1019,7 +1020,7 @@ public class FlatController : MonoBehaviour {
             g.transform.rotation = gates[i].transform.rotation;
             g.transform.localScale = gates[i].transform.lossyScale;
             if (MainControllerBehaviour.Get != null && MainControllerBehaviour.Get.IsMirrorReflectionActive()) {
-                Quaternion rot = gates[i].transform.localRotation;
+                Quaternion rot = g.transform.localRotation;
                 g.transform.localRotation = new Quaternion(rot.x, rot.y * -1, rot.z * -1, rot.w);
             }
 
