@@ -1238,6 +1238,7 @@ public class FlatDB
                     // The asset is looked up by the item name given at registration, so that name
                     // must match an asset inside the bundle.
                     itemsDB[setNr][index].prefab = (GameObject)bundle.LoadAsset(itemsDB[setNr][index].itemName);
+                    bundle.Unload(false);
                 }
             }
         }
