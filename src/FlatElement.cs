@@ -138,8 +138,10 @@ public class FlatElement : MonoBehaviour
             if (useDyeOptions) {
                 if (autoSetUsableSets) {
                     usableDyeOptionsSets = new bool[activeDyeOptionSet + 1];
-                    usableDyeOptionsSets[activeDyeOptionSet] = true;
-                } else {
+                    if (activeDyeOptionSet >= 0) {
+                        usableDyeOptionsSets[activeDyeOptionSet] = true;
+                    }
+                } else if (usableDyeOptionsSets == null || usableDyeOptionsSets.Length == 0) {
                     useDyeOptions = false;
                     Debug.LogWarning(this.gameObject.name + " use dye options but no sets are usable!");
                 }
@@ -235,7 +237,7 @@ public class FlatElement : MonoBehaviour
                 newMaterials = FlatDatabase.Get.GetColorOptionMaterials(setNr, materialNr);
                 // Database materials are cloned so changes to this element do not alter the shared
                 // originals.
-                if (!copyNewMatsParams) {
+                if (!copyNewMatsParams || useDyeOptions) {
                     for (int i = 0; i < newMaterials.Length; ++i) {
                         newMaterials[i] = Instantiate(newMaterials[i]);
                         if (Application.isEditor) {
@@ -296,6 +298,11 @@ public class FlatElement : MonoBehaviour
                             CopyMaterialParams(elementRenderer.materials[changeableMaterials[i]], newMaterials[i]);
                         }
                     }
+                    if (useDyeOptions) {
+                        foreach (Material mat in newMaterials) {
+                            DestroyImmediate(mat);
+                        }
+                    }
                 }
             } else {
                 for (int i = 0; i < elementRenderers.Length; ++i) {
@@ -313,13 +320,13 @@ public class FlatElement : MonoBehaviour
                     if (!different) {
                         if (allHaveSameMats) {
                             for (int j = 0; j < changeableMaterials.Length; ++j) {
-                                materials[changeableMaterials[j]] = newMaterials[j];
+                                materials[changeableMaterials[j]] = newMaterials[newMaterials.Length == 1 ? 0 : j];
                             }
                         } else {
                             for (int j = 0; j < changeableMaterials.Length; ++j) {
                                 if (changeableMaterials[j] < materials.Length) {
                                     DestroyImmediate(elementRenderers[i].materials[changeableMaterials[j]]);
-                                    materials[changeableMaterials[j]] = newMaterials[j];
+                                    materials[changeableMaterials[j]] = newMaterials[newMaterials.Length == 1 ? 0 : j];
                                 }
                             }
                         }
@@ -327,13 +334,13 @@ public class FlatElement : MonoBehaviour
                         if (allHaveSameMats) {
                             for (int j = 0; j < changeableMats.changeableMaterials.Length; ++j) {
                                 DestroyImmediate(elementRenderers[i].materials[changeableMats.changeableMaterials[j]]);
-                                materials[changeableMats.changeableMaterials[j]] = newMaterials[j];
+                                materials[changeableMats.changeableMaterials[j]] = newMaterials[newMaterials.Length == 1 ? 0 : j];
                             }
                         } else {
                             for (int j = 0; j < changeableMats.changeableMaterials.Length; ++j) {
                                 if (changeableMats.changeableMaterials[j] < materials.Length && changeableMats.changeableMaterials[j] > - 1) {
                                     DestroyImmediate(elementRenderers[i].materials[changeableMats.changeableMaterials[j]]);
-                                    materials[changeableMats.changeableMaterials[j]] = newMaterials[j];
+                                    materials[changeableMats.changeableMaterials[j]] = newMaterials[newMaterials.Length == 1 ? 0 : j];
                                 }
                             }
                         }
