@@ -128,14 +128,20 @@ public class FlatElementInfo : MonoBehaviour
                     {
                         //set
                         usableDyeOptionsSets = new bool[activeDyeOptionSet + 1];
-                        usableDyeOptionsSets[activeDyeOptionSet] = true;
+                        if (activeDyeOptionSet >= 0)
+                        {
+                            usableDyeOptionsSets[activeDyeOptionSet] = true;
+                        }
                     }
                     else
                     {
-                        // With autoSetUsableSets off, dye options are always switched off here,
-                        // whatever usableDyeOptionsSets holds.
-                        useDyeOptions = false;
-                        Debug.LogWarning(gameObject.name + " use dye options but no sets are usable!");
+                        // With autoSetUsableSets off, dye options are switched off here when
+                        // usableDyeOptionsSets holds no sets.
+                        if (usableDyeOptionsSets == null || usableDyeOptionsSets.Length == 0)
+                        {
+                            useDyeOptions = false;
+                            Debug.LogWarning(gameObject.name + " use dye options but no sets are usable!");
+                        }
                     }
 
                     if (changeableMaterials == null || changeableMaterials.Length == 0)
@@ -294,6 +300,10 @@ public class FlatElementInfo : MonoBehaviour
 
                 for (int i2 = 0; i2 < newMats.Length; i2++)
                 {
+                    if (copyNewMatsParams)
+                    {
+                        newMats[i2] = Instantiate<Material>(newMats[i2]);
+                    }
                     newMats[i2].color = assumedDyeColor;
                 }
             }
@@ -352,6 +362,14 @@ public class FlatElementInfo : MonoBehaviour
                         CopyMaterialParams(elementRenderer.materials[changeableMaterials[i]], newMats[i]);
                     }
                 }
+
+                if (useDyeOptions)
+                {
+                    for (int i = 0; i < newMats.Length; i++)
+                    {
+                        DestroyImmediate(newMats[i]);
+                    }
+                }
             }
         }
         else
@@ -386,7 +404,7 @@ public class FlatElementInfo : MonoBehaviour
                     {
                         for (int i2 = 0; i2 < changeableMaterials.Length; i2++)
                         {
-                            origMats[changeableMaterials[i2]] = newMats[i2];
+                            origMats[changeableMaterials[i2]] = newMats[newMats.Length == 1 ? 0 : i2];
                         }
                     }
                     else
@@ -398,7 +416,7 @@ public class FlatElementInfo : MonoBehaviour
                             if (changeableMaterials[i2] < origMats.Length)
                             {
                                 DestroyImmediate(elementRenderers[i].materials[changeableMaterials[i2]]);
-                                origMats[changeableMaterials[i2]] = newMats[i2];
+                                origMats[changeableMaterials[i2]] = newMats[newMats.Length == 1 ? 0 : i2];
                             }
                         }
                     }
@@ -410,7 +428,7 @@ public class FlatElementInfo : MonoBehaviour
                         for (int i2 = 0; i2 < cm.changeableMaterials.Length; i2++)
                         {
                             DestroyImmediate(elementRenderers[i].materials[cm.changeableMaterials[i2]]);
-                            origMats[cm.changeableMaterials[i2]] = newMats[i2];
+                            origMats[cm.changeableMaterials[i2]] = newMats[newMats.Length == 1 ? 0 : i2];
                         }
                     }
                     else
@@ -422,7 +440,7 @@ public class FlatElementInfo : MonoBehaviour
                             if (cm.changeableMaterials[i2] < origMats.Length && cm.changeableMaterials[i2] > -1)
                             {
                                 DestroyImmediate(elementRenderers[i].materials[cm.changeableMaterials[i2]]);
-                                origMats[cm.changeableMaterials[i2]] = newMats[i2];
+                                origMats[cm.changeableMaterials[i2]] = newMats[newMats.Length == 1 ? 0 : i2];
                             }
                         }
                     }
