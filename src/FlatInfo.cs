@@ -1279,7 +1279,7 @@ public class FlatInfo : MonoBehaviour
                 child.parent = parent.transform;
             }
             info = parent.GetComponent<FlatElementInfo>();
-            if (defaultPosts.childCount > 1)
+            if (children.Length > 1)
             {
                 info.isGroup = true;
             }
@@ -1302,7 +1302,7 @@ public class FlatInfo : MonoBehaviour
                 child.parent = parent.transform;
             }
             info = parent.GetComponent<FlatElementInfo>();
-            if (defaultBasis.childCount > 1)
+            if (children.Length > 1)
             {
                 info.isGroup = true;
             }
