@@ -591,8 +591,20 @@ public class Floor : MonoBehaviour
             sMatName = sMatName.Substring(0, sMatName.IndexOf("(Instance)")-1);
         }
 
-        tw.WriteLine("Mat " + "\"" + sMatName + "\"");
-        tw.WriteLine("Til " + (m_fTiling));
+        if (sMatName.Contains("Tile") == true)
+        {
+            Texture tex = transform.GetChild(0).GetComponent<Renderer>().material.GetTexture("_MainTex");
+
+            if (tex != null)
+            {
+                tw.WriteLine("TileMatTex " + "\"" + tex.name + "\"");
+            }
+        }
+        else
+        {
+            tw.WriteLine("Mat " + "\"" + sMatName + "\"");
+            tw.WriteLine("Til " + (m_fTiling));
+        }
 
         if (IsTriangle() == true && m_vCustomVerts != null)
         {
@@ -600,6 +612,7 @@ public class Floor : MonoBehaviour
                             m_vCustomVerts[1].x + " " + m_vCustomVerts[1].y + " " + m_vCustomVerts[1].z + " " +
                             m_vCustomVerts[2].x + " " + m_vCustomVerts[2].y + " " + m_vCustomVerts[2].z);
             tw.WriteLine("ACeil " + (m_bCeiling ? "1" : "0"));
+            tw.WriteLine("CCeil " + (m_cCeilingColor.r*255f) + " " + (m_cCeilingColor.g*255f) + " " + (m_cCeilingColor.b*255f));
         }
 
         tw.WriteLine("\"(FloorNew\"");
