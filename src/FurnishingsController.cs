@@ -766,6 +766,7 @@ public class FurnishingsController : MonoBehaviour
             if(selection[i]==null)
 			{
 				Debug.Log("Booom");
+				continue;
 			}
 			Transform trSelection = selection[i].transform.Find( "!selection" );
             if ( trSelection != null )
