@@ -118,7 +118,7 @@ public class Gizmo : MonoBehaviour
 					if(Vector3.Dot(m_vAxis, m_Camera.transform.forward) > 0)
 						s = -1f;
 
-					m_fCumulativeRotate += Input.GetAxis("Mouse X") * m_fRotateMul * s * slow;
+					m_fCumulativeRotate += Input.GetAxis("Mouse X") * m_fRotateMul * slow;
 					// Rotation is applied in 5 degree steps; smaller mouse motion accumulates
 					// until the sum passes plus or minus 5, then resets.
 					if(m_fCumulativeRotate > 5f)
