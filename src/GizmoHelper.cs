@@ -82,7 +82,7 @@ public class GizmoHelper : MonoBehaviour
 			transform.position -= offProj;
 			m_Gizmo.transform.position = transform.position;
 
-			if(m_bAutoOrientation)
+			if(m_bAutoOrientation && offProj != Vector3.zero)
 			{
 				// Items lying with forward up or standing upright are turned to face along the
 				// cancelled motion.
