@@ -50,7 +50,7 @@ public class Gui
 				//rozmiar
 				textSize = gS.CalcSize(gC);
 
-			} while(textSize.y > textHeightPX);
+			} while(textSize.y > textHeightPX && gS.fontSize > 1);
 				
 			//zwroc font
 			return gS;
@@ -139,14 +139,14 @@ public class Gui
 			// Font size is scaled by target over measured height, then the floor and ceiling are
 			// tried; the ceiling is kept only if it does not overshoot.
 			fontSize = (float)gS.fontSize*textHeightPX/sizeTaken.y;
-			fontSizeF = Mathf.FloorToInt(fontSize);
+			fontSizeF = Mathf.Max(1, Mathf.FloorToInt(fontSize));
 			fontSizeC = Mathf.CeilToInt(fontSize);
 			//pierwsza wartosc
 			gS.fontSize = fontSizeF;
 			//styl
 			sizeTaken = gS.CalcSize(gC);
 			//wysokosc z pierwsza wartoscia
-			if(sizeTaken.y == textHeightPX) 
+			if(sizeTaken.y == textHeightPX || (sizeTaken.y > textHeightPX && gS.fontSize == 1)) 
 			{
 				sizeDone = true;
 			}
