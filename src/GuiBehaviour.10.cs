@@ -345,9 +345,6 @@ public partial class GuiBehaviour : MonoBehaviour
 							txt += "o" + flat_info_script.activeColorOption;
 						} else if( flat_info_script.useDyeOptions ) {
 							txt = "dyeOptions_";
-							// This summary builds dye keys with "s" for the set, while the full
-							// summary uses "d" for the same part, so the two produce different
-							// keys for the same dye option.
 							txt += "s" + flat_info_script.activeDyeOptionSet;
 							txt += "o" + flat_info_script.activeDyeOption;
 						} else {
@@ -369,6 +366,8 @@ public partial class GuiBehaviour : MonoBehaviour
 		
 		shortFlatSummaryHeight = sp_y;
 	}
+
+	private Vector2 flatSummaryScrollPosition = Vector2.zero;
 
 	/// <summary>
 	/// The full summary covers the whole screen and takes all mouse input. Its scroll content
@@ -399,7 +398,7 @@ public partial class GuiBehaviour : MonoBehaviour
 		/// ---------------------------- ///
 		/// SCROLLABLE WINDOW BEGINNING
 		/// ---------------------------- ///
-		GUI.BeginScrollView( Gui.RectPC( 0.03f, 0.1f, 0.94f, 0.80f ), Vector2.zero, Gui.RectPC( 0, 0, 0.9f, flatSummaryHeight ) );
+		flatSummaryScrollPosition = GUI.BeginScrollView( Gui.RectPC( 0.03f, 0.1f, 0.94f, 0.80f ), flatSummaryScrollPosition, Gui.RectPC( 0, 0, 0.9f, flatSummaryHeight ) );
 		
 		txt = "flatTypes_s" + ft_set_nr + "f" + ft_nr;
 		nText = Gui.SetGuiTextFontSize( Texts.Get( txt ), 0.4f, 0.028f, nText );
@@ -444,7 +443,7 @@ public partial class GuiBehaviour : MonoBehaviour
 							txt += "o" + flat_info_script.activeColorOption;
 						} else if( flat_info_script.useDyeOptions ) {
 							txt = "dyeOptions_";
-							txt += "d" + flat_info_script.activeDyeOptionSet;
+							txt += "s" + flat_info_script.activeDyeOptionSet;
 							txt += "o" + flat_info_script.activeDyeOption;
 						} else {
 							Debug.LogError( "Not supported edit element type in " + flat_info_script.gameObject.name + "!" );
