@@ -351,6 +351,7 @@ public partial class GuiBehaviour : MonoBehaviour {
           // This is reset for each shown group before its elements are checked, so a disabled
           // group is decided per group.
           bool allDisabled = true; // test to know if all elements are disabled -> disable group
+          bool groupJustShown = false; // set only in the pass where a group is opened
 
           // flat type
           for (int eg = 0; eg < scrFI.GetEditGroupsCount(); eg++) {
@@ -368,6 +369,7 @@ public partial class GuiBehaviour : MonoBehaviour {
                   // The third argument is passed as true both on show and on hide. Its meaning is
                   // not visible here.
                   scrFI.SetEditGroupShown(eg, true, true);
+                  groupJustShown = true;
                 }
               }
               else {
@@ -376,6 +378,7 @@ public partial class GuiBehaviour : MonoBehaviour {
 
                 if (GUI.Button(scrollPos, new GUIContent(Texts.Get(btnLabel), mainMenuIcons[14]), mmButton)) {
                   scrFI.SetEditGroupShown(eg, true, true);
+                  groupJustShown = true;
                 }
               }
             }
@@ -449,7 +452,8 @@ public partial class GuiBehaviour : MonoBehaviour {
               }
 
               // tiny scroll to bottom if elements are unlocked - AFTER all executed actions
-              if (mmPosition > mainMenuMaxHeight) mainMenuScroll.y += 100; 
+              if (groupJustShown && mmPosition > mainMenuMaxHeight) mainMenuScroll.y += 100; 
+              groupJustShown = false;
             }
           }
         }
