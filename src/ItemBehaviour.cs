@@ -55,11 +55,11 @@ public class ItemBehaviour : MonoBehaviour {
         Quaternion newRotation;
         if(orientation == Orientation.Vertical) {
             // Vertical Item Gizmo
-            newRotation = Quaternion.FromToRotation(transform.up, normal);
+            newRotation = Quaternion.FromToRotation(transform.up, normal) * transform.rotation;
         }
         else {
             // Horizontal Item Gizmo
-            newRotation = Quaternion.FromToRotation(transform.forward, normal);
+            newRotation = Quaternion.FromToRotation(transform.forward, normal) * transform.rotation;
         }
         // Update position, rotation...
         transform.position = newPosition;
