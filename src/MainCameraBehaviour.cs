@@ -1143,9 +1143,9 @@ public class MainCameraBehaviour : MonoBehaviour
 
     public void PlayAnimationCamera()
     {
-        // Resuming from pausePlay keeps the direction and position. Any other state goes through
-        // SetPlay, which turns a rewind around.
-        if (animationStatus == AnimationStatus.pausePlay)
+        // Resuming from pausePlay, play or fastForward keeps the direction and position. Any other
+        // state goes through SetPlay, which turns a rewind around.
+        if (animationStatus == AnimationStatus.pausePlay || animationStatus == AnimationStatus.play || animationStatus == AnimationStatus.fastForward)
         {
             animationStatus = AnimationStatus.play;
             DeffaultAnimationSpeed();
