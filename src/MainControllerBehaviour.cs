@@ -323,6 +323,8 @@ public class MainControllerBehaviour : MonoBehaviour
 
                             if (parameters.Length != 0)
                             {
+                                bool isFlatChosen = false;
+
                                 for (int i = 0; i < parameters.Length; i++)
                                 {
                                     // Each parameter must be "name=value". param[1] is read
@@ -335,6 +337,7 @@ public class MainControllerBehaviour : MonoBehaviour
                                     {
                                         case "id":
                                             LoadStartUpSetting(stream.text, int.Parse(param[1]));
+                                            isFlatChosen = true;
                                             break;
 
                                         // cid is only stored here. It is used after Initialization
@@ -346,12 +349,18 @@ public class MainControllerBehaviour : MonoBehaviour
 
                                         case "fid":
                                             LoadStartUpSetting(stream.text, param[1]);
+                                            isFlatChosen = true;
                                             break;
 
                                         default:
                                             Debug.LogError("Unknown input parameter!");
                                             break;
                                     }
+                                }
+
+                                if (!isFlatChosen)
+                                {
+                                    StartCoroutine(LoadStartUpSettings(stream.text));
                                 }
                             }
                             else
@@ -890,8 +899,12 @@ public class MainControllerBehaviour : MonoBehaviour
 
         if (IsFlatEditorModeAvailable())
         {
-            // activeFlat is set only once SetActiveFlatType has run, which happens only when texts
-            // are already set at this point.
+            // activeFlat is set only once SetActiveFlatType has run, so the editor waits until the
+            // first flat has been drawn.
+            while (activeFlat == null)
+            {
+                yield return null;
+            }
             scrFE.InitFromModel(activeFlat.transform);
             scrGUIB.ShowFlatEditorMenu(true);
         }
@@ -1803,13 +1816,19 @@ public class MainControllerBehaviour : MonoBehaviour
                 if (highlightedElem == null)
                 {
                     highlightedElem = hit.transform.parent.GetComponent<FlatElementInfo>();
-                    highlightedElem.EnableHighlights(true);
+                    if (highlightedElem != null)
+                    {
+                        highlightedElem.EnableHighlights(true);
+                    }
                 }
                 else if (highlightedElem.gameObject != hit.transform.parent.gameObject)
                 {
                     highlightedElem.EnableHighlights(false);
                     highlightedElem = hit.transform.parent.GetComponent<FlatElementInfo>();
-                    highlightedElem.EnableHighlights(true);
+                    if (highlightedElem != null)
+                    {
+                        highlightedElem.EnableHighlights(true);
+                    }
                 }
 
             }
@@ -2554,6 +2573,8 @@ public class MainControllerBehaviour : MonoBehaviour
                 FlatDB.SetLightmapsSetReady(setNr);
 
                 FlatDB.AddSkyboxToDaytimeSet(setNr, bundle.LoadAsset(FlatDB.GetDaytimeSkyboxName(setNr), typeof(Material)) as Material);
+
+                bundle.Unload(false);
             }
         }
         else
@@ -3200,10 +3221,9 @@ public class MainControllerBehaviour : MonoBehaviour
                                 flatSceneName = tempNode.InnerText;
 
                                 // A flat given as a scene is loaded additively, and its prefab is
-                                // then found by name in that scene. The bundle is unloaded after
-                                // each scene, but its loaded assets are kept.
+                                // then found by name in that scene. The bundle is unloaded once
+                                // all flats are built, but its loaded assets are kept.
                                 yield return SceneManager.LoadSceneAsync(flatSceneName, LoadSceneMode.Additive);
-                                bundle.Unload(false);
 
                                 tempNode = dataNode.ChildNodes[j].SelectSingleNode("./PREFAB");
                                 if (tempNode != null)
@@ -3683,6 +3703,8 @@ public class MainControllerBehaviour : MonoBehaviour
                             FlatDB.SetFlatActive(i, j, false);
                         }   //End of loop for all flat types of current set
                     }   //End of loop for all sets
+
+                    bundle.Unload(false);
 
                     #region SKETCHES XmlNode data reading
                     xmlNode = xmlText.LastChild.SelectSingleNode("SKETCHES");
@@ -4273,6 +4295,8 @@ public class MainControllerBehaviour : MonoBehaviour
                             FlatDB.AddStaticObjectToDatabase(i, j, icon, prefab);
                         }
                     }
+
+                    bundle.Unload(false);
                 }
             }
             else
@@ -4374,6 +4398,8 @@ public class MainControllerBehaviour : MonoBehaviour
                             FlatDB.AddElevationsElementsDataToElevationDB(i, j, elevationElementsNr, elevationElementsMaterialIndex, elevationElementsMaterial);
                         }
                     }
+
+                    bundle.Unload(false);
                 }
             }
             else
@@ -5726,7 +5752,10 @@ public class MainControllerBehaviour : MonoBehaviour
             scr_FI.HideFirstFloor(false);
         }
 
-        CarsController.Get.SetCarsActive(false);
+        if (CarsController.Get != null)
+        {
+            CarsController.Get.SetCarsActive(false);
+        }
 
         //Ininitializing of Flat NoLM with all enabled game objects
         flatNoLm = (GameObject)Instantiate(activeFlat);     //Instantiating flat with no lightmapping that is with any house or roof raised.
@@ -5850,7 +5879,10 @@ public class MainControllerBehaviour : MonoBehaviour
         // copy is destroyed.
         activeFlat.SetActive(true);     //Aktivieren den Haus zurueck
 
-        CarsController.Get.SetCarsActive(true);
+        if (CarsController.Get != null)
+        {
+            CarsController.Get.SetCarsActive(true);
+        }
 
         if (scrMCB.GetViewModeNr() != 0)
         {
