@@ -138,7 +138,9 @@ public class MainControllerLite : MonoBehaviour
     void OnDestroy() {
         // Clears the static reference so Get does not hand out a destroyed controller after the
         // scene unloads.
-        instance = null;
+        if (instance == this) {
+            instance = null;
+        }
     }
 
     /// <summary>
@@ -311,11 +313,15 @@ public class MainControllerLite : MonoBehaviour
                    || (scr_FE.gameObject != hit.transform.parent.gameObject)) {
                 if (highlightedElem == null) {
                     highlightedElem = hit.transform.parent.GetComponent<FlatElement>();
-                    highlightedElem.EnableHighlights(true, true);
+                    if (highlightedElem != null) {
+                        highlightedElem.EnableHighlights(true, true);
+                    }
                 } else if (highlightedElem.gameObject != hit.transform.parent.gameObject) {
                     highlightedElem.EnableHighlights(false, true);
                     highlightedElem = hit.transform.parent.GetComponent<FlatElement>();
-                    highlightedElem.EnableHighlights(true, true);
+                    if (highlightedElem != null) {
+                        highlightedElem.EnableHighlights(true, true);
+                    }
                 }
             } else {
                 if (highlightedElem != null) {
