@@ -241,11 +241,11 @@ public class Online : MonoBehaviour {
     public float m_fOffX = 0.0f;
     public float m_fOffY = 0.0f;
     public void OnGUINow() {
-        if ( FlatEditor.GetInstance().IsAnyUI() ) {
+        if ( FlatEditor.GetInstance() != null && FlatEditor.GetInstance().IsAnyUI() ) {
             return;
         }
 
-		if ( GardenEditor.GetInstance().IsAnyUI() ) {
+		if ( GardenEditor.GetInstance() != null && GardenEditor.GetInstance().IsAnyUI() ) {
 			return;
 		}
 
