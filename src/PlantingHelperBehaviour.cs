@@ -155,8 +155,8 @@ public class PlantingHelperBehaviour : MonoBehaviour {
 			if(this.pData[i].plantParent.transform.childCount != 0) {
 				foreach (Transform child in this.pData[i].plantParent.transform) {
 					if(child.childCount != 0) {
-						foreach(Transform grandChild in child) {
-							DestroyImmediate (grandChild.gameObject);
+						for(int k = child.childCount - 1; k >= 0; k--) {
+							DestroyImmediate (child.GetChild(k).gameObject);
 						}
 					}
 				}
