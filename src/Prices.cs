@@ -56,8 +56,8 @@ public class Prices {
 			priceFormat.NumberDecimalSeparator = ",";
 		}
 
-		// Parses with the current culture and throws on text that is not a number.
-		float number = float.Parse ((string)prices [i]);
+		// Parses with the invariant culture and throws on text that is not a number.
+		float number = float.Parse ((string)prices [i], CultureInfo.InvariantCulture);
 		string price = number.ToString ("0,0.##", priceFormat);
 		return price + " " + currencySymbol;
 	}
@@ -72,7 +72,7 @@ public class Prices {
 
 		// Unparseable text yields 0, the same as a missing key.
 		float n;
-		if (float.TryParse ((string)prices [i], out n)) {
+		if (float.TryParse ((string)prices [i], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out n)) {
 			return n;
 		} else {
 			Debug.LogWarning("Unknown number at price key: "+key+"!");
