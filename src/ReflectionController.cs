@@ -36,6 +36,7 @@ public class ReflectionController : MonoBehaviour {
 				if (checkSupport && !CheckSupport ()) {
 					rend.reflectionProbeUsage = UnityEngine.Rendering.ReflectionProbeUsage.Off;
 					Destroy (this);
+					continue;
 				}
 				
 				// With no tagged probes, renderers blend whatever probes Unity finds; otherwise
