@@ -65,6 +65,7 @@ public class ShelfColumn : MonoBehaviour
 			go.transform.parent		= transform;
 			go.transform.position	= transform.position + Vector3.up * m_fInterShelfDistance * ( i + 1 );
 			go.transform.rotation	= m_ShelfTemplate.transform.rotation;
+			go.SetActive( true );
 			m_Shelves.Add( go );
 		}
 	}
