@@ -167,6 +167,11 @@ public class SylevikDbConnectorBehaviour: MonoBehaviour
 					isUserLoggedIn = true;
 					showErrorMsg = false;
 					userName = GetValue(data, "userName");
+					if (projectToOpen >= 0)		// user wanted to open specified fc before session check finished
+					{
+						StartCoroutine(GetFlatConfiguration(projectToOpen));
+						projectToOpen = -1;
+					}
 				}
 				else isUserLoggedIn = false;
 		    }
