@@ -125,6 +125,11 @@ public class TextParser
 			
 			i++;
 		}			
+		// Add whatever remains in 'buffer' when the text ends without a splitter.
+		if (isp > 0)
+		{
+			this.m_Tokens.Add(new string(buffer, 0, isp).Trim());
+		}
 	} // Analyze().
 
 	// Moves forward 1 token.
