@@ -79,7 +79,7 @@ public class TriggerBehaviour : MonoBehaviour
 			MainCameraBehaviour cameraScript = c.GetComponentInChildren<MainCameraBehaviour>();
 			
 			// The FOV is only switched in view mode 1.
-			if(cameraScript.GetViewModeNr()==1)
+			if(cameraScript != null && cameraScript.GetViewModeNr()==1)
 			{
 				if(dot > 0 && indoorDirection == IndoorDirection.PlusZ)
 				{
