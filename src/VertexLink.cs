@@ -41,9 +41,9 @@ public class VertexLink : MonoBehaviour {
 			for (int i = 0; i < mesh.subMeshCount; ++i) {
 				int[] iIndices = mesh.GetTriangles(i);
 				for (int it = 0; it < iIndices.Length; ++it) {
-					// Uses rotation and position only, so a scaled mesh is tested against unscaled
-					// vertex positions.
-					Vector3 v = MF.transform.rotation * mesh.vertices [iIndices [it]] + MF.transform.position;
+					// Converts the vertex to world space, including the mesh's and its parents'
+					// scale.
+					Vector3 v = MF.transform.TransformPoint(mesh.vertices [iIndices [it]]);
 					if (IsInBounds(v)) {
 						int id = GetMeshFilterID(MF);
 						if(id == -1) {
