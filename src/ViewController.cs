@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Xml;
+using System.Globalization;
 
 public class ViewController : MonoBehaviour
 {
@@ -43,10 +44,12 @@ public class ViewController : MonoBehaviour
     }
 
     /// <summary>
-    /// Any destroyed instance clears the static reference, including a duplicate removed in Awake.
+    /// Only the registered instance clears the static reference; a duplicate removed in Awake leaves it.
     /// </summary>
     void OnDestroy () {
-        instance = null;
+        if (instance == this) {
+            instance = null;
+        }
     }
 
     /// <summary>
@@ -243,12 +246,12 @@ public class ViewController : MonoBehaviour
         // With no resolver, external entities and DTDs referenced by the file are not fetched.
         xmlText.XmlResolver = null;
         xmlText.LoadXml (_xml); // load XML file from string
-        XmlNode xmlNode = xmlText.FirstChild;
+        XmlNode xmlNode = xmlText.DocumentElement;
 
         if (xmlNode != null && xmlNode.ChildNodes.Count > 0) {
-            // The data root must be a direct child of the document's first node, so a leading XML
-            // declaration would make FirstChild the wrong node.
-            xmlNode = xmlText.FirstChild.SelectSingleNode ("./DAYTIMES_DATA");
+            // The data root must be a direct child of the document's root element; a leading XML
+            // declaration is skipped.
+            xmlNode = xmlNode.SelectSingleNode ("./DAYTIMES_DATA");
 
             if (xmlNode != null && xmlNode.ChildNodes.Count > 0) {
                 int deffaultSet = 0;
@@ -287,8 +290,8 @@ public class ViewController : MonoBehaviour
                 if (dataNode != null && dataNode.ChildNodes.Count > 0 && dataNode.Attributes ["AVAILABLE"] != null && dataNode.Attributes ["AVAILABLE"].Value == "TRUE") {
                     RenderSettings.fog = true;
 
-                    RenderSettings.fogStartDistance = float.Parse (dataNode.SelectSingleNode ("./START_DISTANCE").InnerText);
-                    RenderSettings.fogEndDistance = float.Parse (dataNode.SelectSingleNode ("./END_DISTANCE").InnerText);
+                    RenderSettings.fogStartDistance = float.Parse (dataNode.SelectSingleNode ("./START_DISTANCE").InnerText, CultureInfo.InvariantCulture);
+                    RenderSettings.fogEndDistance = float.Parse (dataNode.SelectSingleNode ("./END_DISTANCE").InnerText, CultureInfo.InvariantCulture);
                 } else {
                     RenderSettings.fog = false;
                 }
@@ -327,25 +330,25 @@ public class ViewController : MonoBehaviour
                         nameNr = int.Parse (tempNode.SelectSingleNode ("./NAME_NR").InnerText);
                         skyboxName = tempNode.SelectSingleNode ("./SKYBOX_NAME").InnerText;
 
-                        lRotation.x = float.Parse (tempNode.SelectSingleNode ("./LIGHT_ROTATION/X").InnerText);
-                        lRotation.y = float.Parse (tempNode.SelectSingleNode ("./LIGHT_ROTATION/Y").InnerText);
-                        lRotation.z = float.Parse (tempNode.SelectSingleNode ("./LIGHT_ROTATION/Z").InnerText);
+                        lRotation.x = float.Parse (tempNode.SelectSingleNode ("./LIGHT_ROTATION/X").InnerText, CultureInfo.InvariantCulture);
+                        lRotation.y = float.Parse (tempNode.SelectSingleNode ("./LIGHT_ROTATION/Y").InnerText, CultureInfo.InvariantCulture);
+                        lRotation.z = float.Parse (tempNode.SelectSingleNode ("./LIGHT_ROTATION/Z").InnerText, CultureInfo.InvariantCulture);
 
                         // Colour channels are stored as 0 to 255 in the file and scaled to Unity's
                         // 0 to 1 range, for example 204 becomes 0.8.
-                        lColor.r = float.Parse (tempNode.SelectSingleNode ("./LIGHT_COLOR/R").InnerText) / 255f;
-                        lColor.g = float.Parse (tempNode.SelectSingleNode ("./LIGHT_COLOR/G").InnerText) / 255f;
-                        lColor.b = float.Parse (tempNode.SelectSingleNode ("./LIGHT_COLOR/B").InnerText) / 255f;
-                        lIntensity = float.Parse (tempNode.SelectSingleNode ("./LIGHT_INTENSITY").InnerText);
-                        sStrength = float.Parse (tempNode.SelectSingleNode ("./SHADOW_STRENGTH").InnerText);
+                        lColor.r = float.Parse (tempNode.SelectSingleNode ("./LIGHT_COLOR/R").InnerText, CultureInfo.InvariantCulture) / 255f;
+                        lColor.g = float.Parse (tempNode.SelectSingleNode ("./LIGHT_COLOR/G").InnerText, CultureInfo.InvariantCulture) / 255f;
+                        lColor.b = float.Parse (tempNode.SelectSingleNode ("./LIGHT_COLOR/B").InnerText, CultureInfo.InvariantCulture) / 255f;
+                        lIntensity = float.Parse (tempNode.SelectSingleNode ("./LIGHT_INTENSITY").InnerText, CultureInfo.InvariantCulture);
+                        sStrength = float.Parse (tempNode.SelectSingleNode ("./SHADOW_STRENGTH").InnerText, CultureInfo.InvariantCulture);
 
-                        aColor.r = float.Parse (tempNode.SelectSingleNode ("./AMBIENT_COLOR/R").InnerText) / 255f;
-                        aColor.g = float.Parse (tempNode.SelectSingleNode ("./AMBIENT_COLOR/G").InnerText) / 255f;
-                        aColor.b = float.Parse (tempNode.SelectSingleNode ("./AMBIENT_COLOR/B").InnerText) / 255f;
+                        aColor.r = float.Parse (tempNode.SelectSingleNode ("./AMBIENT_COLOR/R").InnerText, CultureInfo.InvariantCulture) / 255f;
+                        aColor.g = float.Parse (tempNode.SelectSingleNode ("./AMBIENT_COLOR/G").InnerText, CultureInfo.InvariantCulture) / 255f;
+                        aColor.b = float.Parse (tempNode.SelectSingleNode ("./AMBIENT_COLOR/B").InnerText, CultureInfo.InvariantCulture) / 255f;
 
-                        fColor.r = float.Parse (tempNode.SelectSingleNode ("./FOG_COLOR/R").InnerText) / 255f;
-                        fColor.g = float.Parse (tempNode.SelectSingleNode ("./FOG_COLOR/G").InnerText) / 255f;
-                        fColor.b = float.Parse (tempNode.SelectSingleNode ("./FOG_COLOR/B").InnerText) / 255f;
+                        fColor.r = float.Parse (tempNode.SelectSingleNode ("./FOG_COLOR/R").InnerText, CultureInfo.InvariantCulture) / 255f;
+                        fColor.g = float.Parse (tempNode.SelectSingleNode ("./FOG_COLOR/G").InnerText, CultureInfo.InvariantCulture) / 255f;
+                        fColor.b = float.Parse (tempNode.SelectSingleNode ("./FOG_COLOR/B").InnerText, CultureInfo.InvariantCulture) / 255f;
 
                         AddDaytimeSetData (i, nameNr, skyboxName, lRotation, lColor, lIntensity, sStrength, aColor, fColor);
                     }
