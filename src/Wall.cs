@@ -101,6 +101,7 @@ public class Wall : MonoBehaviour {
         if (m_AttachedObjects.Count == 0) {
             transform.localScale = new Vector3(m_fWidth, m_fHeight, m_fLength);
             m_fLocalLength = m_fLength;
+            gameObject.SetActive(true);
 
         } else
         {
@@ -341,6 +342,7 @@ public class Wall : MonoBehaviour {
         // semantics. Clear() is called right after so the clone does not own or rebuild this
         // wall's children or attachments.
         GameObject newSubsegment = (GameObject) Instantiate(gameObject);
+        newSubsegment.SetActive(true);
         newSubsegment.name = "SubSeg_" + m_Subsegments.Count + "_" + name;
         newSubsegment.transform.localScale = Vector3.one;
         newSubsegment.transform.position = Vector3.zero;
@@ -908,6 +910,20 @@ public class Wall : MonoBehaviour {
 
         c = m_Colors[(int)Side.RIGHT];
         tw.WriteLine("SideR_Color " + c.r * 255.0f + " " + c.g * 255.0f + " " + c.b * 255.0f);
+
+        if (m_Materials[(int)Side.LEFT].name.Contains("Tile"))
+        {
+            Texture tex = m_Materials[(int)Side.LEFT].GetTexture("_MainTex");
+            if (tex != null)
+                tw.WriteLine("TileMatL \"" + tex.name + "\"");
+        }
+
+        if (m_Materials[(int)Side.RIGHT].name.Contains("Tile"))
+        {
+            Texture tex = m_Materials[(int)Side.RIGHT].GetTexture("_MainTex");
+            if (tex != null)
+                tw.WriteLine("TileMatR \"" + tex.name + "\"");
+        }
 
         tw.WriteLine("\"(WallNew\"");
     }
