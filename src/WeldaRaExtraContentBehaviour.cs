@@ -101,6 +101,7 @@ public class WeldaRaExtraContentBehaviour : MonoBehaviour
 				scrVSB.schemes[0].SetActive(false);						
 				scrVSB.enabled = true;							
 				scrCC.center = new Vector3(0f, 0f, 0f);			
+				scrGUIB.DrawExternalContent(true);				
 
 				for(int i = 0; i < grass.Length; i++) 			
 				{
@@ -180,8 +181,10 @@ public class WeldaRaExtraContentBehaviour : MonoBehaviour
 		// ends at that fixed start point.
 		scrMConB.SetCameraWalkingViewMode();			//chodzenie
 		scrMCamB.SetWalkingMode(fpsStartView.position, fpsStartView.rotation);
+		scrVSB.schemes[0].SetActive(false);
 		scrVSB.enabled = true;							//wlacz skrypt schematow Ixtevona
 		scrCC.center = new Vector3(0f, 0f, 0f);			//wysrodkuj kontroler
+		scrGUIB.DrawExternalContent(true);
 
 		//przywroc trawe
 		for(int i = 0; i < grass.Length; i++)
