@@ -5100,8 +5100,7 @@ public class MainControllerBehaviour : MonoBehaviour
                         else if (scr_FEI.useDyeOptions)
                         {
                             key = "dyeOptions_";
-                            // Dye keys use a "d" before the set number, while colour keys use "s".
-                            key += "d" + scr_FEI.activeDyeOptionSet;
+                            key += "s" + scr_FEI.activeDyeOptionSet;
                             key += "o" + scr_FEI.activeDyeOption;
                         }
                         else
@@ -5255,7 +5254,7 @@ public class MainControllerBehaviour : MonoBehaviour
                         else if (scr_FEI.useDyeOptions)
                         {
                             key = "dyeOptions_";
-                            key += "d" + scr_FEI.activeDyeOptionSet;
+                            key += "s" + scr_FEI.activeDyeOptionSet;
                             key += "o" + scr_FEI.activeDyeOption;
                         }
                         else
@@ -5424,7 +5423,7 @@ public class MainControllerBehaviour : MonoBehaviour
                         else if (scr_FEI.useDyeOptions)
                         {
                             key = "dyeOptions_";
-                            key += "d" + scr_FEI.activeDyeOptionSet;
+                            key += "s" + scr_FEI.activeDyeOptionSet;
                             key += "o" + scr_FEI.activeDyeOption;
                         }
                         else
@@ -5562,7 +5561,7 @@ public class MainControllerBehaviour : MonoBehaviour
                         else if (scr_FEI.useDyeOptions)
                         {
                             key = "dyeOptions_";
-                            key += "d" + scr_FEI.activeDyeOptionSet;
+                            key += "s" + scr_FEI.activeDyeOptionSet;
                             key += "o" + scr_FEI.activeDyeOption;
                         }
                         else
