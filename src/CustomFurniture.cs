@@ -187,7 +187,7 @@ public class CustomFurniture : MonoBehaviour
 						else
 						{
 							float v;
-							if(float.TryParse(fVars[k], out v))
+							if(float.TryParse(fVars[k], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v))
 							{
 								fPX += v;
 							}
@@ -212,7 +212,7 @@ public class CustomFurniture : MonoBehaviour
 						else
 						{
 							float v;
-							if(float.TryParse(fVars[k], out v))
+							if(float.TryParse(fVars[k], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v))
 							{
 								fPY += v;
 							}

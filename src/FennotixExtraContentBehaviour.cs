@@ -620,7 +620,7 @@ public class FennotixExtraContentBehaviour : MonoBehaviour
 	void CalcTotalPrice()
 	{
 		// float.Parse throws if the localized price text is not a number.
-		float _price = float.Parse(Texts.Get("calc_" + calcNr + "_price"));
+		float _price = float.Parse(Texts.Get("calc_" + calcNr + "_price"), System.Globalization.CultureInfo.InvariantCulture);
 		float _surface;
 		if(!float.TryParse(surface, out _surface))
 		{

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Xml;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using UnityEngine.SceneManagement;
 
@@ -917,9 +918,7 @@ public class FlatDatabase : MonoBehaviour
                         temporaryNode = _tempNode.SelectSingleNode( "./FLOORS_BORDER_FROM_GROUND" );
                         if ( temporaryNode != null )
                         {
-                            // float.Parse uses the current culture, so the decimal separator in
-                            // the file has to match the machine's culture.
-                            floorsBorderFromGround = float.Parse( temporaryNode.InnerText );
+                            floorsBorderFromGround = float.Parse( temporaryNode.InnerText, CultureInfo.InvariantCulture );
                         }
 
                         // save gathered information
@@ -1174,7 +1173,7 @@ public class FlatDatabase : MonoBehaviour
             dataNode = xmlNode.SelectSingleNode( "./SCALE_MULTIPLIER" );
             if ( dataNode != null )
             {
-                _mappingScale *= float.Parse( dataNode.InnerText );
+                _mappingScale *= float.Parse( dataNode.InnerText, CultureInfo.InvariantCulture );
             }
 
             // data about number of color options
@@ -1252,12 +1251,12 @@ public class FlatDatabase : MonoBehaviour
                                     valueNode = materialNode.ChildNodes[k].SelectSingleNode( "./REAL_WIDTH" );
                                     if ( valueNode != null )
                                     {
-                                        vTemp.x = float.Parse( valueNode.InnerText );
+                                        vTemp.x = float.Parse( valueNode.InnerText, CultureInfo.InvariantCulture );
                                     }
                                     valueNode = materialNode.ChildNodes[k].SelectSingleNode( "./REAL_HEIGHT" );
                                     if ( valueNode != null )
                                     {
-                                        vTemp.y = float.Parse( valueNode.InnerText );
+                                        vTemp.y = float.Parse( valueNode.InnerText, CultureInfo.InvariantCulture );
                                     }
                                     if ( materials[k] != null )
                                     {
@@ -1278,12 +1277,12 @@ public class FlatDatabase : MonoBehaviour
                                     valueNode = materialNode.ChildNodes[k].SelectSingleNode( "./OFFSET_X" );
                                     if ( valueNode != null )
                                     {
-                                        vTemp.x = float.Parse( valueNode.InnerText );
+                                        vTemp.x = float.Parse( valueNode.InnerText, CultureInfo.InvariantCulture );
                                     }
                                     valueNode = materialNode.ChildNodes[k].SelectSingleNode( "./OFFSET_Y" );
                                     if ( valueNode != null )
                                     {
-                                        vTemp.y = float.Parse( valueNode.InnerText );
+                                        vTemp.y = float.Parse( valueNode.InnerText, CultureInfo.InvariantCulture );
                                     }
                                     if ( materials[k] != null )
                                     {
@@ -1374,12 +1373,12 @@ public class FlatDatabase : MonoBehaviour
                                 valueNode = materialNode.ChildNodes[k].SelectSingleNode( "./REAL_WIDTH" );
                                 if ( valueNode != null )
                                 {
-                                    vTemp.x = float.Parse( valueNode.InnerText );
+                                    vTemp.x = float.Parse( valueNode.InnerText, CultureInfo.InvariantCulture );
                                 }
                                 valueNode = materialNode.ChildNodes[k].SelectSingleNode( "./REAL_HEIGHT" );
                                 if ( valueNode != null )
                                 {
-                                    vTemp.y = float.Parse( valueNode.InnerText );
+                                    vTemp.y = float.Parse( valueNode.InnerText, CultureInfo.InvariantCulture );
                                 }
                                 if ( materials[k] != null )
                                 {
@@ -1397,12 +1396,12 @@ public class FlatDatabase : MonoBehaviour
                                 valueNode = materialNode.ChildNodes[k].SelectSingleNode( "./OFFSET_X" );
                                 if ( valueNode != null )
                                 {
-                                    vTemp.x = float.Parse( valueNode.InnerText );
+                                    vTemp.x = float.Parse( valueNode.InnerText, CultureInfo.InvariantCulture );
                                 }
                                 valueNode = materialNode.ChildNodes[k].SelectSingleNode( "./OFFSET_Y" );
                                 if ( valueNode != null )
                                 {
-                                    vTemp.y = float.Parse( valueNode.InnerText );
+                                    vTemp.y = float.Parse( valueNode.InnerText, CultureInfo.InvariantCulture );
                                 }
                                 if ( materials[k] != null )
                                 {
@@ -1465,9 +1464,9 @@ public class FlatDatabase : MonoBehaviour
                     // Dye channels in the XML are 0 to 255 and are scaled to Unity's 0 to 1 range.
                     // For example, 255 becomes 1.0 and 128 becomes about 0.502. The attributes are
                     // parsed with the current culture.
-                    colorTemp.x = float.Parse( dataNode.ChildNodes[j].Attributes["R"].Value ) / 255.0f;
-                    colorTemp.y = float.Parse( dataNode.ChildNodes[j].Attributes["G"].Value ) / 255.0f;
-                    colorTemp.z = float.Parse( dataNode.ChildNodes[j].Attributes["B"].Value ) / 255.0f;
+                    colorTemp.x = float.Parse( dataNode.ChildNodes[j].Attributes["R"].Value, CultureInfo.InvariantCulture ) / 255.0f;
+                    colorTemp.y = float.Parse( dataNode.ChildNodes[j].Attributes["G"].Value, CultureInfo.InvariantCulture ) / 255.0f;
+                    colorTemp.z = float.Parse( dataNode.ChildNodes[j].Attributes["B"].Value, CultureInfo.InvariantCulture ) / 255.0f;
                     // Dyes from XML get no icon. The icon overload of AddDyeToDatabase is not used
                     // here.
                     AddDyeToDatabase( i, j, new Color( colorTemp.x, colorTemp.y, colorTemp.z ) );

@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using System;
 using System.Xml;
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 public class MainControllerBehaviour : MonoBehaviour
@@ -3593,7 +3594,7 @@ public class MainControllerBehaviour : MonoBehaviour
                                 tempNodeChild = tempNode.SelectSingleNode("./FLOORS_BORDER_FROM_GROUND");
                                 if (tempNodeChild != null)
                                 {
-                                    borderLocalHeight = float.Parse(tempNodeChild.InnerText);
+                                    borderLocalHeight = float.Parse(tempNodeChild.InnerText, CultureInfo.InvariantCulture);
                                 }
 
                                 FlatDB.SetFlatFirstFloor(i, j, objects, hideObjects, scraps, borderLocalHeight);
@@ -3947,8 +3948,8 @@ public class MainControllerBehaviour : MonoBehaviour
                 if (dataNode != null && dataNode.ChildNodes.Count != 0 && dataNode.Attributes["AVAILABLE"] != null && dataNode.Attributes["AVAILABLE"].Value == "TRUE")
                 {
                     RenderSettings.fog = true;
-                    RenderSettings.fogStartDistance = float.Parse(dataNode.SelectSingleNode("./START_DISTANCE").InnerText);
-                    RenderSettings.fogEndDistance = float.Parse(dataNode.SelectSingleNode("./END_DISTANCE").InnerText);
+                    RenderSettings.fogStartDistance = float.Parse(dataNode.SelectSingleNode("./START_DISTANCE").InnerText, CultureInfo.InvariantCulture);
+                    RenderSettings.fogEndDistance = float.Parse(dataNode.SelectSingleNode("./END_DISTANCE").InnerText, CultureInfo.InvariantCulture);
                 }
                 else
                 {
@@ -3983,28 +3984,28 @@ public class MainControllerBehaviour : MonoBehaviour
                         nameNr = int.Parse(tempNode.SelectSingleNode("./NAME_NR").InnerText);
                         skyboxName = tempNode.SelectSingleNode("./SKYBOX_NAME").InnerText;
 
-                        lightRotation.x = float.Parse(tempNode.SelectSingleNode("./LIGHT_ROTATION/X").InnerText);
-                        lightRotation.y = float.Parse(tempNode.SelectSingleNode("./LIGHT_ROTATION/Y").InnerText);
-                        lightRotation.z = float.Parse(tempNode.SelectSingleNode("./LIGHT_ROTATION/Z").InnerText);
+                        lightRotation.x = float.Parse(tempNode.SelectSingleNode("./LIGHT_ROTATION/X").InnerText, CultureInfo.InvariantCulture);
+                        lightRotation.y = float.Parse(tempNode.SelectSingleNode("./LIGHT_ROTATION/Y").InnerText, CultureInfo.InvariantCulture);
+                        lightRotation.z = float.Parse(tempNode.SelectSingleNode("./LIGHT_ROTATION/Z").InnerText, CultureInfo.InvariantCulture);
 
                         // Colour values are given on a 0–255 scale and divided to Unity's 0–1
                         // range. For example 255 becomes 1.0 and 128 becomes about 0.502.
-                        lightColor.r = float.Parse(tempNode.SelectSingleNode("./LIGHT_COLOR/R").InnerText) / 255; //RGB: 0 - 255
-                        lightColor.g = float.Parse(tempNode.SelectSingleNode("./LIGHT_COLOR/G").InnerText) / 255;
-                        lightColor.b = float.Parse(tempNode.SelectSingleNode("./LIGHT_COLOR/B").InnerText) / 255;
+                        lightColor.r = float.Parse(tempNode.SelectSingleNode("./LIGHT_COLOR/R").InnerText, CultureInfo.InvariantCulture) / 255; //RGB: 0 - 255
+                        lightColor.g = float.Parse(tempNode.SelectSingleNode("./LIGHT_COLOR/G").InnerText, CultureInfo.InvariantCulture) / 255;
+                        lightColor.b = float.Parse(tempNode.SelectSingleNode("./LIGHT_COLOR/B").InnerText, CultureInfo.InvariantCulture) / 255;
 
-                        lightIntesity = float.Parse(tempNode.SelectSingleNode("./LIGHT_INTENSITY").InnerText);
+                        lightIntesity = float.Parse(tempNode.SelectSingleNode("./LIGHT_INTENSITY").InnerText, CultureInfo.InvariantCulture);
 
-                        shadowStrength = float.Parse(tempNode.SelectSingleNode("./SHADOW_STRENGTH").InnerText);
+                        shadowStrength = float.Parse(tempNode.SelectSingleNode("./SHADOW_STRENGTH").InnerText, CultureInfo.InvariantCulture);
 
-                        ambientColor.r = float.Parse(tempNode.SelectSingleNode("./AMBIENT_COLOR/R").InnerText) / 255; //RGB: 0 - 255
-                        ambientColor.g = float.Parse(tempNode.SelectSingleNode("./AMBIENT_COLOR/G").InnerText) / 255;
-                        ambientColor.b = float.Parse(tempNode.SelectSingleNode("./AMBIENT_COLOR/B").InnerText) / 255;
+                        ambientColor.r = float.Parse(tempNode.SelectSingleNode("./AMBIENT_COLOR/R").InnerText, CultureInfo.InvariantCulture) / 255; //RGB: 0 - 255
+                        ambientColor.g = float.Parse(tempNode.SelectSingleNode("./AMBIENT_COLOR/G").InnerText, CultureInfo.InvariantCulture) / 255;
+                        ambientColor.b = float.Parse(tempNode.SelectSingleNode("./AMBIENT_COLOR/B").InnerText, CultureInfo.InvariantCulture) / 255;
 
                         //FOG in sets is depracated but is backed by FOG set also available in SETTINGS.INI
-                        fogColor.r = float.Parse(tempNode.SelectSingleNode("./FOG_COLOR/R").InnerText) / 255; //RGB: 0 - 255
-                        fogColor.g = float.Parse(tempNode.SelectSingleNode("./FOG_COLOR/G").InnerText) / 255;
-                        fogColor.b = float.Parse(tempNode.SelectSingleNode("./FOG_COLOR/B").InnerText) / 255;
+                        fogColor.r = float.Parse(tempNode.SelectSingleNode("./FOG_COLOR/R").InnerText, CultureInfo.InvariantCulture) / 255; //RGB: 0 - 255
+                        fogColor.g = float.Parse(tempNode.SelectSingleNode("./FOG_COLOR/G").InnerText, CultureInfo.InvariantCulture) / 255;
+                        fogColor.b = float.Parse(tempNode.SelectSingleNode("./FOG_COLOR/B").InnerText, CultureInfo.InvariantCulture) / 255;
 
                         FlatDB.AddDaytimeSetData(i, nameNr, skyboxName, lightRotation, lightColor, lightIntesity, shadowStrength, ambientColor, fogColor);
                     }
@@ -4214,9 +4215,9 @@ public class MainControllerBehaviour : MonoBehaviour
                 {
                     // Dye colours are given as 0–255 attributes, so R="255" G="0" B="0" becomes
                     // (1, 0, 0).
-                    color.x = float.Parse(dataNode.ChildNodes[j].Attributes["R"].Value) / 255;     //RGB: 0 - 255
-                    color.y = float.Parse(dataNode.ChildNodes[j].Attributes["G"].Value) / 255;
-                    color.z = float.Parse(dataNode.ChildNodes[j].Attributes["B"].Value) / 255;
+                    color.x = float.Parse(dataNode.ChildNodes[j].Attributes["R"].Value, CultureInfo.InvariantCulture) / 255;     //RGB: 0 - 255
+                    color.y = float.Parse(dataNode.ChildNodes[j].Attributes["G"].Value, CultureInfo.InvariantCulture) / 255;
+                    color.z = float.Parse(dataNode.ChildNodes[j].Attributes["B"].Value, CultureInfo.InvariantCulture) / 255;
 
                     FlatDB.AddDyeToDatabase(i, j, new Color(color.x, color.y, color.z));
                 }
