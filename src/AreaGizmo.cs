@@ -278,7 +278,9 @@ public class AreaGizmo : MonoBehaviour
 	}
 
 	void OnDestroy() {
-		instance = null;
+		if (instance == this) {
+			instance = null;
+		}
 	}
 
 	void Update()

@@ -46,7 +46,10 @@ public class Blueprint : MonoBehaviour
 	
 	void OnDestroy()
 	{
-		instance = null;
+		if (instance == this)
+		{
+			instance = null;
+		}
 		ResetBlueprint();
 	}
 	

@@ -27,7 +27,10 @@ public class CommonGUI : MonoBehaviour
 	}
 	void OnDestroy()
 	{
-		ms_Instance = null;
+		if (ms_Instance == this)
+		{
+			ms_Instance = null;
+		}
 	}
 	
 	void Update()

@@ -38,7 +38,10 @@ public class DaytimeController: MonoBehaviour
 	//-------------------------------------------------------------------------
     private void OnDestroy()
     {
-        instance = null;
+        if (instance == this)
+        {
+            instance = null;
+        }
     }
     
     //-------------------------------------------------------------------------

@@ -325,7 +325,10 @@ public class FlatDatabase : MonoBehaviour
     {
         // Only the instance reference is cleared. The static tables keep their data after this
         // object is destroyed.
-        instance = null;
+        if (instance == this)
+        {
+            instance = null;
+        }
     }
 
 

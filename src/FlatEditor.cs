@@ -330,7 +330,10 @@ public class FlatEditor : MonoBehaviour
     //---------------------------------------------------------------
     void OnDestroy()
     {
-        ms_Instance = null;
+        if (ms_Instance == this)
+        {
+            ms_Instance = null;
+        }
     }
 	
     //---------------------------------------------------------------

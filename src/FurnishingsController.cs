@@ -166,7 +166,10 @@ public class FurnishingsController : MonoBehaviour
  
     void OnDestroy()
     {
-        instance = null;
+        if (instance == this)
+        {
+            instance = null;
+        }
     }
  
     // Use this for initialization

@@ -87,7 +87,10 @@ public class GardenEditor : MonoBehaviour {
 
     void OnDestroy()
     {
-        ms_Instance = null;
+        if (ms_Instance == this)
+        {
+            ms_Instance = null;
+        }
     }
 
     void Update()

@@ -85,7 +85,10 @@ public class GraphicBackground : MonoBehaviour
 	{			
 
 		//wyzeruj instancje
-		instance = null;
+		if (instance == this)
+		{
+			instance = null;
+		}
 		//reset obrazu
 		ResetBackground();
 		

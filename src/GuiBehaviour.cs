@@ -471,7 +471,10 @@ public partial class GuiBehaviour : MonoBehaviour
 	{
 		// Clearing the static reference prevents Get from returning a destroyed component after a
 		// scene change. The maps are released together with it.
-		instance = null;
+		if (instance == this)
+		{
+			instance = null;
+		}
 		DestroyAllMaps();
 	}
 

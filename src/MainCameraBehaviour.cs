@@ -121,7 +121,10 @@ public class MainCameraBehaviour : MonoBehaviour
 
     void OnDestroy()
     {
-        instance = null;
+        if (instance == this)
+        {
+            instance = null;
+        }
     }
 
     void Start()

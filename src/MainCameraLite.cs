@@ -181,7 +181,10 @@ public class MainCameraLite : MonoBehaviour {
 
 	void OnDestroy ()
 	{
-		instance = null;
+		if (instance == this)
+		{
+			instance = null;
+		}
 	}
 	
 	

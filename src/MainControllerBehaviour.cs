@@ -184,7 +184,10 @@ public class MainControllerBehaviour : MonoBehaviour
 
     private void OnDestroy()
     {
-        instance = null;
+        if (instance == this)
+        {
+            instance = null;
+        }
     }
 
     IEnumerator Start()

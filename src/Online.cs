@@ -234,7 +234,9 @@ public class Online : MonoBehaviour {
     }
 
     void OnDestroy() {
-        ms_Instance = null;
+        if (ms_Instance == this) {
+            ms_Instance = null;
+        }
     }
 
     #region Collapse/Expand

@@ -27,7 +27,9 @@ public class StartPointsController : MonoBehaviour
 	}
 	
 	void OnDestroy() {
-		instance = null;
+		if (instance == this) {
+			instance = null;
+		}
 	}
 
 }
