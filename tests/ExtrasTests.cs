@@ -285,6 +285,7 @@ public class ExtrasTests : IDisposable
                 Assert.Equal(1, MainCameraBehaviour.Get.GetViewModeNr());   // the tour's end walks from the WeldaRa view
                 Assert.Equal(new Vector3(5f, 0f, -8f), Vector3.Scale(MainCameraBehaviour.Get.transform.parent.position, new Vector3(1f, 0f, 1f)));
                 Assert.True(Flat("grass").activeSelf);
+                Assert.False(Flat("heating scheme").activeSelf);   // the scheme forced on for the tour is hidden again
                 break;
             case "fennotix":
                 Click("Wall isolation");

@@ -25,4 +25,16 @@ public class TextParserTests
         Assert.True(tp.IsToken("(AreaGizmo"));
         Assert.False(tp.Next());
     }
+
+    // A buffer may end right after its last token.
+    [Fact]
+    public void KeepsTheLastTokenWithoutATrailingSplitter()
+    {
+        TextParser tp = new TextParser();
+        tp.LoadFromBuffer("Gate \"Car gate 2\" 3");
+        Assert.True(tp.ForwardTo("Gate"));
+        tp.Next();
+        tp.Next();
+        Assert.Equal(3, tp.GetInt());
+    }
 }
