@@ -256,8 +256,8 @@ public partial class GuiBehaviour : MonoBehaviour
                 // -1 clears the selected home furnishing category.
                 selectedCategoryHF = -1;
                 FurnishingsController.Get.SetMode(FurnishingsController.Mode.SingleObject);
-                // Object 2 is shown when it is hidden. ShowOrHideObject toggles it, so the
-                // visibility check is needed.
+                // Object 2 is hidden when it is visible: while it shows, FlatInfo switches the
+                // furnishings off. ShowOrHideObject toggles it, so the visibility check is needed.
                 if (scrFI.IsHideObjectVisible(2))
                     scrFI.ShowOrHideObject(2);
 
