@@ -346,18 +346,7 @@ public class DatabaseManager : MonoBehaviour
             if (stream.error != null)
             {
                 Debug.Log(stream.error);
-
-                m_iManufacturerToLoadID ++;
-
-                if (m_iManufacturerToLoadID >= m_EnabledManufacturers.Count)
-                {
-                    m_bFullyLoaded = true;
-                    Debug.Log("All database objects loaded.");
-                }
-                else
-                {
-                    StartCoroutine(GetObjectsFromServer(m_EnabledManufacturersShort[m_iManufacturerToLoadID]));
-                }
+                LoadNextManufacturer();
             }
             else
             {
@@ -440,6 +429,11 @@ public class DatabaseManager : MonoBehaviour
             //------------------
         }
         //----------------
+        LoadNextManufacturer();
+    }
+    //-------------------------
+    void LoadNextManufacturer()
+    {
         m_iManufacturerToLoadID ++;
 
         if (m_iManufacturerToLoadID >= m_EnabledManufacturers.Count)
