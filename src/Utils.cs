@@ -454,12 +454,8 @@ public class Utils {
   }
   public static Vector3 GetPointOnPlaneXY (Ray ray, float fOffset = 0f) {
     float fDist = Vector3.Dot (Vector3.forward, ray.direction);
-    // The absolute value is used only for the zero test; the parameter keeps the sign of the
-    // ray's z direction.
-    if (fDist < 0f)
-      fDist = -fDist;
     if (fDist != 0f)
-      return ray.origin + ray.direction * -(ray.origin.z - fOffset) / ray.direction.z;
+      return ray.origin + ray.direction * -(ray.origin.z - fOffset) / fDist;
     else
       return new Vector3 (ray.origin.x, ray.origin.y, fOffset);
   }
