@@ -147,11 +147,10 @@ public class DynamicCarSpawnPointBehaviour : MonoBehaviour
     public void OnFlatMirrorReflection()
     {
         // --- Remove existing car prefabs
-        foreach (Transform t in myTransform)
+        // From the last child down, as DestroyImmediate shrinks the child list.
+        for (int i = myTransform.childCount - 1; i >= 0; i--)
         {
-            // DestroyImmediate while iterating children can skip some of them as the child list
-            // shrinks.
-            DestroyImmediate(t.gameObject);
+            DestroyImmediate(myTransform.GetChild(i).gameObject);
             ms_iTotalCount--;
         }
     }

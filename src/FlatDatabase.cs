@@ -365,8 +365,7 @@ public class FlatDatabase : MonoBehaviour
         xmlNode = xmlText.FirstChild;
         if ( xmlNode != null && xmlNode.ChildNodes.Count != 0 )
         {
-            // Fields whose tags are missing stay null, so a later string.Empty comparison on them
-            // is false.
+            // Fields whose tags are missing stay null.
             startUpData = new StartData[xmlNode.ChildNodes.Count];
 
             for ( int i = 0; i < xmlNode.ChildNodes.Count; i++ )
@@ -464,8 +463,8 @@ public class FlatDatabase : MonoBehaviour
     public IEnumerator LoadFlatsData( int _pickedFlatNr, string _dataPath, bool _loadFlatFromBundle = true )
     {
         // Each options file is optional. The name "NULL", in any case, skips it silently, while an
-        // empty name logs an error.
-        if ( startUpData[_pickedFlatNr].colorOptionsIniName != string.Empty )
+        // empty or missing name logs an error.
+        if ( ! string.IsNullOrEmpty( startUpData[_pickedFlatNr].colorOptionsIniName ) )
         {
             if ( startUpData[_pickedFlatNr].colorOptionsIniName.ToUpper() != "NULL" )
             {
@@ -488,7 +487,7 @@ public class FlatDatabase : MonoBehaviour
             Debug.LogError( "Color options DB file name is empty!" );
         }
 
-        if ( startUpData[_pickedFlatNr].dyeOptionsIniName != string.Empty )
+        if ( ! string.IsNullOrEmpty( startUpData[_pickedFlatNr].dyeOptionsIniName ) )
         {
             if ( startUpData[_pickedFlatNr].dyeOptionsIniName.ToUpper() != "NULL" )
             {
@@ -509,7 +508,7 @@ public class FlatDatabase : MonoBehaviour
             Debug.LogError( "Dye options DB file name is empty!" );
         }
 
-        if ( startUpData[_pickedFlatNr].staticObjectsIniName != string.Empty )
+        if ( ! string.IsNullOrEmpty( startUpData[_pickedFlatNr].staticObjectsIniName ) )
         {
             if ( startUpData[_pickedFlatNr].staticObjectsIniName.ToUpper() != "NULL" )
             {
@@ -659,7 +658,8 @@ public class FlatDatabase : MonoBehaviour
                     }
 
                     // third: get names of gizmo's points if they are defined
-                    string _orbitPointName = _dataNode.ChildNodes[j].SelectSingleNode("./ORBIT_POINT_NAME").InnerText;
+                    _tempNode = _dataNode.ChildNodes[j].SelectSingleNode( "./ORBIT_POINT_NAME" );
+                    string _orbitPointName = _tempNode != null ? _tempNode.InnerText : string.Empty;
 
                     _tempNode = _dataNode.ChildNodes[j].SelectSingleNode( "./ANIMATION_MODE_PARENT_NAME" );
                     string _animModeParentName;
@@ -1060,7 +1060,8 @@ public class FlatDatabase : MonoBehaviour
             {
                 SetSketchesDatabaseAvailability( true, _xmlNode.ChildNodes.Count );
 
-                for ( int i = 0; i < _xmlNode.ChildNodes.Count; i++ )
+                // Only the first two sets fit the two floor rows.
+                for ( int i = 0; i < _xmlNode.ChildNodes.Count && i < 2; i++ )
                 {
                     _dataNode = _xmlNode.ChildNodes[i];
 

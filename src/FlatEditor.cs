@@ -602,34 +602,39 @@ public class FlatEditor : MonoBehaviour
                         if (m_ActiveObject == null)
                         {
                             m_ActiveObject = InsertObject(m_ActivePrefab, m_sActiveID);
-                            ShowGizmos(true);
-                            m_Gizmo.SetRenderersEnabled(false, true);
-                            m_Gizmo.AttachObject(m_Selected, true);
-                            // m_Selected was set by InsertObject through OnFurnishingSelected.
-                            // That is why it is used here to look up the entry.
-                            m_DBE = m_DBM.GetEntryByElementID(m_Selected.name);
-
-                            DatabaseObject dbo = m_ActiveObject.GetComponent<DatabaseObject>();
-                            if (dbo != null)
+                            // With no hit under the cursor nothing is inserted yet; the next
+                            // frame tries again.
+                            if (m_ActiveObject != null)
                             {
-                                if (dbo.m_iCategory == DatabaseObject.Category.KONDYGNACJE ||
-                                    dbo.m_iCategory == DatabaseObject.Category.DOMY)
-                                {
-                                    if (m_Planner != null)
-                                    {
-                                        m_Planner.SendMessage("OnHouseLoaded", m_ActiveObject, SendMessageOptions.RequireReceiver);
-                                    }
-                                    // A whole house or a storey is snapped to the origin instead
-                                    // of the cursor. A house (DOMY) is raised a further 0.26.
-                                    m_ActiveObject.transform.position = Vector3.zero;
-                                    if (dbo.m_iCategory == DatabaseObject.Category.DOMY)
-                                        m_ActiveObject.transform.position += Vector3.up * 0.26f;
+                                ShowGizmos(true);
+                                m_Gizmo.SetRenderersEnabled(false, true);
+                                m_Gizmo.AttachObject(m_Selected, true);
+                                // m_Selected was set by InsertObject through OnFurnishingSelected.
+                                // That is why it is used here to look up the entry.
+                                m_DBE = m_DBM.GetEntryByElementID(m_Selected.name);
 
-                                    // The reference is nulled before Close, because Close calls
-                                    // DestroyActiveObject, which would otherwise destroy the house
-                                    // that was just inserted.
-                                    m_ActiveObject = null;
-                                    Close(false);
+                                DatabaseObject dbo = m_ActiveObject.GetComponent<DatabaseObject>();
+                                if (dbo != null)
+                                {
+                                    if (dbo.m_iCategory == DatabaseObject.Category.KONDYGNACJE ||
+                                        dbo.m_iCategory == DatabaseObject.Category.DOMY)
+                                    {
+                                        if (m_Planner != null)
+                                        {
+                                            m_Planner.SendMessage("OnHouseLoaded", m_ActiveObject, SendMessageOptions.RequireReceiver);
+                                        }
+                                        // A whole house or a storey is snapped to the origin instead
+                                        // of the cursor. A house (DOMY) is raised a further 0.26.
+                                        m_ActiveObject.transform.position = Vector3.zero;
+                                        if (dbo.m_iCategory == DatabaseObject.Category.DOMY)
+                                            m_ActiveObject.transform.position += Vector3.up * 0.26f;
+
+                                        // The reference is nulled before Close, because Close calls
+                                        // DestroyActiveObject, which would otherwise destroy the house
+                                        // that was just inserted.
+                                        m_ActiveObject = null;
+                                        Close(false);
+                                    }
                                 }
                             }
                         }

@@ -775,7 +775,7 @@ public class GardenEditor : MonoBehaviour {
             return;
 
         // The highlight is a collider-free copy parented to the item, named so it can later be
-        // found and destroyed.
+        // found and destroyed. It carries no DatabaseObject, so it is not saved as an item.
         GameObject duplicate = Instantiate<GameObject>(go);
         duplicate.transform.parent = go.transform;
         duplicate.name = "!selection";
@@ -784,6 +784,11 @@ public class GardenEditor : MonoBehaviour {
         if (col != null)
         {
             DestroyImmediate(col);
+        }
+        DatabaseObject dbo = duplicate.GetComponent<DatabaseObject>();
+        if (dbo != null)
+        {
+            DestroyImmediate(dbo);
         }
 
         Utils.AssignMaterial(m_SelectionMaterial, duplicate);
@@ -921,6 +926,7 @@ public class GardenEditor : MonoBehaviour {
 
     void ClearAll()
     {
+        ClearSelection();
         DatabaseObject[] arrDBO = GetComponentsInChildren<DatabaseObject>();
         for (int i = 0; i < arrDBO.Length; i++)
         {

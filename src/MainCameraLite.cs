@@ -666,7 +666,7 @@ public class MainCameraLite : MonoBehaviour {
 	
 	public void AnimationViewMode_Play ()
 	{
-		if (animationStatus == AnimationStatus.pausePlay)
+		if (animationStatus == AnimationStatus.pausePlay || animationStatus == AnimationStatus.play || animationStatus == AnimationStatus.fastForward)
 		{
 			animationStatus = AnimationStatus.play;
 			AnimationViewMode_DefaultSpeed ();

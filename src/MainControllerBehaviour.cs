@@ -3718,7 +3718,8 @@ public class MainControllerBehaviour : MonoBehaviour
                     {
                         FlatDB.SetSketchesDatabaseAvailability(true, xmlNode.ChildNodes.Count);
 
-                        for (int i = 0; i < xmlNode.ChildNodes.Count; i++) //How many elements in xml node
+                        // Only the first two sets fit the two floor rows.
+                        for (int i = 0; i < xmlNode.ChildNodes.Count && i < 2; i++) //How many elements in xml node
                         {
                             dataNode = xmlNode.ChildNodes[i];
 

@@ -9,7 +9,7 @@ public class PlantingHelperBehaviour : MonoBehaviour {
 	public bool helpPlanting;
 	public bool onDrawGizmos;
 	public bool onDrawGizmosSelected;
-	private bool isMyStartDone;
+	[SerializeField] private bool isMyStartDone;
 	private Vector3 testPosition;
 	private Vector2 mousePosition;
 
@@ -30,8 +30,7 @@ public class PlantingHelperBehaviour : MonoBehaviour {
 	}	
 
 	private void Update () {
-		// isMyStartDone is private and not serialized, so it is false again after a reload;
-		// MyStart then rebuilds pData, reusing existing plant_locations children found by name.
+		// isMyStartDone is serialized, so MyStart runs once and a reload keeps pData.
 		if(Application.isEditor && !this.isMyStartDone) {
 			this.MyStart();
 		}

@@ -317,7 +317,7 @@ public class ViewController : MonoBehaviour
                     InitDaytimesData (dataNode.ChildNodes.Count);
 
                     // Without DEFFAULT_SET the first set, index 0, is the one whose skybox or
-                    // bundle is loaded.
+                    // bundle is loaded first.
                     if (dataNode.Attributes ["DEFFAULT_SET"] != null) {
                         deffaultSet = int.Parse (dataNode.Attributes ["DEFFAULT_SET"].Value);
                     }
@@ -356,13 +356,16 @@ public class ViewController : MonoBehaviour
                     InitDaytimesAvailability (false);
                 }
 
-                // SKYBOXES LOAD
-                if (AreLightmapsAvailable ()) {
-                    // With lightmaps the skybox comes from the set's asset bundle; otherwise it is
-                    // looked up by name in the skyboxes array.
-                    yield return StartCoroutine (DownloadAndLoadLightmapBundle (deffaultSet));
-                } else {
-                    AddSkyboxToDaytimeSet (deffaultSet, GetSkybox (GetDaytimeSkyboxName (deffaultSet)));
+                // SKYBOXES LOAD: the default set first, then the others, so any set can be applied.
+                for (int i = 0; i < GetDaytimesCount (); i++) {
+                    int setNr = (deffaultSet + i) % GetDaytimesCount ();
+                    if (AreLightmapsAvailable ()) {
+                        // With lightmaps the skybox comes from the set's asset bundle; otherwise it is
+                        // looked up by name in the skyboxes array.
+                        yield return StartCoroutine (DownloadAndLoadLightmapBundle (setNr));
+                    } else {
+                        AddSkyboxToDaytimeSet (setNr, GetSkybox (GetDaytimeSkyboxName (setNr)));
+                    }
                 }
             } else {
                 Debug.LogError ("XML data file with settings has empty daytimes data!");

@@ -222,6 +222,7 @@ public class GardenAndFurnishingsTests : System.IDisposable
         GameObject bench = Items(ge, "garden_bench").Single();
         ClickInWorld(new Vector3(10f, 0f, 4f), 1, 2);
         Assert.Equal(1, ge.GetSelectionCount());
+        Assert.Equal(2, ge.GetProjectString().Split("\"402\"").Length);   // the selection's highlight is not saved as an item
         Click("m_Tex_RotateCW");
         Assert.Equal(15f, bench.transform.eulerAngles.y, 1);
         DragInWorld(new Vector3(10f, 0f, 4f), new Vector3(10f, 0f, 6f));
@@ -234,6 +235,14 @@ public class GardenAndFurnishingsTests : System.IDisposable
         Assert.Equal(1, ge.GetSelectionCount());
         Click("GE Delete Selected (1)", 2);
         Assert.False(table);
+
+        // A garden loaded while a slab is selected replaces the items and ends the selection.
+        ClickInWorld(new Vector3(0f, 0f, 10f), 1, 2);
+        Assert.Equal(1, ge.GetSelectionCount());
+        string loaded = Printed(() => { ge.LoadFromBuffer(" )GardenEditor " + ge.GetProjectString() + " (GardenEditor "); Host.Run(3); });
+        Assert.DoesNotContain("Exception", loaded);
+        Assert.Equal(0, ge.GetSelectionCount());
+        Assert.Equal(5, Items(ge, "path_slab").Length);
 
         // Clear the plants: the path stays; back in flat mode the garden is the custom one.
         Click("GardenEditor");
@@ -385,7 +394,11 @@ public class FlatEditorTests : System.IDisposable
         Click("Sofas");
         Assert.Equal(1, fe.GetObjectListCount());
         Assert.Equal("Oslo sofa", fe.GetObjectList(0).GetName());
-        ClickAt(300f, 386f, 5);                           // the product: downloaded, follows the mouse
+        ClickAt(300f, 386f, 0);                           // the product, while the mouse is on the sky: nothing to place on
+        string sky = Printed(() => Mouse(640f, 715f, false, 5));
+        Assert.DoesNotContain("Exception", sky);
+        Assert.Null(fe.m_ActiveObject);
+        Mouse(300f, 386f, false, 5);                      // back over the flat: downloaded, follows the mouse
         Assert.NotNull(fe.m_ActiveObject);
         ClickOn("House_78_A/house/Floor_Kitchen", 5);       // dropped on the kitchen floor; the next copy follows
         GameObject sofa = GameObject.Find("Flat Editor").transform.Cast<Transform>().First(t => t.name == "sofa_oslo" && t.gameObject != fe.m_ActiveObject).gameObject;

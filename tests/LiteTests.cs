@@ -72,6 +72,42 @@ public class LiteTests : IDisposable
         Assert.Equal("lite_flat_icon_B", Find("Canvas/buttons/NewFlatButton1").GetComponent<Image>().sprite.name);
     }
 
+    // The data's optional parts: a start-up set without the static objects file, a flat without an
+    // orbit point, and three sketch sets (the first two are used).
+    [Fact]
+    public void L1_AFlatLoadsFromDataWithoutItsOptionalPartsAndWithExtraSketchSets()
+    {
+        string data = Application.dataPath;
+        string dir = Path.Combine(Path.GetTempPath(), "lite-data-" + Guid.NewGuid().ToString("N"));
+        foreach (string f in Directory.GetFiles(data, "*", SearchOption.AllDirectories))
+        {
+            string dst = Path.Combine(dir, Path.GetRelativePath(data, f));
+            Directory.CreateDirectory(Path.GetDirectoryName(dst));
+            File.Copy(f, dst);
+        }
+        string startup = Path.Combine(dir, "XMLs", "lite_startup.xml");
+        File.WriteAllLines(startup, File.ReadAllLines(startup).Where(l => !l.Contains("STATIC_OBJECTS_INI_NAME")));
+        string types = Path.Combine(dir, "XMLs", "lite_flat_types_a.xml");
+        string floor = "<FLOOR><SKETCH><ICON>i.png</ICON><IMAGE>s.png</IMAGE><PRINT>p.png</PRINT></SKETCH></FLOOR>";
+        File.WriteAllText(types, File.ReadAllText(types).Replace("<ORBIT_POINT_NAME>orbit point</ORBIT_POINT_NAME>", "")
+            .Replace("</SETS>", "</SETS><SKETCHES AVAILABLE=\"TRUE\">" + floor + floor + floor + "</SKETCHES>"));
+        try
+        {
+            Application.dataPath = dir.Replace('\\', '/');
+            Start();
+            PickFlatA();
+            Assert.Equal("FlatA", FlatDatabase.Get.GetFlat(0, 0).name);
+            Assert.Null(FlatDatabase.Get.GetFlatsOrbitPoint(0, 0));
+            Assert.True(FlatDatabase.Get.AreFlatSketchesAvailable());
+            Assert.True(MainCameraLite.Get.CameraEnabled);
+        }
+        finally
+        {
+            Application.dataPath = data;
+            Directory.Delete(dir, true);
+        }
+    }
+
     [Fact]
     public void L2_OrbitWalkAndTourMoveTheCamera()
     {
@@ -114,6 +150,9 @@ public class LiteTests : IDisposable
         Run("uiclick Canvas/buttons/Tour/Play");
         Host.Run(30);
         Assert.True(Vector3.Distance(p, cam.position) > 0.5f);
+        int active = MainCameraLite.Get.ActivePointNr;
+        Run("uiclick Canvas/buttons/Tour/Play");          // play again while playing: the tour goes on the same way
+        Assert.Equal(active, MainCameraLite.Get.ActivePointNr);
         Run("uiclick Canvas/buttons/Tour/Pause");
         p = cam.position;
         Host.Run(10);
@@ -196,6 +235,9 @@ public class LiteTests : IDisposable
         Assert.Equal(150f, RenderSettings.fogEndDistance);
         Assert.Equal(new Color(191f / 255f, 204f / 255f, 217f / 255f, 0f), RenderSettings.fogColor);
         Assert.Equal("lite_sky_day", Find("Main Camera/Camera").GetComponent<Skybox>().material.name);
+        ViewController.Get.SetDaytime(1);                 // the other set, as a scene's starting daytime may be
+        Assert.Equal("lite_sky_evening", Find("Main Camera/Camera").GetComponent<Skybox>().material.name);
+        ViewController.Get.SetDaytime(0);
 
         // Full screen toggles, and the button's icon with it.
         Assert.True(Screen.fullScreen);
