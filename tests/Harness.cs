@@ -140,7 +140,7 @@ static class Harness
             Directory.Delete(Dir, true);
         }
 
-        static void Copy(string from, string to)
+        internal static void Copy(string from, string to)
         {
             foreach (string f in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
             {

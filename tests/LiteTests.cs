@@ -79,12 +79,7 @@ public class LiteTests : IDisposable
     {
         string data = Application.dataPath;
         string dir = Path.Combine(Path.GetTempPath(), "lite-data-" + Guid.NewGuid().ToString("N"));
-        foreach (string f in Directory.GetFiles(data, "*", SearchOption.AllDirectories))
-        {
-            string dst = Path.Combine(dir, Path.GetRelativePath(data, f));
-            Directory.CreateDirectory(Path.GetDirectoryName(dst));
-            File.Copy(f, dst);
-        }
+        BackEnds.Copy(data, dir);
         string startup = Path.Combine(dir, "XMLs", "lite_startup.xml");
         File.WriteAllLines(startup, File.ReadAllLines(startup).Where(l => !l.Contains("STATIC_OBJECTS_INI_NAME")));
         string types = Path.Combine(dir, "XMLs", "lite_flat_types_a.xml");
@@ -93,7 +88,7 @@ public class LiteTests : IDisposable
             .Replace("</SETS>", "</SETS><SKETCHES AVAILABLE=\"TRUE\">" + floor + floor + floor + "</SKETCHES>"));
         try
         {
-            Application.dataPath = dir.Replace('\\', '/');
+            Application.dataPath = dir;
             Start();
             PickFlatA();
             Assert.Equal("FlatA", FlatDatabase.Get.GetFlat(0, 0).name);
